@@ -1,0 +1,9 @@
+namespace Game.Chips
+{
+    /// <summary>
+    /// Класс простой фишки.
+    /// </summary>
+    public sealed class SimpleChip : Chip
+    {
+    }
+}

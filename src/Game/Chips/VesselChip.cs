@@ -1,0 +1,7 @@
+namespace Game.Chips
+{
+    public sealed class VesselChip : Chip
+    {
+        
+    }
+}

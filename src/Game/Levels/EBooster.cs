@@ -1,0 +1,12 @@
+namespace Game.Levels
+{
+    public enum EBooster
+    {
+        /// <summary>
+        /// Lowercase names match the BoosterConstants id strings.
+        /// </summary>
+        firstBooster,
+        secondBooster,
+        thirdBooster
+    }
+}

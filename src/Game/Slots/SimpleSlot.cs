@@ -1,0 +1,4 @@
+namespace Game.Slots {
+	public sealed class SimpleSlot : Slot {
+	}
+}
