@@ -1,12 +1,10 @@
 using Framework.Events;
 using Game.Events;
-using Game.Models;
 using Game.Services;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-using Content = Game.NEW.Data.Content;
 using Game.Panels;
 
 public class CreditsPanel : Panel

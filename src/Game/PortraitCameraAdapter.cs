@@ -1,4 +1,3 @@
-using Framework.Services;
 using UnityEngine;
 
 namespace Game

@@ -1,7 +1,6 @@
 using Game;
 using Game.Chips;
 using Game.Panels;
-using Game.UI;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using Game.Avatars;
 using Game.Editions;
 using Game.NEW.Data;
 using Game.Panels;

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Framework.Exceptions;
 using Framework.Types;
 using Game.Events;
 using Game.Fields;

@@ -3,11 +3,11 @@ using System.Collections;
 using DG.Tweening;
 using Framework;
 using Framework.Events;
-using Framework.Exceptions;
 using Framework.Types;
 using Game.Fields;
 using Game.Services;
 using Game.Slots;
+using Game.Types;
 using UnityEngine;
 
 namespace Game.Chips

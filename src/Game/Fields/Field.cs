@@ -1,8 +1,4 @@
-using Framework.Core;
-using Framework.Management;
-using Framework.Pattern;
 using Framework.Types;
-using Game.Common;
 using Game.Effects;
 using Game.Chips;
 using Game.Levels;

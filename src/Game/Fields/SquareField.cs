@@ -3,16 +3,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 using Sequence = DG.Tweening.Sequence;
 
 using Framework.Types;
-using Game.Animations;
 using Game.Audio;
 using Game.Boosters;
 using Game.Chips;
-using Game.Contents;
 using Game.Data;
 using Game.Effects;
 using Game.Gameplays;
@@ -30,12 +27,8 @@ using Random = UnityEngine.Random;
 
 namespace Game.Fields
 {
-    using Base;
     using Game.Events;
-    using Generation;
-    using Newtonsoft.Json.Linq;
     using Settings;
-    using Tweens;
 
     [RequireComponent(typeof(SpriteRenderer))]
     public sealed class SquareField : Field, IBlastInSlot, IChipCreateHandler, IChipDestroyHandler, IInputClickHandler, IInputSlideHandler, ISubstrateDestroyHandler, IChipReplaceHandler

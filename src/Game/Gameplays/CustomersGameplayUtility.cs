@@ -1,4 +1,5 @@
 using Framework.Types;
+using Game.Data;
 
 using Game.Substrates;
 

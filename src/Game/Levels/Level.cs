@@ -10,6 +10,8 @@ using Game.Fields;
 using Game.Gameplays;
 using Game.NEW.Data;
 using Game.Panels;
+
+using AudioClipInfo = Game.NEW.Data.AudioClipInfo;
 using Game.Services;
 using Game.Settings;
 using Game.Slots;

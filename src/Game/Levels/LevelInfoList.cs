@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Framework.Collections;
 
 namespace Game.Levels
 {

@@ -1,5 +1,4 @@
 using System;
-using Framework.Serialization;
 using Framework.Types;
 using UnityEngine;
 

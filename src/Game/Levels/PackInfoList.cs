@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Serialization;
-using Framework.Collections;
 
 namespace Game.Levels
 {

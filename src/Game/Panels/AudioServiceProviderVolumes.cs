@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Framework;
 using Game.Editions;
 using Game.Events;
-using Game.Extensions;
 using Game.Services;
 using Game.NEW.Data;
 using Game.Settings;

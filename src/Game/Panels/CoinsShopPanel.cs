@@ -11,6 +11,8 @@ using Game.Types;
 using Game.Settings;
 using System.Collections.Generic;
 
+using AudioClipInfo = Game.NEW.Data.AudioClipInfo;
+
 namespace Game.Panels
 {
     /// <summary>

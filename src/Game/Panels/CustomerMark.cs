@@ -1,9 +1,7 @@
 using System.Collections;
-using Framework.Services;
 using Game.Editions;
 using Game.Gameplays;
 using Game.Settings;
-using Framework.UI;
 using Game.Services;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,29 +1,17 @@
 using System.Collections;
 using System.Collections.Generic;
 using Framework.Events;
-using Framework.Services;
-using Framework.UI;
 using Game.Data;
 using Game.Editions;
 using Game.Events;
 using Game.Gameplays;
-using Game.Models;
 using Game.NEW;
 using Game.Services;
 using Framework.Types;
 using UnityEngine;
 using UnityEngine.UI;
-using Audio = Game.NEW.Data.Audio;
-using AudioCategories = Game.NEW.Data.AudioCategories;
 using AudioClipInfo = Game.NEW.Data.AudioClipInfo;
-using AudioFunctions = Game.NEW.Data.AudioFunctions;
-using ContentGameTypes = Game.NEW.Data.ContentGameTypes;
-using ContentGroups = Game.NEW.Data.ContentGroups;
-using ContentSegments = Game.NEW.Data.ContentSegments;
-using ContentSuperGames = Game.NEW.Data.ContentSuperGames;
 using ILevelWinHandler = Game.Events.ILevelWinHandler;
-using DataSticker = Game.Data.DataSticker;
-using ESpriteSheetType = Game.NEW.Data.ESpriteSheetType;
 using Game.Panels;
 
 namespace Game.Panels

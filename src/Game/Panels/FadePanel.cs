@@ -3,7 +3,6 @@ using Game.Services;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Framework.Events;
-using Framework.Services;
 
 namespace Game.Panels
 {

@@ -4,7 +4,6 @@ using Framework.Events;
 using Framework.Types;
 using Game.Editions;
 using Game.Events;
-using Game.Events.Receivers;
 using Game.Services;
 using Game.Settings;
 using Game.Types;

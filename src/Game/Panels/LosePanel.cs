@@ -6,9 +6,7 @@ using Game.Events;
 using Game.Gameplays;
 using Game.Services;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Framework.Services;
 
 namespace Game.Panels
 {

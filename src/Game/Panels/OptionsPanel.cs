@@ -1,12 +1,8 @@
 using UnityEngine;
 using Game.Editions;
 using Game.Events;
-using Game.Panels.HUD;
-using Game.Panels.PopUp;
 using Game.Services;
-using Game.Services.UI;
 using Game.Settings;
-using Framework.LocalizationRoutine;
 using UnityEngine.UI;
 
 namespace Game.Panels

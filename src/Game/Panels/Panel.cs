@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine;
 using Game.Editions;
 using Game.Services;
-using Game.Services.UI;
 using Game.Settings;
 using Framework.Types;
 using UnityEngine.UI;

@@ -1,15 +1,12 @@
-using Framework.Games;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using Game.Boosts;
 using Game.Data;
 using Game.Editions;
 using Game.Levels;
 using Game.Services;
 using Game.Settings;
 using Game.Types;
-using Game.Utilities;
 
 namespace Game.Panels
 {

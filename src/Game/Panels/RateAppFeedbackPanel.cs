@@ -1,4 +1,3 @@
-using Framework.Games;
 using UnityEngine;
 using UnityEngine.UI;
 using Game.Data;

@@ -1,4 +1,3 @@
-using Framework.Games;
 using System;
 using System.Collections;
 using UnityEngine;

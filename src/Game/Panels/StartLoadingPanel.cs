@@ -3,7 +3,6 @@ namespace Game.Panels
 	using Data;
 	using Services;
 	using Game.Editions;
-	using Framework.Game;
 	using Framework.Types;
 	using UnityEngine;
 	using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
-using Framework.Services;
 using Framework.Types;
 using Game.Data;
 using Game.Services;

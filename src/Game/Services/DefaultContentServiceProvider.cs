@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Framework.Types;
 using Game.Assets;
-using Game.Managers;
 using Game.Types;
 using UnityEngine;
 using Game.Panels;

@@ -3,14 +3,12 @@ using System.Collections;
 using System.Collections.Generic;
 using Framework.Events;
 using Framework.Types;
-using Game.Analytics.EventsLogger;
 using Game.Chips;
 using Game.Events;
 using Game.Panels;
 using Game.Slots;
 using Game.Substrates;
 using Game.Types;
-using GameAnalyticsSDK;
 using UnityEngine;
 
 namespace Game.Services

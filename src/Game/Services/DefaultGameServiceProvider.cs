@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Core;
 using Framework.Types;
 using Game.Audio;
 using Game.Chips;

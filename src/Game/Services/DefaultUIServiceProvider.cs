@@ -6,7 +6,6 @@ namespace Game.Services
     using System.Collections.Generic;
     using UnityEngine;
 
-    using Tools;
 
     using Framework.Events;
     using Framework.Types;

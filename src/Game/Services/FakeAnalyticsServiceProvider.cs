@@ -6,7 +6,6 @@ namespace Game.Services
     using Framework.Events;
 
     using Game.Events;
-    using Game.Storages;
     using Game.Types;
 
     /// <summary>

@@ -1,6 +1,5 @@
 using Game.Data;
 using Game.Panels;
-using Game.Prefabs;
 using Game.Types;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Framework;
-using Framework.Asset;
 using UnityEngine;
 
 namespace Game.Settings

@@ -1,7 +1,4 @@
-using Framework.Asset;
-using Game.Localizations;
 using Game.Services;
-using Game.UI;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using Framework.Types;
-using Game.Animators;
 using UnityEngine;
 
 namespace Game.Substrates

@@ -1,0 +1,7 @@
+namespace Game.Services {
+	/// <summary>
+	/// Marker of every service provider that the service locator registers.
+	/// </summary>
+	public interface IServiceProvider {
+	}
+}
