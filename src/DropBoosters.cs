@@ -195,7 +195,7 @@ public class DropBoosters : AComponent {
 
 	private void PlayCustomerOrderEffect(Vector3 _startPosition, Vector3 _startScale, Transform _transform, Sprite _sprite, Color _color, float _duration, float _delay, Action _onFinish) {
 
-		Game.Services.IContentServiceProvider contentServiceProvider = Game.Services.ServiceLocator.Instance.ContentServiceProvider;
+		Game.Services.IContentServiceProvider contentServiceProvider = Framework.Types.Singleton<Game.Services.ServiceLocator>.Instance.ContentServiceProvider;
 		// The effect is created from the resource path and assumed to be a CustomerOrderEffect.
 		Entity entity = contentServiceProvider.Create<Entity>("Prefabs/Effects/CustomerOrderEffect", true);
 		CustomerOrderEffect customerOrderEffect = entity as CustomerOrderEffect;

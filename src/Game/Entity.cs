@@ -36,7 +36,7 @@ namespace Game
 
 		#region Properties
 
-		bool ILockable.IsLocked
+		public bool IsLocked
 		{
 			get { return m_lockCount > 0; }
 		}
@@ -168,7 +168,7 @@ namespace Game
 			return StartCoroutine(DoWaitUnlockRoutine(_correctionTime));
 		}
 
-		public SpriteRenderer GetSpriteRenderer(int _index)
+		public SpriteRenderer GetSpriteRenderer(int _index = 0)
 		{
 			List<SpriteRenderer> l_spriteRendererList = SpriteRendererList;
 			int l_spriteRendererCount = SpriteRendererList.Count;

@@ -530,7 +530,7 @@ namespace Game.Fields
 			NeedFindSolutions = true;
 		}
 
-		protected void MarkForUpdate(bool _needLateUpdate)
+		protected void MarkForUpdate(bool _needLateUpdate = false)
 		{
 			NeedUpdate = true;
 
@@ -2225,7 +2225,7 @@ namespace Game.Fields
 		/// <param name="_substrateCreateType">Тип создания подложки.</param>
 		/// <param name="_animationDelegate">Делегат анимации.</param>
 		/// <param name="_delay">Задержка перед запуском анимации.</param>
-		public YieldInstruction DoSubstrateCreate(Slot _slot, string _substrateAssetId, ESubstrateCreateType _substrateCreateType, AnimationSubstrateCreateDelegate _animationDelegate = null, float _delay = 0f)
+		public YieldInstruction DoSubstrateCreate(Slot _slot, string _substrateAssetId, ESubstrateCreateType _substrateCreateType = ESubstrateCreateType.NULL, AnimationSubstrateCreateDelegate _animationDelegate = null, float _delay = 0f)
 		{
 			return StartCoroutine(DoSubstrateCreateRoutine(_slot, _substrateAssetId, _substrateCreateType, _animationDelegate, _delay));
 		}

@@ -2814,7 +2814,7 @@ namespace Game.Fields
                         var _squareFieldFragmentChipCount = _squareFieldFragment.ChipCount;
                         if (_squareFieldFragmentChipCount >= _minTemplateSize)
                         {
-                            List<Figure> _findFigureList;
+                            List<Figure> _findFigureList = null;
                             var _foundFigures = _figureTemplateList != null
                                                 && _figureTemplateList.Count > 0
                                                 && FindFiguresInFragment(_squareFieldFragment, _figureTemplateList, false, out _findFigureList);

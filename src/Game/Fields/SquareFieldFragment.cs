@@ -231,7 +231,7 @@ namespace Game.Fields
             Chip _sourceChip = ChipArray[_column, _row];
             // The anchor cell must hold a matchable chip; with the flag set, a colourless anchor
             // also fails.
-            if (_sourceChip == null || !_sourceChip.CanMatch || (_ignoreIfColorless && _sourceChip.Color == EColor.EMPTY))
+            if (_sourceChip == null || !_sourceChip.CanMatch || (_ignoreIfColorless && _sourceChip.Color == EColor.None))
             {
                 _figure = null;
                 return false;
@@ -299,7 +299,7 @@ namespace Game.Fields
             // Проверяем фишку в которую мы переносим фишку, если она не совпадает с цветом в шаблоне или цвет бесцветный, то уходим.
             Chip _sourceChipImmutable = ChipArrayImmutable[_column, _row];
             // The anchor is judged by the original chip even if its cell has since been cleared.
-            if (_sourceChipImmutable == null || !_sourceChipImmutable.CanMatch || (_ignoreIfColorless && _sourceChipImmutable.Color == EColor.EMPTY))
+            if (_sourceChipImmutable == null || !_sourceChipImmutable.CanMatch || (_ignoreIfColorless && _sourceChipImmutable.Color == EColor.None))
             {
                 _figure = null;
                 return false;

@@ -110,7 +110,7 @@ namespace Game.Gameplays
 
                 // The search is case-sensitive. For example, a Blue chip matches the id
                 // "Prefabs/Chips/BlueSimpleChip", while a colourless chip never matches this way.
-                if (_entityAsChipColor != EColor.EMPTY && TargetAssetId.IndexOf(_entityAsChipColor.ToString()) >= 0) { return true; }
+                if (_entityAsChipColor != EColor.None && TargetAssetId.IndexOf(_entityAsChipColor.ToString()) >= 0) { return true; }
             }
 
             return false;

@@ -268,7 +268,7 @@ namespace Game.Panels
             {
                 UIServiceProvider.DoHidePanel<FadePanel>(EHideAnimation.FadeOut, fadePanel);
             }
-            AudioPlaylist audioPlaylist = ServiceLocator.Instance.GameServiceProvider.MapAudioPlaylist;
+            AudioPlaylist audioPlaylist = Singleton<ServiceLocator>.Instance.GameServiceProvider.MapAudioPlaylist;
             audioService.PlayMusic(audioPlaylist);
             audioService.FadeInMusic(2f);
         }

@@ -130,7 +130,7 @@ namespace Game.Panels
 
         public GlobalSettings GlobalSettings
         {
-            get { return ServiceLocator.Instance.GameServiceProvider.GlobalSettings; }
+            get { return Singleton<ServiceLocator>.Instance.GameServiceProvider.GlobalSettings; }
         }
 
         #endregion

@@ -25,7 +25,7 @@ namespace Game.Services {
 		/// <summary>
 		/// With _asModal the panel is shown as a modal.
 		/// </summary>
-		YieldInstruction DoShowPanel<T>(EShowAnimation _showAnimation, bool _asModal) where T : Panel;
+		YieldInstruction DoShowPanel<T>(EShowAnimation _showAnimation, bool _asModal = true) where T : Panel;
 		YieldInstruction DoShowPanel<T>(EShowAnimation _showAnimation, bool _asModal, out T _panel) where T : Panel;
 	}
 }

@@ -369,7 +369,7 @@ namespace Game.Tutorials
 
 			switch (focusType)
 			{
-				case EFocusType.Chip:
+				case EFocusType.Chips:
 					yield return StartCoroutine(DisplayChipsTutorialFocus(focus));
 					break;
 				case EFocusType.Booster:

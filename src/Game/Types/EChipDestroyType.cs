@@ -18,5 +18,10 @@ namespace Game.Types {
 		LEVEL_WIN = 70000,
 		SELF = 80000,
 		SPECIAL_CHIPS = 80001,
+		/// <summary>
+		/// The chip swapped with a rainbow chip: TYPED if it can't blast, TYPED_SPECIAL if it can.
+		/// </summary>
+		TYPED = 90000,
+		TYPED_SPECIAL = 90001,
 	}
 }

@@ -77,7 +77,7 @@ namespace Game.Types {
     /// </summary>
     public static YieldInstruction DoAnimationChipSolution(this Transform _instance,
                                                            float _duration,
-                                                           float _delay) {
+                                                           float _delay = 0f) {
       return TransformUtility.DoAnimationChipSolution(_instance, _duration, _delay);
     }
 

@@ -11,7 +11,7 @@ namespace Game.Types {
     /// A non-modal shop passes true as the flag to DoShowPanel, and a modal shop passes false.
     /// </summary>
     public static YieldInstruction DoShowLivesShopPanel(this IUIServiceProvider _instance,
-                                                        bool _isModal) {
+                                                        bool _isModal = true) {
       return UIServiceProviderUtility.DoShowLivesShopPanel(_instance, _isModal);
     }
 
