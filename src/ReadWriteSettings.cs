@@ -105,7 +105,7 @@ public class ReadWriteSettings {
 						}
     }
 
-    protected static string DecryptByteData(byte[] _data) {
+    internal static string DecryptByteData(byte[] _data) {
         string data = string.Empty;
         using (AesManaged aesManaged = new AesManaged()) {
             aesManaged.IV = IV;
@@ -122,7 +122,7 @@ public class ReadWriteSettings {
         return data;
     }
 
-    protected static byte[] EncryptStringData(string _data) {
+    internal static byte[] EncryptStringData(string _data) {
         byte[] data;
         using (AesManaged aesManaged = new AesManaged()) {
             aesManaged.IV = IV;
