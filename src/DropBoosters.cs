@@ -169,7 +169,7 @@ public class DropBoosters : AComponent {
 			IProfileServiceProvider profileServiceProvider = booster.ProfileServiceProvider;
 			int remainingUses = profileServiceProvider.GetRemainingBoosterUses(boosterId);
 			remainingUses++;
-			profileServiceProvider.SetRemainingBoosterUses(boosterId, remainingUses, EBoosterRemainingUsesChangeType.DECREASE);
+			profileServiceProvider.SetRemainingBoosterUses(boosterId, remainingUses, EBoosterRemainingUsesChangeType.RECEIVE);
 
 			running = false;
 			return;

@@ -136,7 +136,6 @@ public class FinishPanel : Panel, IEscapeKeyReaction
 
 	public void OnOkButtonClick()
     {//OnClickOutRect
-        GlobalSettings.CurentRectLayer--; //Уменьшаю слой на единицу перед закрытием       
         OutClickObject.OnClickOutRect -= OnOkButtonClick;
         this.ExecuteCallbackAndClose(this.OnOkButtonClickCallback);        
     }

@@ -1100,7 +1100,7 @@ namespace Game.Services
 
 			// Now initialize all of the entities in the prefab
 			Entity[] entities = entityResult.GetComponentsInChildren<Entity>();
-			int entitiesCount = components.Length;
+			int entitiesCount = entities.Length;
 
 			if(entitiesCount > 0)
 			{
@@ -1229,7 +1229,7 @@ namespace Game.Services
 							int sequenceCounter = profile.RewardSequenceNumber;
 
 							// Присваиваем значение для последовательного счётчика входа в игру.
-							profile.RewardSequenceNumber = daysPassed > 1 ? ++sequenceCounter : 1;
+							profile.RewardSequenceNumber = daysPassed > 1 ? 1 : ++sequenceCounter;
 
 							IUIServiceProvider uiProvider = UIServiceProvider;
 							RewardPanel panel = null;
