@@ -88,6 +88,12 @@ namespace Game.Panels
 
         public void OnGet50BoostersCheatButtonClick()
         {
+            var profileServiceProvider = ProfileServiceProvider;
+            foreach (var boosterId in new[] { BoosterConstants.FIRST_BOOSTER_ID, BoosterConstants.SECOND_BOOSTER_ID, BoosterConstants.THIRD_BOOSTER_ID })
+            {
+                int remainingUses = profileServiceProvider.GetRemainingBoosterUses(boosterId) + 50;
+                profileServiceProvider.SetRemainingBoosterUses(boosterId, remainingUses, EBoosterRemainingUsesChangeType.RECEIVE);
+            }
         }
 
         public void OnGet50MovesCheatButtonClick()
@@ -102,6 +108,12 @@ namespace Game.Panels
 
         public void OnUnlockAllLevelsCheatButtonClick()
         {
+            var packInfoList = GameServiceProvider.PackInfoList;
+            LevelInfo levelInfo;
+            for (int i = 1; (levelInfo = packInfoList.GetLevelInfo(i)) != null; i++)
+            {
+                ProfileServiceProvider.UnlockLevel(levelInfo.LevelId);
+            }
         }
 
         public void OnWinInstantlyCheatButtonClick()
