@@ -214,6 +214,22 @@ namespace Game.Services
         #endregion IUIServiceProvider
 
         /// <summary>
+        /// Escape goes to the top panel of the top layer, if that panel reacts to it.
+        /// </summary>
+        private void Update()
+        {
+            var layersList = LayersList;
+            if (Input.GetKeyDown(KeyCode.Escape) && layersList.Count > 0)
+            {
+                var reaction = layersList[layersList.Count - 1].GetPanel(0) as IEscapeKeyReaction;
+                if (reaction != null)
+                {
+                    reaction.React();
+                }
+            }
+        }
+
+        /// <summary>
         /// Drops empty layers while walking; the index only moves on when nothing was removed.
         /// Sorting orders follow on, so with layers of 2 and 3 panels the second layer starts at
         /// order 2.
