@@ -47,9 +47,9 @@ namespace DG.Tweening
         {
             return new Tweener(_target, _duration, () =>
             {
-                Vector3 start = _target.eulerAngles;
+                Vector3 start = _target.rotation.eulerAngles;
                 Vector3 change = new Vector3(ShortestAngle(_endValue.x - start.x), ShortestAngle(_endValue.y - start.y), ShortestAngle(_endValue.z - start.z));
-                return _ratio => _target.eulerAngles = start + change * _ratio;
+                return _ratio => _target.rotation = Quaternion.Euler(start + change * _ratio);
             });
         }
 

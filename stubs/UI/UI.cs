@@ -54,9 +54,10 @@ namespace UnityEngine.UI
                 return false;
             }
 
-            foreach (CanvasGroup group in GetComponentsInParent<CanvasGroup>())
+            for (Transform parent = transform; parent != null; parent = parent.parent)
             {
-                if (group.enabled && !group.interactable)
+                CanvasGroup group = parent.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && !group.interactable)
                 {
                     return false;
                 }

@@ -10,10 +10,10 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object { return new T[0]; }
     }
     public partial class GameObject { public GameObject(string _name) { } public T AddComponent<T>() where T : Component { return null; } }
-    public partial class Component { public Transform transform { get { return null; } } public GameObject gameObject { get { return null; } } public T[] GetComponentsInParent<T>() { return new T[0]; } }
+    public partial class Component { public Transform transform { get { return null; } } public GameObject gameObject { get { return null; } } public T GetComponent<T>() { return default(T); } }
     public partial class Behaviour { public bool enabled { get; set; } }
     public partial class MonoBehaviour { public Coroutine StartCoroutine(IEnumerator _routine) { return null; } }
-    public partial class Transform { public Vector3 position { get; set; } public Vector3 localPosition { get; set; } public Vector3 localScale { get; set; } public Vector3 eulerAngles { get; set; } }
+    public partial class Transform { public Vector3 position { get; set; } public Vector3 localPosition { get; set; } public Vector3 localScale { get; set; } public Quaternion rotation { get; set; } public Transform parent { get { return null; } } }
     public partial class RectTransform { public Vector2 sizeDelta { get; set; } }
     public partial struct Vector2 { public float x, y; public Vector2(float _x, float _y) { x = _x; y = _y; } }
     public partial struct Vector3
@@ -25,6 +25,7 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static float Distance(Vector3 a, Vector3 b) { Vector3 v = a - b; return (float)Math.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z); }
     }
+    public partial struct Quaternion { public Vector3 eulerAngles { get { return default(Vector3); } } public static Quaternion Euler(Vector3 _e) { return default(Quaternion); } }
     public partial struct Color { public float r, g, b, a; public Color(float _r, float _g, float _b, float _a) { r = _r; g = _g; b = _b; a = _a; } public static Color white { get { return new Color(1, 1, 1, 1); } } }
     public partial struct Rect { public float width { get; set; } public float height { get; set; } }
     public partial class Sprite { public Rect rect { get { return default(Rect); } } }
