@@ -17,11 +17,6 @@ namespace Game.Services
     {
         #region Fields
 
-        /// <summary>
-        /// Lives refill with time up to this count; the lives shop sells up to the same cap.
-        /// </summary>
-        private const int MAX_LIVES = 5;
-
         private static readonly string DATA_FILE_NAME = "Profile.bin";
 
         /// <summary>
@@ -158,7 +153,7 @@ namespace Game.Services
         {
             get
             {
-                return Lives >= MAX_LIVES;
+                return Lives >= ProfileConstants.LIVES_MAX;
             }
         }
 
