@@ -64,13 +64,17 @@ namespace Game.Services
 
         void IAnalyticsServiceProvider.LogEvent(Game.Data.IAnalyticsData _data)
         {
-
+            // Null in development builds and while disabled, so nothing is sent then.
+            if (_analyticsManager != null)
+            {
+                _analyticsManager.LogEvent(_data);
+            }
         }
 
 
         void IAnalyticsServiceProvider.LogUserProperties(IDictionary<string, object> _properties)
         {
-
+            // AnalyticsManager and IAnalytics take events only; there is no receiver for user properties.
         }
 
         #endregion
