@@ -44,7 +44,8 @@ namespace UnityEngine
             Coroutine coroutine = new Coroutine(_owner, _routine);
             s_coroutines.Add(coroutine);
             coroutine.Advance();
-            return coroutine;
+            // Like Unity, a routine that ends without yielding hands back no Coroutine.
+            return coroutine.m_isDone ? null : coroutine;
         }
 
         #region Stepping
