@@ -1,0 +1,410 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Framework.Types;
+using Game.Assets;
+using Game.Audio;
+using Game.Boosters;
+using Game.Chips;
+using Game.Data;
+using Game.Effects;
+using Game.Fields;
+using Game.Gameplays;
+using Game.Levels;
+using Game.Panels;
+using Game.Profiles;
+using Game.Services;
+using Game.Settings;
+using Game.Slots;
+using UnityEngine;
+using UnityEngine.UI;
+using AudioClipInfo = Game.NEW.Data.AudioClipInfo;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The smallest scene that runs a level: the service providers with their settings assets, and
+    /// the prefabs the level's code asks the content service for (level, field, slot, chips,
+    /// gameplay, effects, panels), built in code the way the prefabs hold them. Level 1 is built
+    /// from rows of chip letters, top row first; level 2 only has to exist.
+    /// </summary>
+    internal sealed class PlayScene
+    {
+        public const string LEVEL1 = "Levels/Level001";
+        public const string LEVEL2 = "Levels/Level002";
+        public const float CELL_PIXELS = 100f;
+
+        private static readonly Dictionary<char, string> s_chips = new Dictionary<char, string>
+        {
+            { 'R', "Prefabs/Chips/RedSimpleChip" }, { 'G', "Prefabs/Chips/GreenSimpleChip" },
+            { 'B', "Prefabs/Chips/BlueSimpleChip" }, { 'Y', "Prefabs/Chips/YellowSimpleChip" },
+            { 'P', "Prefabs/Chips/PurpleSimpleChip" }, { 'O', "Prefabs/Chips/OrangeSimpleChip" },
+            { 'h', "Prefabs/Chips/RedHorizontalLineBombChip" }, { 'v', "Prefabs/Chips/RedVerticalLineBombChip" },
+        };
+
+        private readonly Transform m_prefabs;
+        private readonly List<AssetInfo> m_assets = new List<AssetInfo>();
+
+        public readonly GlobalSettings GlobalSettings = ScriptableObject.CreateInstance<GlobalSettings>();
+        public readonly LevelSettings LevelSettings = ScriptableObject.CreateInstance<LevelSettings>();
+        public readonly SquareFieldMatchTemplateList Figures = ScriptableObject.CreateInstance<SquareFieldMatchTemplateList>();
+        public readonly Int32Value ContinuePrice = Value<Int32Value>(10);
+        public readonly Int32Value ContinueMoves = Value<Int32Value>(5);
+        public readonly GameObject Services = new GameObject("Services");
+        public DefaultGameServiceProvider Game;
+        public DefaultProfileServiceProvider Profile;
+        public LevelInfo Level1;
+
+        /// <param name="_rows">Level 1's chips, one letter a cell, top row first.</param>
+        /// <param name="_moves">Level 1's move limit.</param>
+        /// <param name="_customers">Level 1's customers: "chip asset id;min;max" each.</param>
+        public PlayScene(string[] _rows, int _moves, params string[] _customers)
+        {
+            Screen.width = 500;
+            Screen.height = 500;
+            var camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(0f, 0f, -10f);
+            camera.AddComponent<Camera>().orthographic = true;
+            Set(GlobalSettings, "m_soundVolume", 1f);
+
+            var holder = new GameObject("Prefabs");
+            holder.SetActive(false);
+            m_prefabs = holder.transform;
+            BuildPrefabs();
+            var packs = ScriptableObject.CreateInstance<PackInfoList>();
+            Level1 = LevelInfo(LEVEL1, LEVEL2, LevelAsset(_rows, _moves, _customers));
+            var pack = Set(Set(new PackInfo(), "m_packId", "Pack002"), "m_levelInfoList",
+                Set(new LevelInfoList(), "m_itemsArray", new[] { Level1, LevelInfo(LEVEL2, null, LevelAsset(_rows, _moves, _customers)) }));
+            Set(pack, "m_levelGameplayBackgroundAssetId", "Sprites/Background");
+            Set(pack, "m_levelFieldBackgroundAssetId", "Sprites/Background");
+            Set(packs, "m_packInfoArray", new[] { pack });
+            Set(Level1, "m_isAlwaysUnlocked", true);
+            Host.Prefabs.Bake(holder);
+            BuildServices(packs);
+        }
+
+        #region Services
+
+        private void BuildServices(PackInfoList _packs)
+        {
+            Services.SetActive(false);
+            var gameSettings = ScriptableObject.CreateInstance<GameSettings>();
+            var chipSettings = ScriptableObject.CreateInstance<ChipSettings>();
+            Set(gameSettings, "m_chipSettings", chipSettings);
+            Set(gameSettings, "m_globalSettings", GlobalSettings);
+            var stars = ScriptableObject.CreateInstance<StarsSettings>();
+            Set(stars, "m_moveStarsThresholds", new[] { 0, 5, 10 });
+
+            var content = Services.AddComponent<DefaultContentServiceProvider>();
+            Set(content, "m_assetInfoList", Set(ScriptableObject.CreateInstance<AssetInfoList>(), "m_assetInfoList", m_assets));
+            Services.AddComponent<DefaultEventServiceProvider>();
+            Services.AddComponent<DefaultLocalizationServiceProvider>();
+            Services.AddComponent<FakeStoreServiceProvider>();
+            Services.AddComponent<FakeAdServiceProvider>();
+            Set(Services.AddComponent<DefaultAnalyticsServiceProvider>(), "_settings", ScriptableObject.CreateInstance<Cyvatix.UnityAnalytics.UnityAnalyticsSettings>());
+
+            var profile = new Profile();
+            profile.Lives = profile.Lives + 5;
+            profile.Coins = profile.Coins + 100;
+            Profile = Services.AddComponent<DefaultProfileServiceProvider>();
+            Set(Profile, "m_newPlayerProfileSettings", Set(ScriptableObject.CreateInstance<DefaultProfileSettings>(), "m_profile", profile));
+
+            Game = Services.AddComponent<DefaultGameServiceProvider>();
+            Set(Game, "m_globalSettings", GlobalSettings);
+            Set(Game, "m_gameSettings", gameSettings);
+            Set(Game, "m_starsSettings", stars);
+            Set(Game, "m_packInfoList", _packs);
+            Set(Game, "m_mapAudioPlaylist", ScriptableObject.CreateInstance<AudioPlaylist>());
+            Set(Game, "m_gameplayAudioPlaylist", ScriptableObject.CreateInstance<AudioPlaylist>());
+
+            var audio = Services.AddComponent<DefaultAudioServiceProvider>();
+            var player = Services.AddComponent<AudioPlayer>();
+            Set(player, "m_audioSource", Services.GetComponent<AudioSource>());
+            Set(audio, "m_audioPlayer", player);
+            Set(audio, "m_audioMixer", new UnityEngine.Audio.AudioMixer());
+            Set(audio, "m_audioSourceArray", new[] { Services.AddComponent<AudioSource>() });
+            Set(audio, "m_globalSettings", GlobalSettings);
+
+            var layout = UI("Layout", null).AddComponent<Layout>();
+            layout.GetComponent<Canvas>().worldCamera = Camera.main;
+            Host.Prefabs.Bake(layout.gameObject);
+            Set(Services.AddComponent<DefaultUIServiceProvider>(), "m_layout", layout);
+            Host.Prefabs.Bake(Services);
+
+            var locator = Singleton<ServiceLocator>.Instance;
+            foreach (var service in Services.GetComponents<Game.Services.IServiceProvider>())
+            {
+                locator.Register(service);
+            }
+            Services.SetActive(true);
+        }
+
+        #endregion
+
+        #region Level asset
+
+        private static LevelInfo LevelInfo(string _id, string _next, GameObject _asset)
+        {
+            var info = Set(Set(new LevelInfo(), "m_levelId", _id), "m_levelAsset", _asset);
+            return Set(info, "m_nextLevelId", _next);
+        }
+
+        /// <summary>The level as its asset holds it: a tree of Metadata placeholders and cells.</summary>
+        private GameObject LevelAsset(string[] _rows, int _moves, string[] _customers)
+        {
+            var level = Placeholder("Level", m_prefabs, "Prefabs/Level");
+            level.Bundle.SetValue(LevelUtility.SEED_RANDOM_VALUE_KEY, 7);
+            level.Bundle.SetValue(LevelUtility.BOOSTERS, new[] { "firstBooster", "secondBooster", "thirdBooster" });
+            int columns = _rows[0].Length;
+            int rows = _rows.Length;
+            var field = Placeholder("Field", level.transform, "Prefabs/Fields/SquareField");
+            SquareFieldUtility.SetColumnCount(field.Bundle, columns);
+            SquareFieldUtility.SetRowCount(field.Bundle, rows);
+            FieldUtility.SetAvailableChipIdArray(field.Bundle, new[] { s_chips['G'], s_chips['B'], s_chips['P'], s_chips['O'] });
+            FieldUtility.SetChipGenerationProbabilityArray(field.Bundle, new[] { 1f, 1f, 1f, 1f });
+            for (int row = 0; row < rows; row++)
+            {
+                for (int column = 0; column < columns; column++)
+                {
+                    var cell = Node("Cell", field.transform).AddComponent<Cell>();
+                    cell.Column = column;
+                    cell.Row = row;
+                    var slot = Placeholder("Slot", cell.transform, "Prefabs/Slots/SimpleSlot");
+                    SlotUtility.SetCanGenerateChip(slot.Bundle, row == rows - 1);
+                    SlotUtility.SetCanKeepChip(slot.Bundle, true);
+                    char letter = _rows[rows - 1 - row][column];
+                    if (letter != '.')
+                    {
+                        Placeholder("Chip", slot.transform, s_chips[letter]);
+                    }
+                }
+            }
+            var gameplay = Placeholder("Gameplay", level.transform, "Prefabs/Gameplays/CustomersGameplay");
+            GameplayUtility.SetHasMoveLimit(gameplay.Bundle, true);
+            GameplayUtility.SetMoveLimit(gameplay.Bundle, _moves);
+            gameplay.Bundle.SetValue("CustomerInfoList", _customers);
+            return level.gameObject;
+        }
+
+        private static Metadata Placeholder(string _name, Transform _parent, string _assetId)
+        {
+            var metadata = Node(_name, _parent).AddComponent<Metadata>();
+            metadata.Id = _assetId;
+            return metadata;
+        }
+
+        #endregion
+
+        #region Prefabs
+
+        private void BuildPrefabs()
+        {
+            var level = Prefab<Level>("Prefabs/Level");
+            Set(level, "m_levelSettings", LevelSettings);
+            Set(level, "m_globalSettings", GlobalSettings);
+            Set(level, "m_winAudioClipInfo", Clip());
+            Set(level, "m_loseAudioClipInfo", Clip());
+
+            var field = Prefab<SquareField>("Prefabs/Fields/SquareField");
+            Renderers(field);
+            var sprites = new Sprite[8];
+            for (int i = 0; i < sprites.Length; i++)
+            {
+                sprites[i] = NewSprite();
+            }
+            Set(field, "m_spriteArray", sprites);
+            Set(field, "m_fieldSettings", ScriptableObject.CreateInstance<FieldSettings>());
+            var matches = ScriptableObject.CreateInstance<SquareFieldMatchTemplateList>();
+            matches.Add(Template(null, 1, 0, 2, 0));
+            matches.Add(Template(null, 0, 1, 0, 2));
+            Set(field, "m_matchInfoList", matches);
+            Set(field, "m_figureInfoList", Figures);
+            Set(field, "m_fillAudioClipInfo", Clip());
+            Set(field, "m_shuffleAudioClipInfo", Clip());
+            Set(field, "m_hintTimer", Set(new Timer(), "m_maxValue", 5f));
+
+            Prefab<CustomersGameplay>("Prefabs/Gameplays/CustomersGameplay");
+            Prefab<Customer>("Prefabs/Gameplays/Customer");
+            Prefab<SimpleSlot>("Prefabs/Slots/SimpleSlot");
+            foreach (EColor color in new[] { EColor.Red, EColor.Green, EColor.Blue, EColor.Yellow, EColor.Purple, EColor.Orange })
+            {
+                Chip<SimpleChip>(color);
+                Chip<HorizontalLineBombChip>(color).CanBlast = true;
+                Chip<VerticalLineBombChip>(color).CanBlast = true;
+            }
+            foreach (string id in new[] { "WaveEffect", "ScaleEffect", "FadeOutEffect", "BoomEffect", "BigBoomEffect", "SmokeEffect" })
+            {
+                Renderers(id == "WaveEffect" ? Prefab<WaveEffect>("Prefabs/Effects/" + id)
+                    : id == "ScaleEffect" ? Prefab<ScaleEffect>("Prefabs/Effects/" + id)
+                    : id == "FadeOutEffect" ? (Effect)Prefab<FadeOutEffect>("Prefabs/Effects/" + id)
+                    : Prefab<AnimatorEffect>("Prefabs/Effects/" + id));
+            }
+            var order = Prefab<CustomerOrderEffect>("Prefabs/Effects/CustomerOrderEffect");
+            Renderers(order);
+            Set(order, "m_trailParticleSystem", Node("Trail", order.transform).AddComponent<ParticleSystem>());
+            Prefab<TextAnimatorEffect>("Prefabs/Effects/NoMovesLeftEffect").gameObject.AddComponent<Text>();
+            m_assets.Add(Asset("Sprites/Background", NewSprite()));
+
+            BuildPanels();
+        }
+
+        private void BuildPanels()
+        {
+            Panel<FadePanel>();
+            Panel<LoadingPanel>();
+            Panel<GoalPanel>();
+            var levelPanel = Panel<LevelPanel>();
+            Set(levelPanel, "m_outClickObj", UI("OutClick", levelPanel.transform).AddComponent<OutClickReaction>());
+
+            var gameplay = Panel<CustomersGameplayPanel>();
+            Set(gameplay, "m_levelSettings", LevelSettings);
+            Set(gameplay, "m_levelLoadedSound", Clip());
+            Set(gameplay, "m_allOrdersCompleted", Clip());
+            UI("FieldMark", gameplay.transform).AddComponent<FieldMark>().GetComponent<RectTransform>().sizeDelta = new Vector2(7f, 7f);
+            var customers = Node("Customers", gameplay.transform);
+            Set(gameplay, "m_customersArea", customers.transform);
+            for (int i = 0; i < 3; i++)
+            {
+                Node("CustomerMark", customers.transform).AddComponent<CustomerMark>();
+            }
+            var blender = Node("Blender", gameplay.transform).AddComponent<Blender>();
+            Set(blender, "m_animator", blender.GetComponent<Animator>());
+            Set(blender, "m_progress", new Progress());
+            Set(blender, "m_globalSettings", GlobalSettings);
+            Set(blender, "m_blenderFluid", Set(new BlenderFluid(), "m_rectTransform", UI("Fluid", blender.transform).GetComponent<RectTransform>()));
+            Set(blender, "m_blenderPointer", Set(new BlenderPointer(), "m_rectTransform", UI("Pointer", blender.transform).GetComponent<RectTransform>()));
+            Set(blender, "m_blenderSplash", Set(new BlenderSplash(), "m_particleSystem", Node("Splash", blender.transform).AddComponent<ParticleSystem>()));
+            Set(gameplay, "m_blender", blender);
+
+            var win = Panel<WinPanel>();
+            Set(win, "m_nextButton", Node("Next", win.transform).AddComponent<Button>().gameObject.AddComponent<PlaySoundOnClick>().GetComponent<Button>());
+            Set(win, "m_restartButton", Node("Restart", win.transform).AddComponent<Button>().gameObject.AddComponent<PlaySoundOnClick>().GetComponent<Button>());
+            Set(win, "m_scoreValueField", Node("Score", win.transform).AddComponent<Text>());
+            var stars = Node("Stars", win.transform).AddComponent<StarsShower>();
+            Set(stars, "m_WinPanel", win);
+            Set(stars, "m_speedShow", 4f);
+            Set(stars, "m_starsImages", new[] { Node("Star", stars.transform).AddComponent<Image>(), Node("Star", stars.transform).AddComponent<Image>(), Node("Star", stars.transform).AddComponent<Image>() });
+
+            var lose = Panel<LosePanel>();
+            foreach (string button in new[] { "m_addCoinsButton", "m_closeButton", "m_continueButton", "m_restartButton" })
+            {
+                Set(lose, button, Node(button, lose.transform).AddComponent<Button>());
+            }
+            Set(lose, "m_coinsText", Node("Coins", lose.transform).AddComponent<Text>());
+            Set(lose, "m_continueMovesCount", ContinueMoves);
+            Set(lose, "m_continueMovesPrice", ContinuePrice);
+        }
+
+        private T Panel<T>() where T : Panel
+        {
+            var panel = Prefab<T>(AssetUtility.GetAssetId<T>());
+            panel.gameObject.AddComponent<RectTransform>();
+            UI("Content", panel.transform);
+            return panel;
+        }
+
+        private T Chip<T>(EColor _color) where T : Chip
+        {
+            var chip = Prefab<T>(string.Format("Prefabs/Chips/{0}{1}", _color, typeof(T).Name));
+            Renderers(chip);
+            foreach (string flag in new[] { "m_canCombine", "m_canMatch", "m_canMove", "m_canReposition", "m_canSwap" })
+            {
+                Set(chip, flag, true);
+            }
+            Set(chip, "m_color", _color);
+            Set(chip, "m_groupId", (int)_color);
+            Set(chip, "m_points", Value<Int32Value>(typeof(T) == typeof(SimpleChip) ? 10 : 50));
+            return chip;
+        }
+
+        private T Prefab<T>(string _assetId) where T : Component
+        {
+            var component = Node(typeof(T).Name, m_prefabs).AddComponent<T>();
+            m_assets.Add(Asset(_assetId, component.gameObject));
+            return component;
+        }
+
+        private static void Renderers(Entity _entity)
+        {
+            var renderer = _entity.GetComponent<SpriteRenderer>() ?? _entity.gameObject.AddComponent<SpriteRenderer>();
+            renderer.sprite = NewSprite();
+            Set(_entity, "m_spriteRendererList", new List<SpriteRenderer> { renderer });
+        }
+
+        /// <summary>A match or figure template: the offsets of the other cells from the first.</summary>
+        public static SquareFieldMatchTemplate Template(string _targetChipId, params int[] _offsets)
+        {
+            var template = ScriptableObject.CreateInstance<SquareFieldMatchTemplate>();
+            template.TargetChipId = _targetChipId;
+            for (int i = 0; i < _offsets.Length; i += 2)
+            {
+                template.DefaultOffsetCellTemplate.Add(_offsets[i], _offsets[i + 1]);
+            }
+            return template;
+        }
+
+        #endregion
+
+        #region Helpers
+
+        /// <summary>The screen point of a cell of the level's field (centred, one unit a cell).</summary>
+        public static Vector3 CellOnScreen(SquareField _field, int _column, int _row)
+        {
+            Vector3 world = _field.transform.position + Vector3.Scale(_field.transform.lossyScale,
+                new Vector3(_column - (_field.ColumnCount - 1) * 0.5f, _row - (_field.RowCount - 1) * 0.5f));
+            return new Vector3((world.x / 5f + 1f) * Screen.width * 0.5f, (world.y / 5f + 1f) * Screen.height * 0.5f);
+        }
+
+        private static AssetInfo Asset(string _id, UnityEngine.Object _asset)
+        {
+            return Set(Set(new AssetInfo(), "m_id", _id), "m_asset", _asset);
+        }
+
+        private static AudioClipInfo Clip()
+        {
+            return Set(ScriptableObject.CreateInstance<AudioClipInfo>(), "m_audioClip", new AudioClip());
+        }
+
+        private static Sprite NewSprite()
+        {
+            return Sprite.Create(new Texture2D(100, 100, TextureFormat.ARGB32, false), new Rect(0f, 0f, 100f, 100f), Vector2.one * 0.5f, 100f);
+        }
+
+        private static T Value<T>(object _value) where T : ScriptableObject
+        {
+            return Set(ScriptableObject.CreateInstance<T>(), "m_value", _value);
+        }
+
+        private static GameObject Node(string _name, Transform _parent)
+        {
+            var node = new GameObject(_name);
+            node.transform.SetParent(_parent, false);
+            return node;
+        }
+
+        private static GameObject UI(string _name, Transform _parent)
+        {
+            var node = Node(_name, _parent);
+            node.AddComponent<RectTransform>();
+            return node;
+        }
+
+        /// <summary>Sets a serialized field the way a prefab or scene holds it.</summary>
+        public static T Set<T>(T _target, string _field, object _value)
+        {
+            for (Type type = _target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    field.SetValue(_target, _value);
+                    return _target;
+                }
+            }
+            throw new MissingFieldException(_target.GetType().Name, _field);
+        }
+
+        #endregion
+    }
+}
