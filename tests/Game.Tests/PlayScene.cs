@@ -47,7 +47,6 @@ namespace Game.Tests
 
         public readonly GlobalSettings GlobalSettings = ScriptableObject.CreateInstance<GlobalSettings>();
         public readonly LevelSettings LevelSettings = ScriptableObject.CreateInstance<LevelSettings>();
-        public readonly SquareFieldMatchTemplateList Figures = ScriptableObject.CreateInstance<SquareFieldMatchTemplateList>();
         public readonly Int32Value ContinuePrice = Value<Int32Value>(10);
         public readonly Int32Value ContinueMoves = Value<Int32Value>(5);
         public readonly GameObject Services = new GameObject("Services");
@@ -219,7 +218,10 @@ namespace Game.Tests
             matches.Add(Template(null, 1, 0, 2, 0));
             matches.Add(Template(null, 0, 1, 0, 2));
             Set(field, "m_matchInfoList", matches);
-            Set(field, "m_figureInfoList", Figures);
+            var figures = ScriptableObject.CreateInstance<SquareFieldMatchTemplateList>();
+            figures.Add(Template("{0}HorizontalLineBombChip", 1, 0, 2, 0, 3, 0));
+            figures.Add(Template("{0}VerticalLineBombChip", 0, 1, 0, 2, 0, 3));
+            Set(field, "m_figureInfoList", figures);
             Set(field, "m_fillAudioClipInfo", Clip());
             Set(field, "m_shuffleAudioClipInfo", Clip());
             Set(field, "m_hintTimer", Set(new Timer(), "m_maxValue", 5f));
@@ -230,8 +232,8 @@ namespace Game.Tests
             foreach (EColor color in new[] { EColor.Red, EColor.Green, EColor.Blue, EColor.Yellow, EColor.Purple, EColor.Orange })
             {
                 Chip<SimpleChip>(color);
-                Chip<HorizontalLineBombChip>(color).CanBlast = true;
-                Chip<VerticalLineBombChip>(color).CanBlast = true;
+                Chip<HorizontalLineBombChip>(color);
+                Chip<VerticalLineBombChip>(color);
             }
             foreach (string id in new[] { "WaveEffect", "ScaleEffect", "FadeOutEffect", "BoomEffect", "BigBoomEffect", "SmokeEffect" })
             {
@@ -308,7 +310,7 @@ namespace Game.Tests
         {
             var chip = Prefab<T>(string.Format("Prefabs/Chips/{0}{1}", _color, typeof(T).Name));
             Renderers(chip);
-            foreach (string flag in new[] { "m_canCombine", "m_canMatch", "m_canMove", "m_canReposition", "m_canSwap" })
+            foreach (string flag in new[] { "m_canBlast", "m_canCombine", "m_canMatch", "m_canMove", "m_canReposition", "m_canSwap" })
             {
                 Set(chip, flag, true);
             }

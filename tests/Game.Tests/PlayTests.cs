@@ -67,9 +67,105 @@ namespace Game.Tests
             Assert.DoesNotContain(m_log, line => line.Contains("Exception"));
         }
 
+        [Fact]
+        public void SwapThatLinesUpThreeDestroysThemScoresCountsAMoveAndRefills()
+        {
+            var level = StartLevel(s_rows, 20, NOBODY);
+            var field = (SquareField)level.Field;
+            var reds = new[] { field.GetChip(0, 2), field.GetChip(1, 2), field.GetChip(3, 2) };
+            var green = field.GetChip(2, 2);
+
+            Slide(field, 3, 2, 2, 2);
+            Step(100, 0.05f);
+
+            Assert.All(reds, chip => Assert.True(chip == null));
+            Assert.Equal(30, level.ScoreCounter.CurrentValue);
+            Assert.Equal(1, level.Gameplay.MovesCounter.CurrentValue);
+            Assert.Same(green, field.GetChip(3, 2));
+            for (int column = 0; column < 5; column++)
+            {
+                for (int row = 0; row < 5; row++)
+                {
+                    Assert.NotNull(field.GetChip(column, row));
+                }
+            }
+        }
+
+        [Fact]
+        public void SwapThatMatchesNothingBumpsTheChipsBackWithoutAMove()
+        {
+            var level = StartLevel(s_rows, 20, NOBODY);
+            var field = (SquareField)level.Field;
+            var left = field.GetChip(0, 0);
+            var right = field.GetChip(1, 0);
+
+            Slide(field, 0, 0, 1, 0);
+            Step(40, 0.05f);
+
+            Assert.Same(left, field.GetChip(0, 0));
+            Assert.Same(right, field.GetChip(1, 0));
+            Assert.Equal(0, level.Gameplay.MovesCounter.CurrentValue);
+            Assert.Equal(0, level.ScoreCounter.CurrentValue);
+        }
+
+        [Fact]
+        public void FourInARowTurnIntoTheSpecialChipTheirTemplateNames()
+        {
+            var level = StartLevel(new[] { "GBGBG", "BPRGB", "RRGRB", "GBGBG", "BGBGB" }, 20, NOBODY);
+            var field = (SquareField)level.Field;
+            var reds = new[] { field.GetChip(0, 2), field.GetChip(1, 2), field.GetChip(2, 3), field.GetChip(3, 2) };
+
+            Slide(field, 2, 3, 2, 2);
+            Step(100, 0.05f);
+
+            Assert.All(reds, chip => Assert.True(chip == null));
+            var bomb = field.GetChip(2, 2);
+            Assert.IsType<HorizontalLineBombChip>(bomb);
+            Assert.Equal(Framework.Types.EColor.Red, bomb.Color);
+            Assert.Equal(1, level.Gameplay.MovesCounter.CurrentValue);
+        }
+
+        [Fact]
+        public void LineBombInAMatchBlastsItsWholeRow()
+        {
+            var level = StartLevel(new[] { "GBGBG", "BGBGB", "hRGRB", "GBGBG", "BGBGB" }, 20, NOBODY);
+            var field = (SquareField)level.Field;
+            var rowEnd = new[] { field.GetChip(2, 2), field.GetChip(4, 2) };
+            var below = new[] { field.GetChip(3, 1), field.GetChip(4, 1) };
+
+            Slide(field, 3, 2, 2, 2);
+            Step(100, 0.05f);
+
+            Assert.All(rowEnd, chip => Assert.True(chip == null));
+            Assert.All(below, chip => Assert.True(chip != null));
+        }
+
         #endregion
 
         #region Helpers
+
+        /// <summary>Goes from the map into level 1 and waits until its goal panel has gone.</summary>
+        private Level StartLevel(string[] _rows, int _moves, params string[] _customers)
+        {
+            m_scene = new PlayScene(_rows, _moves, _customers);
+            Step(2);
+            m_scene.Game.DoTransitionFromMapToGame(PlayScene.LEVEL1);
+            Step(200, 0.05f);
+            Assert.Null(Object.FindObjectOfType<GoalPanel>());
+            return Object.FindObjectOfType<Level>();
+        }
+
+        /// <summary>Drags the mouse from one cell to another, as a player does.</summary>
+        private static void Slide(SquareField _field, int _column0, int _row0, int _column1, int _row1)
+        {
+            Input.mousePosition = PlayScene.CellOnScreen(_field, _column0, _row0);
+            Input.SetMouseButton(0, true);
+            Step();
+            Input.mousePosition = PlayScene.CellOnScreen(_field, _column1, _row1);
+            Step();
+            Input.SetMouseButton(0, false);
+            Step();
+        }
 
         /// <summary>The profile as saved on disk, read by a provider of its own.</summary>
         private IProfileServiceProvider SavedProfile()
