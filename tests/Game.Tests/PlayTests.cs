@@ -140,6 +140,23 @@ namespace Game.Tests
             Assert.All(below, chip => Assert.True(chip != null));
         }
 
+        [Fact]
+        public void RedsACustomerAsksForFillItsOrderAndTheLastServedCompletesTheGoal()
+        {
+            var level = StartLevel(s_rows, 20, "Prefabs/Chips/RedSimpleChip;3;3");
+            var gameplay = (CustomersGameplay)level.Gameplay;
+            var customer = gameplay.CustomersList.Single();
+            Assert.False(gameplay.IsCompleted);
+
+            Slide((SquareField)level.Field, 3, 2, 2, 2);
+            Step(60, 0.05f);
+
+            Assert.Equal(3, customer.TargetCount);
+            Assert.False(customer.IsHungry);
+            Assert.True(gameplay.IsCompleted);
+            Assert.Contains("OnLevelGoalComplete()", m_log);
+        }
+
         #endregion
 
         #region Helpers
