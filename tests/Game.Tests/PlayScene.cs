@@ -56,8 +56,9 @@ namespace Game.Tests
 
         /// <param name="_rows">Level 1's chips, one letter a cell, top row first.</param>
         /// <param name="_moves">Level 1's move limit.</param>
-        /// <param name="_customers">Level 1's customers: "chip asset id;min;max" each.</param>
-        public PlayScene(string[] _rows, int _moves, params string[] _customers)
+        /// <param name="_customer">Level 1's one customer: "chip asset id;min;max".</param>
+        /// <param name="_booster">The level's booster and its free uses at start: "id;uses".</param>
+        public PlayScene(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1")
         {
             Screen.width = 500;
             Screen.height = 500;
@@ -72,9 +73,9 @@ namespace Game.Tests
             m_prefabs = holder.transform;
             BuildPrefabs();
             var packs = ScriptableObject.CreateInstance<PackInfoList>();
-            Level1 = LevelInfo(LEVEL1, LEVEL2, LevelAsset(_rows, _moves, _customers));
+            Level1 = LevelInfo(LEVEL1, LEVEL2, LevelAsset(_rows, _moves, _customer, _booster));
             var pack = Set(Set(new PackInfo(), "m_packId", "Pack002"), "m_levelInfoList",
-                Set(new LevelInfoList(), "m_itemsArray", new[] { Level1, LevelInfo(LEVEL2, null, LevelAsset(_rows, _moves, _customers)) }));
+                Set(new LevelInfoList(), "m_itemsArray", new[] { Level1, LevelInfo(LEVEL2, null, LevelAsset(_rows, _moves, _customer, _booster)) }));
             Set(pack, "m_levelGameplayBackgroundAssetId", "Sprites/Background");
             Set(pack, "m_levelFieldBackgroundAssetId", "Sprites/Background");
             Set(packs, "m_packInfoArray", new[] { pack });
@@ -150,11 +151,11 @@ namespace Game.Tests
         }
 
         /// <summary>The level as its asset holds it: a tree of Metadata placeholders and cells.</summary>
-        private GameObject LevelAsset(string[] _rows, int _moves, string[] _customers)
+        private GameObject LevelAsset(string[] _rows, int _moves, string _customer, string _booster)
         {
             var level = Placeholder("Level", m_prefabs, "Prefabs/Level");
             level.Bundle.SetValue(LevelUtility.SEED_RANDOM_VALUE_KEY, 7);
-            level.Bundle.SetValue(LevelUtility.BOOSTERS, new[] { "firstBooster", "secondBooster", "thirdBooster" });
+            level.Bundle.SetValue(LevelUtility.BOOSTERS, new[] { _booster });
             int columns = _rows[0].Length;
             int rows = _rows.Length;
             var field = Placeholder("Field", level.transform, "Prefabs/Fields/SquareField");
@@ -182,7 +183,7 @@ namespace Game.Tests
             var gameplay = Placeholder("Gameplay", level.transform, "Prefabs/Gameplays/CustomersGameplay");
             GameplayUtility.SetHasMoveLimit(gameplay.Bundle, true);
             GameplayUtility.SetMoveLimit(gameplay.Bundle, _moves);
-            gameplay.Bundle.SetValue("CustomerInfoList", _customers);
+            gameplay.Bundle.SetValue("CustomerInfoList", new[] { _customer });
             return level.gameObject;
         }
 
@@ -278,6 +279,16 @@ namespace Game.Tests
             Set(blender, "m_blenderPointer", Set(new BlenderPointer(), "m_rectTransform", UI("Pointer", blender.transform).GetComponent<RectTransform>()));
             Set(blender, "m_blenderSplash", Set(new BlenderSplash(), "m_particleSystem", Node("Splash", blender.transform).AddComponent<ParticleSystem>()));
             Set(gameplay, "m_blender", blender);
+            var booster = UI("FirstBooster", gameplay.transform).AddComponent<BoosterButton>();
+            Set(booster, "m_boosterId", "firstBooster");
+            Set(booster, "m_boosterMode", EBoosterMode.Manual);
+            Set(booster, "m_price", Value<Int32Value>(25));
+            Set(booster, "m_activateAudioClipInfo", Clip());
+            Set(booster, "m_addButtonGameObject", Node("Add", booster.transform));
+            Set(booster, "m_buttonCount", Node("Count", booster.transform));
+            Set(gameplay, "m_firstBoosterButton", booster.GetComponent<Button>());
+            var shop = Panel<BoostersShopPanel>();
+            Set(shop, "m_bannerImage", Node("Banner", shop.transform).AddComponent<Image>());
 
             var win = Panel<WinPanel>();
             Set(win, "m_nextButton", Node("Next", win.transform).AddComponent<Button>().gameObject.AddComponent<PlaySoundOnClick>().GetComponent<Button>());

@@ -157,19 +157,66 @@ namespace Game.Tests
             Assert.Contains("OnLevelGoalComplete()", m_log);
         }
 
+        [Fact]
+        public void CrossBoosterSpendsAUseAndBlastsTheClickedChipsRowAndColumn()
+        {
+            var level = StartLevel(s_rows, 20, NOBODY);
+            var field = (SquareField)level.Field;
+            var cross = new[] { field.GetChip(0, 2), field.GetChip(4, 2), field.GetChip(2, 0), field.GetChip(2, 4) };
+            var corner = field.GetChip(0, 0);
+            Assert.Equal(1, m_scene.Profile.GetRemainingBoosterUses("firstBooster"));
+
+            Object.FindObjectOfType<Boosters.BoosterButton>().OnBoosterButtonClick();
+            Click(field, 2, 2);
+            Step(60, 0.05f);
+
+            Assert.Equal(0, m_scene.Profile.GetRemainingBoosterUses("firstBooster"));
+            Assert.All(cross, chip => Assert.True(chip == null));
+            Assert.True(corner != null);
+            Assert.Null(Boosters.BoosterButton.Current);
+            Assert.Contains(m_log, line => line.StartsWith("Analytics.CustomEvent: Buster1Used"));
+        }
+
+        [Fact]
+        public void BoosterWithNoUsesOffersTheShopInAnEditionWithCoins()
+        {
+            var level = StartLevel(s_rows, 20, NOBODY, "firstBooster;0");
+            Assert.True(Editions.Edition.Data.IsUseLivesAndCoins);
+
+            Object.FindObjectOfType<Boosters.BoosterButton>().OnBoosterButtonClick();
+            Click((SquareField)level.Field, 2, 2);
+            Step(30, 0.05f);
+
+            var shop = Object.FindObjectOfType<BoostersShopPanel>();
+            Assert.Equal("firstBooster", shop.BoosterId);
+            Assert.Equal(25, shop.CoinsPrice);
+            Assert.Null(Boosters.BoosterButton.Current);
+            Assert.Equal(0, level.ScoreCounter.CurrentValue);
+        }
+
         #endregion
 
         #region Helpers
 
         /// <summary>Goes from the map into level 1 and waits until its goal panel has gone.</summary>
-        private Level StartLevel(string[] _rows, int _moves, params string[] _customers)
+        private Level StartLevel(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1")
         {
-            m_scene = new PlayScene(_rows, _moves, _customers);
+            m_scene = new PlayScene(_rows, _moves, _customer, _booster);
             Step(2);
             m_scene.Game.DoTransitionFromMapToGame(PlayScene.LEVEL1);
             Step(200, 0.05f);
             Assert.Null(Object.FindObjectOfType<GoalPanel>());
             return Object.FindObjectOfType<Level>();
+        }
+
+        /// <summary>Clicks a cell with the mouse.</summary>
+        private static void Click(SquareField _field, int _column, int _row)
+        {
+            Input.mousePosition = PlayScene.CellOnScreen(_field, _column, _row);
+            Input.SetMouseButton(0, true);
+            Step();
+            Input.SetMouseButton(0, false);
+            Step();
         }
 
         /// <summary>Drags the mouse from one cell to another, as a player does.</summary>
