@@ -159,6 +159,7 @@ namespace Game.Panels
 					profileService.SetHighScore(currentLevelId, scoreCounter.CurrentValue);
 				}
 			}
+			profileService.Save();
 			
 			// Buttons and their click sounds stay off until DoEnableButton turns them back on
 			// after the score has counted up.
