@@ -235,6 +235,8 @@ namespace Game.Tests
                 Chip<SimpleChip>(color);
                 Chip<HorizontalLineBombChip>(color);
                 Chip<VerticalLineBombChip>(color);
+                Chip<DiagonalCrossBombChip>(color);
+                Chip<SquareBombChip>(color);
             }
             foreach (string id in new[] { "WaveEffect", "ScaleEffect", "FadeOutEffect", "BoomEffect", "BigBoomEffect", "SmokeEffect" })
             {

@@ -194,6 +194,24 @@ namespace Game.Tests
             Assert.Equal(0, level.ScoreCounter.CurrentValue);
         }
 
+        [Fact]
+        public void WinSavesTheStarsOfStarsSettingsTheHighScoreAndUnlocksTheNextLevel()
+        {
+            var level = StartLevel(s_rows, 8, "Prefabs/Chips/RedSimpleChip;3;3");
+
+            Slide((SquareField)level.Field, 3, 2, 2, 2);
+            StepUntil(() => m_log.Contains("OnLevelWin()"), 120f);
+            Step(10, 0.05f);
+            Assert.NotNull(Object.FindObjectOfType<WinPanel>());
+            Assert.Contains(m_log, line => line.StartsWith("Analytics.CustomEvent: LevelCompleted"));
+            int score = level.ScoreCounter.CurrentValue;
+            Assert.True(score > 30);
+            var saved = SavedProfile();
+            Assert.Equal(2, saved.GetStarsCount(PlayScene.LEVEL1));
+            Assert.Equal(score, saved.GetHighScore(PlayScene.LEVEL1));
+            Assert.True(saved.IsLevelUnlocked(PlayScene.LEVEL2));
+        }
+
         #endregion
 
         #region Helpers
@@ -207,6 +225,16 @@ namespace Game.Tests
             Step(200, 0.05f);
             Assert.Null(Object.FindObjectOfType<GoalPanel>());
             return Object.FindObjectOfType<Level>();
+        }
+
+        /// <summary>Steps frames until the condition holds; fails after the given game time.</summary>
+        private static void StepUntil(System.Func<bool> _condition, float _seconds)
+        {
+            for (float time = 0f; !_condition(); time += 0.05f)
+            {
+                Assert.True(time < _seconds, "timed out");
+                Step(1, 0.05f);
+            }
         }
 
         /// <summary>Clicks a cell with the mouse.</summary>
