@@ -289,6 +289,11 @@ namespace Game.Tests
             Set(booster, "m_addButtonGameObject", Node("Add", booster.transform));
             Set(booster, "m_buttonCount", Node("Count", booster.transform));
             Set(gameplay, "m_firstBoosterButton", booster.GetComponent<Button>());
+            Set(Panel<MapPanel>(), "m_globalSettings", GlobalSettings);
+            var mapUI = Panel<MapUIPanel>();
+            mapUI.gameObject.AddComponent<CanvasScaler>();
+            Set(mapUI, "worksLayer", Node("Works", mapUI.transform));
+            Set(mapUI, "uiLayer", Node("UI", mapUI.transform));
             var shop = Panel<BoostersShopPanel>();
             Set(shop, "m_bannerImage", Node("Banner", shop.transform).AddComponent<Image>());
 

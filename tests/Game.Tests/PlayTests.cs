@@ -212,9 +212,79 @@ namespace Game.Tests
             Assert.True(saved.IsLevelUnlocked(PlayScene.LEVEL2));
         }
 
+        [Fact]
+        public void LoseThenContinueBuysMovesForTheEditionsCoinsAndPlayGoesOn()
+        {
+            var level = LoseOnMoves();
+            var gameplay = level.Gameplay;
+
+            PressButton(Object.FindObjectOfType<LosePanel>(), "m_continueButton");
+            Step(60, 0.05f);
+
+            Assert.Equal(100 - m_scene.ContinuePrice.Value, m_scene.Profile.Coins);
+            Assert.Equal(1 + m_scene.ContinueMoves.Value, gameplay.MovesCounter.MaxValue);
+            Assert.True(gameplay.WasAddTurn);
+            Assert.Null(Object.FindObjectOfType<LosePanel>());
+            Assert.Equal(0, level.PauseCounter);
+            Assert.False(gameplay.UpdateOperation.Pause || level.Field.UpdateOperation.Pause);
+            Assert.Contains(m_log, line => line.StartsWith("Analytics.CustomEvent: LevelContinued"));
+        }
+
+        [Fact]
+        public void LoseThenRestartCostsALifeAndStartsTheLevelAgain()
+        {
+            var level = LoseOnMoves();
+
+            PressButton(Object.FindObjectOfType<LosePanel>(), "m_restartButton");
+            Step(200, 0.05f);
+
+            var again = Object.FindObjectOfType<Level>();
+            Assert.True(level == null);
+            Assert.NotNull(again);
+            Assert.Equal(0, again.Gameplay.MovesCounter.CurrentValue);
+            Assert.Equal(LivesAfterALoss(), SavedProfile().Lives);
+            Assert.Contains(m_log, line => line.StartsWith("Analytics.CustomEvent: LevelFailed"));
+        }
+
+        [Fact]
+        public void LoseThenLeaveCostsALifeAndGoesToTheMap()
+        {
+            LoseOnMoves();
+
+            PressButton(Object.FindObjectOfType<LosePanel>(), "m_closeButton");
+            Step(200, 0.05f);
+
+            Assert.Null(Object.FindObjectOfType<Level>());
+            Assert.NotNull(Object.FindObjectOfType<MapPanel>());
+            Assert.Equal(LivesAfterALoss(), SavedProfile().Lives);
+        }
+
         #endregion
 
         #region Helpers
+
+        /// <summary>Plays level 1's one move and waits for the lose panel.</summary>
+        private Level LoseOnMoves()
+        {
+            var level = StartLevel(s_rows, 1, NOBODY);
+            Slide((SquareField)level.Field, 3, 2, 2, 2);
+            StepUntil(() => Object.FindObjectOfType<LosePanel>() != null, 30f);
+            Step(40, 0.05f);
+            Assert.Contains("OnLevelMoveLimitReached()", m_log);
+            Assert.Contains("OnLevelLose()", m_log);
+            return level;
+        }
+
+        /// <summary>A loss costs a life in an edition with lives.</summary>
+        private static int LivesAfterALoss()
+        {
+            return Editions.Edition.Data.IsUseLivesAndCoins ? 4 : 5;
+        }
+
+        private static void PressButton(Component _panel, string _name)
+        {
+            _panel.GetComponentsInChildren<Button>().Single(button => button.name == _name).onClick.Invoke();
+        }
 
         /// <summary>Goes from the map into level 1 and waits until its goal panel has gone.</summary>
         private Level StartLevel(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1")
