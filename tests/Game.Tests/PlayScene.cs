@@ -294,6 +294,20 @@ namespace Game.Tests
             mapUI.gameObject.AddComponent<CanvasScaler>();
             Set(mapUI, "worksLayer", Node("Works", mapUI.transform));
             Set(mapUI, "uiLayer", Node("UI", mapUI.transform));
+            var tutorial = Panel<TutorialPanel>();
+            Set(tutorial, "_emotions", ScriptableObject.CreateInstance<Game.Tutorials.CharacterEmotionSettings>());
+            Set(tutorial, "_dialog", UI("Dialog", tutorial.transform));
+            Set(tutorial, "_dialogText", Node("Text", tutorial.transform).AddComponent<Text>());
+            foreach (string field in new[] { "_ellyPointer", "_montyPointer" })
+            {
+                Set(tutorial, field, Node(field, tutorial.transform));
+            }
+            foreach (string field in new[] { "_ellyEmotion", "_montyEmotion", "_ellyBack", "_montyBack" })
+            {
+                Set(tutorial, field, Node(field, tutorial.transform).AddComponent<Image>());
+            }
+            Set(tutorial, "m_fadeInAreaTransform", UI("FadeIn", tutorial.transform).transform);
+            Set(tutorial, "m_fadeOutArea", UI("FadeOutArea", m_prefabs));
             var shop = Panel<BoostersShopPanel>();
             Set(shop, "m_bannerImage", Node("Banner", shop.transform).AddComponent<Image>());
 
@@ -367,6 +381,12 @@ namespace Game.Tests
         #endregion
 
         #region Helpers
+
+        /// <summary>Adds an asset the content service finds by its id.</summary>
+        public void Add(string _id, UnityEngine.Object _asset)
+        {
+            m_assets.Add(Asset(_id, _asset));
+        }
 
         /// <summary>The screen point of a cell of the level's field (centred, one unit a cell).</summary>
         public static Vector3 CellOnScreen(SquareField _field, int _column, int _row)

@@ -259,9 +259,60 @@ namespace Game.Tests
             Assert.Equal(LivesAfterALoss(), SavedProfile().Lives);
         }
 
+        [Fact]
+        public void LevelWithATutorialRunsItsStepsThenMarksDialogsShown()
+        {
+            m_scene = new PlayScene(s_rows, 20, NOBODY);
+            PlayScene.Set(m_scene.Level1, "m_tutorialId", "Tutorial1");
+            m_scene.Add("Tutorial/TutorialList", Tutorial("Tutorial1"));
+            // As LevelPanel's play button does.
+            m_scene.Game.ShowDialogs = true;
+            var level = EnterLevel();
+            var field = (SquareField)level.Field;
+            var panel = Object.FindObjectOfType<TutorialPanel>();
+            Assert.NotNull(level.GetComponent<Tutorials.TutorialSystem>());
+            Assert.Equal("tutorial_hello", panel.GetComponentInChildren<Text>().text);
+            Assert.True(field.GetCell(3, 2).Locked);
+            Assert.False(level.Hints);
+
+            Click(field, 0, 0);
+            Step(10, 0.05f);
+            Assert.False(field.GetCell(3, 2).Locked || field.GetCell(2, 2).Locked);
+            Assert.True(field.GetCell(0, 0).Locked);
+            Slide(field, 3, 2, 2, 2);
+            Step(100, 0.05f);
+
+            Assert.Equal(1, level.Gameplay.MovesCounter.CurrentValue);
+            Assert.Null(level.GetComponent<Tutorials.TutorialSystem>());
+            Assert.Null(Object.FindObjectOfType<TutorialPanel>());
+            Assert.False(m_scene.Game.ShowDialogs);
+            Assert.False(field.GetCell(0, 0).Locked);
+            Assert.True(level.Hints);
+        }
+
         #endregion
 
         #region Helpers
+
+        /// <summary>A tutorial of a dialog, then a focus on the red chips' swap (cells counted from 1).</summary>
+        private static Tutorials.TutorialList Tutorial(string _name)
+        {
+            var dialog = PlayScene.Set(new Tutorials.TutorialDialog(), "_localizationKey", "tutorial_hello");
+            PlayScene.Set(dialog, "_dialogFocus", new Tutorials.DialogFocus[0]);
+            var focus = PlayScene.Set(new Tutorials.TutorialFocus(), "_typeFocus", Tutorials.EFocusType.Chips);
+            PlayScene.Set(focus, "_fieldFocuses", new[] { new Vector2(3f, 3f), new Vector2(4f, 3f) });
+            PlayScene.Set(focus, "_orderFocuses", new[] { new Vector2(3f, 3f), new Vector2(4f, 3f) });
+            var turns = new System.Collections.Generic.List<Tutorials.TutorialTurn>
+            {
+                PlayScene.Set(PlayScene.Set(new Tutorials.TutorialTurn(), "_type", Tutorials.ETurnType.Dialog), "_tutorialDialog", dialog),
+                PlayScene.Set(PlayScene.Set(new Tutorials.TutorialTurn(), "_type", Tutorials.ETurnType.Focus), "_tutorialFocus", focus),
+            };
+            var tutorial = PlayScene.Set(ScriptableObject.CreateInstance<Tutorials.LevelTutorial>(), "_nameTutorial", _name);
+            PlayScene.Set(tutorial, "_tutorialTurns", turns);
+            var list = ScriptableObject.CreateInstance<Tutorials.TutorialList>();
+            PlayScene.Set(list, "_levelTutorial", new System.Collections.Generic.List<Tutorials.LevelTutorial> { tutorial });
+            return list;
+        }
 
         /// <summary>Plays level 1's one move and waits for the lose panel.</summary>
         private Level LoseOnMoves()
@@ -290,6 +341,11 @@ namespace Game.Tests
         private Level StartLevel(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1")
         {
             m_scene = new PlayScene(_rows, _moves, _customer, _booster);
+            return EnterLevel();
+        }
+
+        private Level EnterLevel()
+        {
             Step(2);
             m_scene.Game.DoTransitionFromMapToGame(PlayScene.LEVEL1);
             Step(200, 0.05f);
