@@ -47,6 +47,7 @@ namespace Game.Tests
 
         public readonly GlobalSettings GlobalSettings = ScriptableObject.CreateInstance<GlobalSettings>();
         public readonly LevelSettings LevelSettings = ScriptableObject.CreateInstance<LevelSettings>();
+        private readonly ChipSettings m_chipSettings = ScriptableObject.CreateInstance<ChipSettings>();
         public readonly Int32Value ContinuePrice = Value<Int32Value>(10);
         public readonly Int32Value ContinueMoves = Value<Int32Value>(5);
         public readonly GameObject Services = new GameObject("Services");
@@ -90,8 +91,7 @@ namespace Game.Tests
         {
             Services.SetActive(false);
             var gameSettings = ScriptableObject.CreateInstance<GameSettings>();
-            var chipSettings = ScriptableObject.CreateInstance<ChipSettings>();
-            Set(gameSettings, "m_chipSettings", chipSettings);
+            Set(gameSettings, "m_chipSettings", m_chipSettings);
             Set(gameSettings, "m_globalSettings", GlobalSettings);
             var stars = ScriptableObject.CreateInstance<StarsSettings>();
             Set(stars, "m_moveStarsThresholds", new[] { 0, 5, 10 });
@@ -225,6 +225,7 @@ namespace Game.Tests
             Set(field, "m_figureInfoList", figures);
             Set(field, "m_fillAudioClipInfo", Clip());
             Set(field, "m_shuffleAudioClipInfo", Clip());
+            Set(field, "m_hint", Set(new Hint(), "m_chipSettings", m_chipSettings));
             Set(field, "m_hintTimer", Set(new Timer(), "m_maxValue", 5f));
 
             Prefab<CustomersGameplay>("Prefabs/Gameplays/CustomersGameplay");

@@ -290,6 +290,51 @@ namespace Game.Tests
             Assert.True(level.Hints);
         }
 
+        [Fact]
+        public void IdleFieldHintsAMoveThatMatchesAndTheMoveClearsIt()
+        {
+            var level = StartLevel(s_rows, 20, NOBODY);
+            var field = (SquareField)level.Field;
+            Step(50, 0.05f);
+            Assert.Null(field.Hint.Solution);
+
+            Step(60, 0.05f);
+
+            var hint = field.Hint.Solution;
+            Assert.NotNull(hint);
+            Assert.True(field.IsNear(hint.FirstChip.Slot, hint.SecondChip.Slot));
+            Assert.True(field.HasChipsSwap(hint.FirstChip, hint.SecondChip));
+            var first = hint.FirstChip.Cell;
+            var second = hint.SecondChip.Cell;
+            Slide(field, first.Column, first.Row, second.Column, second.Row);
+            Step(40, 0.05f);
+            Assert.Null(field.Hint.Solution);
+            Assert.Equal(1, level.Gameplay.MovesCounter.CurrentValue);
+        }
+
+        [Fact]
+        public void FieldWithNoMoveIsShuffledWhenFilled()
+        {
+            string[] rows = { "RGBPR", "BPRGB", "RGBPR", "BPRGB", "RGBPR" };
+            var level = StartLevel(rows, 20, NOBODY);
+            var field = (SquareField)level.Field;
+
+            int kept = 0;
+            var colors = new System.Collections.Generic.List<string>();
+            for (int column = 0; column < 5; column++)
+            {
+                for (int row = 0; row < 5; row++)
+                {
+                    var chip = field.GetChip(column, row);
+                    kept += chip.Color.ToString()[0] == rows[4 - row][column] ? 1 : 0;
+                    colors.Add(chip.Color.ToString().Substring(0, 1));
+                }
+            }
+            Assert.True(kept < 25);
+            Assert.Equal(string.Concat(rows).OrderBy(c => c), string.Concat(colors).OrderBy(c => c));
+            Assert.NotEmpty(field.SolutionList);
+        }
+
         #endregion
 
         #region Helpers
@@ -348,8 +393,9 @@ namespace Game.Tests
         {
             Step(2);
             m_scene.Game.DoTransitionFromMapToGame(PlayScene.LEVEL1);
-            Step(200, 0.05f);
-            Assert.Null(Object.FindObjectOfType<GoalPanel>());
+            StepUntil(() => Object.FindObjectOfType<GoalPanel>() != null, 10f);
+            StepUntil(() => Object.FindObjectOfType<GoalPanel>() == null, 10f);
+            Step(20, 0.05f);
             return Object.FindObjectOfType<Level>();
         }
 
