@@ -56,10 +56,11 @@ namespace Game.Tests
         public LevelInfo Level1;
 
         /// <param name="_rows">Level 1's chips, one letter a cell, top row first.</param>
-        /// <param name="_moves">Level 1's move limit.</param>
+        /// <param name="_moves">Level 1's move limit; none when 0.</param>
         /// <param name="_customer">Level 1's one customer: "chip asset id;min;max".</param>
         /// <param name="_booster">The level's booster and its free uses at start: "id;uses".</param>
-        public PlayScene(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1")
+        /// <param name="_seconds">Level 1's time limit; none when 0.</param>
+        public PlayScene(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1", float _seconds = 0f)
         {
             Screen.width = 500;
             Screen.height = 500;
@@ -74,9 +75,9 @@ namespace Game.Tests
             m_prefabs = holder.transform;
             BuildPrefabs();
             var packs = ScriptableObject.CreateInstance<PackInfoList>();
-            Level1 = LevelInfo(LEVEL1, LEVEL2, LevelAsset(_rows, _moves, _customer, _booster));
+            Level1 = LevelInfo(LEVEL1, LEVEL2, LevelAsset(_rows, _moves, _seconds, _customer, _booster));
             var pack = Set(Set(new PackInfo(), "m_packId", "Pack002"), "m_levelInfoList",
-                Set(new LevelInfoList(), "m_itemsArray", new[] { Level1, LevelInfo(LEVEL2, null, LevelAsset(_rows, _moves, _customer, _booster)) }));
+                Set(new LevelInfoList(), "m_itemsArray", new[] { Level1, LevelInfo(LEVEL2, null, LevelAsset(_rows, _moves, _seconds, _customer, _booster)) }));
             Set(pack, "m_levelGameplayBackgroundAssetId", "Sprites/Background");
             Set(pack, "m_levelFieldBackgroundAssetId", "Sprites/Background");
             Set(packs, "m_packInfoArray", new[] { pack });
@@ -151,7 +152,7 @@ namespace Game.Tests
         }
 
         /// <summary>The level as its asset holds it: a tree of Metadata placeholders and cells.</summary>
-        private GameObject LevelAsset(string[] _rows, int _moves, string _customer, string _booster)
+        private GameObject LevelAsset(string[] _rows, int _moves, float _seconds, string _customer, string _booster)
         {
             var level = Placeholder("Level", m_prefabs, "Prefabs/Level");
             level.Bundle.SetValue(LevelUtility.SEED_RANDOM_VALUE_KEY, 7);
@@ -181,8 +182,10 @@ namespace Game.Tests
                 }
             }
             var gameplay = Placeholder("Gameplay", level.transform, "Prefabs/Gameplays/CustomersGameplay");
-            GameplayUtility.SetHasMoveLimit(gameplay.Bundle, true);
+            GameplayUtility.SetHasMoveLimit(gameplay.Bundle, _moves > 0);
             GameplayUtility.SetMoveLimit(gameplay.Bundle, _moves);
+            GameplayUtility.SetHasTimeLimit(gameplay.Bundle, _seconds > 0f);
+            GameplayUtility.SetTimeLimit(gameplay.Bundle, _seconds);
             gameplay.Bundle.SetValue("CustomerInfoList", new[] { _customer });
             return level.gameObject;
         }
@@ -329,6 +332,8 @@ namespace Game.Tests
             Set(lose, "m_coinsText", Node("Coins", lose.transform).AddComponent<Text>());
             Set(lose, "m_continueMovesCount", ContinueMoves);
             Set(lose, "m_continueMovesPrice", ContinuePrice);
+            Set(lose, "m_continueTimeCount", Value<SingleValue>(15f));
+            Set(lose, "m_continueTimePrice", ContinuePrice);
         }
 
         private T Panel<T>() where T : Panel

@@ -178,20 +178,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BoosterWithNoUsesOffersTheShopInAnEditionWithCoins()
+        public void BoosterWithNoUsesSelectsNothingAndOffersTheShopInAnEditionWithCoins()
         {
             var level = StartLevel(s_rows, 20, NOBODY, "firstBooster;0");
-            Assert.True(Editions.Edition.Data.IsUseLivesAndCoins);
+            var field = (SquareField)level.Field;
+            var clicked = field.GetChip(2, 2);
 
             Object.FindObjectOfType<Boosters.BoosterButton>().OnBoosterButtonClick();
-            Click((SquareField)level.Field, 2, 2);
+            Click(field, 2, 2);
             Step(30, 0.05f);
 
-            var shop = Object.FindObjectOfType<BoostersShopPanel>();
-            Assert.Equal("firstBooster", shop.BoosterId);
-            Assert.Equal(25, shop.CoinsPrice);
             Assert.Null(Boosters.BoosterButton.Current);
-            Assert.Equal(0, level.ScoreCounter.CurrentValue);
+            Assert.True(clicked != null);
+            var shop = Object.FindObjectOfType<BoostersShopPanel>();
+            Assert.Equal(Editions.Edition.Data.IsUseLivesAndCoins, shop != null);
+            if (shop != null)
+            {
+                Assert.Equal("firstBooster", shop.BoosterId);
+                Assert.Equal(25, shop.CoinsPrice);
+            }
         }
 
         [Fact]
@@ -244,6 +249,8 @@ namespace Game.Tests
             Assert.Equal(0, again.Gameplay.MovesCounter.CurrentValue);
             Assert.Equal(LivesAfterALoss(), SavedProfile().Lives);
             Assert.Contains(m_log, line => line.StartsWith("Analytics.CustomEvent: LevelFailed"));
+            // The level's free booster use is given on the first start only.
+            Assert.Equal(1, m_scene.Profile.GetRemainingBoosterUses("firstBooster"));
         }
 
         [Fact]
@@ -335,6 +342,24 @@ namespace Game.Tests
             Assert.NotEmpty(field.SolutionList);
         }
 
+        [Fact]
+        public void TimeLimitRunsOnlyOnceTheLevelHasStartedThenLoses()
+        {
+            var level = StartLevel(s_rows, 0, NOBODY, "firstBooster;1", 5f);
+            var time = level.Gameplay.TimeCounter;
+
+            Step(200, 0.05f);
+            Assert.Equal(0f, time.CurrentValue);
+            Assert.Null(Object.FindObjectOfType<LosePanel>());
+
+            Slide((SquareField)level.Field, 3, 2, 2, 2);
+            StepUntil(() => Object.FindObjectOfType<LosePanel>() != null, 30f);
+
+            Assert.True(time.IsFull);
+            Assert.Contains("OnLevelTimeLimitReached()", m_log);
+            Assert.Contains("OnLevelLose()", m_log);
+        }
+
         #endregion
 
         #region Helpers
@@ -383,9 +408,9 @@ namespace Game.Tests
         }
 
         /// <summary>Goes from the map into level 1 and waits until its goal panel has gone.</summary>
-        private Level StartLevel(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1")
+        private Level StartLevel(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1", float _seconds = 0f)
         {
-            m_scene = new PlayScene(_rows, _moves, _customer, _booster);
+            m_scene = new PlayScene(_rows, _moves, _customer, _booster, _seconds);
             return EnterLevel();
         }
 
