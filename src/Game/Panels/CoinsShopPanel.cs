@@ -413,6 +413,7 @@ namespace Game.Panels
 
 
 			ProfileServiceProvider.Coins += inAppInfo.CoinsCount;
+			ProfileServiceProvider.Save();
 			EventServiceProvider.OnCoinsPurchased();
 			SendAnalytics("MoneySpended", ETypeAnalyticsData.LastCompleteLevel);
 
