@@ -266,8 +266,6 @@ namespace UnityEngine
 
         public string text { get { return TextOf(m_bytes); } }
 
-        public byte[] bytes { get { return m_bytes; } }
-
         /// <summary>UTF-8 text without its byte order mark.</summary>
         internal static string TextOf(byte[] _bytes)
         {

@@ -189,7 +189,11 @@ namespace UnityEngine
         {
             foreach (Coroutine coroutine in s_coroutines.ToArray())
             {
-                if (coroutine.IsReady)
+                if (!Object.IsAlive(coroutine.m_owner))
+                {
+                    coroutine.Stop();
+                }
+                else if (coroutine.IsReady)
                 {
                     coroutine.Advance();
                 }

@@ -17,10 +17,6 @@ namespace UnityEngine
 
         #endregion
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string _name)
         {
             name = _name;
@@ -381,8 +377,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 
         public Component GetComponent(Type _type) { return m_gameObject.GetComponent(_type); }
-
-        public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
 

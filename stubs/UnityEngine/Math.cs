@@ -22,7 +22,6 @@ namespace UnityEngine
         public static float Min(float _a, float _b) { return _a < _b ? _a : _b; }
         public static int Min(int _a, int _b) { return _a < _b ? _a : _b; }
         public static float Max(float _a, float _b) { return _a > _b ? _a : _b; }
-        public static int Max(int _a, int _b) { return _a > _b ? _a : _b; }
         public static float Sin(float _f) { return (float)Math.Sin(_f); }
         public static float Cos(float _f) { return (float)Math.Cos(_f); }
         public static float Atan2(float _y, float _x) { return (float)Math.Atan2(_y, _x); }
@@ -75,12 +74,8 @@ namespace UnityEngine
 
         public static Vector2 operator +(Vector2 _a, Vector2 _b) { return new Vector2(_a.x + _b.x, _a.y + _b.y); }
         public static Vector2 operator -(Vector2 _a, Vector2 _b) { return new Vector2(_a.x - _b.x, _a.y - _b.y); }
-        public static Vector2 operator -(Vector2 _a) { return new Vector2(-_a.x, -_a.y); }
         public static Vector2 operator *(Vector2 _a, float _d) { return new Vector2(_a.x * _d, _a.y * _d); }
         public static Vector2 operator *(float _d, Vector2 _a) { return new Vector2(_a.x * _d, _a.y * _d); }
-        public static Vector2 operator /(Vector2 _a, float _d) { return new Vector2(_a.x / _d, _a.y / _d); }
-        public static bool operator ==(Vector2 _a, Vector2 _b) { float dx = _a.x - _b.x, dy = _a.y - _b.y; return dx * dx + dy * dy < 9.99999944E-11f; }
-        public static bool operator !=(Vector2 _a, Vector2 _b) { return !(_a == _b); }
         public static implicit operator Vector2(Vector3 _v) { return new Vector2(_v.x, _v.y); }
         public static implicit operator Vector3(Vector2 _v) { return new Vector3(_v.x, _v.y, 0f); }
 
@@ -181,7 +176,6 @@ namespace UnityEngine
                 }
                 return new Vector3(NormalizeAngle(ex * Mathf.Rad2Deg), NormalizeAngle(ey * Mathf.Rad2Deg), NormalizeAngle(ez * Mathf.Rad2Deg));
             }
-            set { this = Euler(value); }
         }
 
         public static Quaternion Euler(float _x, float _y, float _z)
@@ -248,9 +242,6 @@ namespace UnityEngine
             return _v + _q.w * t + Vector3.Cross(u, t);
         }
 
-        public static bool operator ==(Quaternion _a, Quaternion _b) { return _a.x * _b.x + _a.y * _b.y + _a.z * _b.z + _a.w * _b.w > 0.999999f; }
-        public static bool operator !=(Quaternion _a, Quaternion _b) { return !(_a == _b); }
-
         private static float NormalizeAngle(float _degrees)
         {
             float a = _degrees % 360f;
@@ -302,13 +293,6 @@ namespace UnityEngine
         public byte a;
 
         public Color32(byte _r, byte _g, byte _b, byte _a) { r = _r; g = _g; b = _b; a = _a; }
-
-        public static implicit operator Color32(Color _c)
-        {
-            return new Color32(ToByte(_c.r), ToByte(_c.g), ToByte(_c.b), ToByte(_c.a));
-        }
-
-        private static byte ToByte(float _f) { return (byte)Math.Round(Mathf.Clamp01(_f) * 255f); }
 
         public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
     }

@@ -42,11 +42,6 @@ namespace UnityEngine
 
         #endregion
 
-        public int GetInstanceID()
-        {
-            return m_instanceId;
-        }
-
         #region Unity's null rule
 
         /// <summary>True for a reference to an object that has not been destroyed.</summary>
@@ -201,6 +196,7 @@ namespace UnityEngine
                 }
             }
             s_liveObjects.Clear();
+            s_pendingDestroys.Clear();
         }
 
         #endregion

@@ -130,12 +130,6 @@ namespace UnityEngine
             set { m_localScale = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return m_localRotation.eulerAngles; }
-            set { m_localRotation = Quaternion.Euler(value); }
-        }
-
         #endregion
 
         #region World values
@@ -150,12 +144,6 @@ namespace UnityEngine
         {
             get { return ReferenceEquals(m_parent, null) ? m_localRotation : m_parent.rotation * m_localRotation; }
             set { m_localRotation = ReferenceEquals(m_parent, null) ? value : Quaternion.Inverse(m_parent.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         /// <summary>The world scale, without the skew a rotated parent adds.</summary>
