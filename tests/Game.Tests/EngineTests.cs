@@ -1,0 +1,254 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Framework.Types;
+using Game.Assets;
+using Game.Chips;
+using Game.Editions;
+using Game.Gameplays;
+using Game.Host;
+using Game.Levels;
+using Game.Panels;
+using Game.Services;
+using Game.Settings;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The engine's work that the game's jobs rest on: entities cloned from prefab templates and
+    /// pooled, the desktop settings file, a level built from the Metadata placeholders it holds.
+    /// </summary>
+    public sealed class EngineTests : SceneTest
+    {
+        private static readonly FieldInfo s_editionData = typeof(Edition).GetField("m_data", BindingFlags.NonPublic | BindingFlags.Static);
+
+        private static readonly FieldInfo s_settingsFilePath = typeof(ReadWriteSettings).GetField("m_dataFilePath", BindingFlags.NonPublic | BindingFlags.Static);
+
+        private readonly EditionData m_previousEdition = Edition.Data;
+
+        /// <summary>
+        /// Prefab templates live under an inactive root, like assets outside the scene: they get no
+        /// messages, and their clones (made without a parent) are active.
+        /// </summary>
+        private readonly Transform m_prefabs;
+
+        public EngineTests()
+        {
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            m_prefabs = prefabs.transform;
+        }
+
+        public override void Dispose()
+        {
+            // Static state outlives a scene: the edition goes back to the one before, and the
+            // settings file path (kept from the first persistentDataPath) is forgotten.
+            s_editionData.SetValue(null, m_previousEdition);
+            s_settingsFilePath.SetValue(null, null);
+            base.Dispose();
+        }
+
+        [Fact]
+        public void ContentProviderClonesAnEntityFromItsTemplateAndTakesItBackIntoItsPool()
+        {
+            MagnetChip template = Prefab<MagnetChip>("MagnetChip");
+            var renderer = template.gameObject.AddComponent<SpriteRenderer>();
+            SerializedFields.Set(template, "m_spriteRendererList", new List<SpriteRenderer> { renderer });
+            var content = Inactive<DefaultContentServiceProvider>("Content");
+            var poolObject = new GameObject("MagnetChipPool");
+            poolObject.transform.SetParent(content.transform, false);
+            EntityPool pool = poolObject.AddComponent<EntityPool>();
+            SerializedFields.Set(pool, "m_id", AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP);
+            SerializedFields.Set(pool, "m_originalPrefab", template);
+            SerializedFields.Set(pool, "m_initialCount", 1);
+            SerializedFields.Set(pool, "m_maxCount", 2);
+            SerializedFields.Set(pool, "m_canGrow", true);
+            SerializedFields.Set(content, "m_poolsList", new List<EntityPool> { pool });
+            SerializedFields.Set(content, "m_assetInfoList", AssetList((AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP, template.gameObject)));
+            content.gameObject.SetActive(true);
+
+            Entity chip = content.Create<Entity>(AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP, true);
+            Assert.IsType<MagnetChip>(chip);
+            Assert.NotSame(template, chip);
+            Assert.True(chip.gameObject.activeInHierarchy);
+            Assert.Equal(AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP, chip.AssetId);
+            Assert.Same(chip.GetComponent<SpriteRenderer>(), chip.GetSpriteRenderer(0));
+
+            content.Destroy(chip, true);
+            Assert.False(chip.gameObject.activeSelf);
+            Assert.Same(chip, content.Create<Entity>(AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP, true));
+        }
+
+        [Fact]
+        public void DesktopSettingsRoundTripThroughSettingsBin()
+        {
+            LoadDesktopEdition();
+            s_settingsFilePath.SetValue(null, null); // a fresh program
+            var settings = ScriptableObject.CreateInstance<GlobalSettings>();
+            settings.MusicVolume = 0.25f;
+            settings.SoundVolume = 0.5f;
+            settings.FullScreen = false;
+            settings.GameCursor = false;
+
+            ReadWriteSettings.Save(settings);
+            var loaded = ScriptableObject.CreateInstance<GlobalSettings>();
+            ReadWriteSettings.Load(loaded);
+
+            Assert.True(File.Exists(Path.Combine(m_dataFolder, "Settings.bin")));
+            Assert.Equal(0.25f, loaded.MusicVolume);
+            Assert.Equal(0.5f, loaded.SoundVolume);
+            Assert.False(loaded.FullScreen);
+            Assert.False(loaded.GameCursor);
+        }
+
+        [Fact]
+        public void NextLevelReplacesItsMetadataPlaceholdersByTheEntitiesTheyName()
+        {
+            var levelAsset = new GameObject("Level001");
+            levelAsset.transform.SetParent(m_prefabs, false);
+            Metadata levelMetadata = levelAsset.AddComponent<Metadata>();
+            levelMetadata.Id = AssetConstants.ASSET_ID_PREFABS_LEVEL;
+            levelMetadata.Bundle.SetValue(LevelUtility.VERSION_KEY, 3);
+            var gameplayPlaceholder = new GameObject("Gameplay");
+            gameplayPlaceholder.transform.SetParent(levelAsset.transform, false);
+            gameplayPlaceholder.transform.localPosition = new Vector3(0f, 3f, 0f);
+            Metadata gameplayMetadata = gameplayPlaceholder.AddComponent<Metadata>();
+            gameplayMetadata.Id = AssetConstants.ASSET_ID_PREFABS_GAMEPLAYS_CUSTOMERS_GAMEPLAY;
+            GameplayUtility.SetHasMoveLimit(gameplayMetadata.Bundle, true);
+            GameplayUtility.SetMoveLimit(gameplayMetadata.Bundle, 18);
+            Level level = Prefab<Level>("Level");
+            SerializedFields.Set(level, "m_globalSettings", ScriptableObject.CreateInstance<GlobalSettings>());
+            DefaultGameServiceProvider game = Services(
+                AssetList(
+                    (AssetConstants.ASSET_ID_PREFABS_LEVEL, level.gameObject),
+                    (AssetConstants.ASSET_ID_PREFABS_GAMEPLAYS_CUSTOMERS_GAMEPLAY, Prefab<CustomersGameplay>("CustomersGameplay").gameObject),
+                    (AssetUtility.GetAssetId<LoadingPanel>(), Prefabs.Bake(Prefab<LoadingPanel>("LoadingPanel")).gameObject)),
+                PackList("Level001", levelAsset));
+
+            game.DoTransitionFromGameToGame("Level001");
+            Level created = null;
+            for (int i = 0; i < 150 && created == null; i++)
+            {
+                Step();
+                created = Object.FindObjectOfType<Level>();
+            }
+
+            Assert.NotNull(created);
+            Assert.Equal("Level001", game.CurrentLevelId);
+            Assert.Equal(AssetConstants.ASSET_ID_PREFABS_LEVEL, created.AssetId);
+            Assert.Equal(3, created.Version);
+            Assert.Empty(Object.FindObjectsOfType<Metadata>());
+            Gameplay gameplay = created.Gameplay;
+            Assert.IsType<CustomersGameplay>(gameplay);
+            Assert.Equal(AssetConstants.ASSET_ID_PREFABS_GAMEPLAYS_CUSTOMERS_GAMEPLAY, gameplay.AssetId);
+            Assert.Same(created.transform, gameplay.transform.parent);
+            Assert.Equal(new Vector3(0f, 3f, 0f), gameplay.transform.position);
+            Assert.Equal(18, gameplay.MovesCounter.MaxValue);
+        }
+
+        /// <summary>
+        /// The service container of the boot scene, with the providers the level transition calls.
+        /// </summary>
+        private DefaultGameServiceProvider Services(AssetInfoList _assets, PackInfoList _packs)
+        {
+            var container = new GameObject("Services");
+            container.SetActive(false);
+            var content = container.AddComponent<DefaultContentServiceProvider>();
+            SerializedFields.Set(content, "m_assetInfoList", _assets);
+            var game = container.AddComponent<DefaultGameServiceProvider>();
+            SerializedFields.Set(game, "m_packInfoList", _packs);
+            container.AddComponent<DefaultEventServiceProvider>();
+            container.AddComponent<DefaultLocalizationServiceProvider>();
+            container.AddComponent<DefaultProfileServiceProvider>();
+            container.AddComponent<DefaultUIServiceProvider>();
+            foreach (Game.Services.IServiceProvider provider in container.GetComponents<Game.Services.IServiceProvider>())
+            {
+                Singleton<ServiceLocator>.Instance.Register(provider);
+            }
+            Prefabs.Bake(container);
+            container.SetActive(true);
+            return game;
+        }
+
+        private T Prefab<T>(string _name) where T : Component
+        {
+            var gameObject = new GameObject(_name);
+            gameObject.transform.SetParent(m_prefabs, false);
+            return gameObject.AddComponent<T>();
+        }
+
+        private static T Inactive<T>(string _name) where T : Component
+        {
+            var gameObject = new GameObject(_name);
+            gameObject.SetActive(false);
+            return gameObject.AddComponent<T>();
+        }
+
+        private static AssetInfoList AssetList(params (string, GameObject)[] _assets)
+        {
+            var infos = new List<AssetInfo>();
+            foreach ((string id, GameObject asset) in _assets)
+            {
+                var info = new AssetInfo();
+                SerializedFields.Set(info, "m_id", id);
+                SerializedFields.Set(info, "m_asset", asset);
+                infos.Add(info);
+            }
+            var list = ScriptableObject.CreateInstance<AssetInfoList>();
+            SerializedFields.Set(list, "m_assetInfoList", infos);
+            return list;
+        }
+
+        private static PackInfoList PackList(string _levelId, GameObject _levelAsset)
+        {
+            var level = new LevelInfo();
+            SerializedFields.Set(level, "m_levelId", _levelId);
+            SerializedFields.Set(level, "m_levelAsset", _levelAsset);
+            var pack = new PackInfo();
+            SerializedFields.Set(pack.LevelInfoList, "m_itemsArray", new[] { level });
+            var list = ScriptableObject.CreateInstance<PackInfoList>();
+            SerializedFields.Set(list, "m_packInfoArray", new[] { pack });
+            return list;
+        }
+
+        /// <summary>
+        /// The edition files of a build (Resources/edition.json, StreamingAssets/game.bin), read by
+        /// the game's own [RuntimeInitializeOnLoadMethod] loader.
+        /// </summary>
+        private void LoadDesktopEdition()
+        {
+            string assets = Path.Combine(m_dataFolder, "Assets");
+            Directory.CreateDirectory(Path.Combine(assets, "Resources"));
+            Directory.CreateDirectory(Path.Combine(assets, "StreamingAssets"));
+            File.WriteAllText(Path.Combine(assets, "Resources", "edition.json"), "{\"listEditionData\":[{\"m_nameEdition\":\"desktop\",\"_isDesktop\":true}]}");
+            File.WriteAllText(Path.Combine(assets, "StreamingAssets", "game.bin"), "{\"edition\":\"desktop\",\"lang\":\"en-US\"}");
+            Application.dataPath = assets;
+            EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
+            Application.dataPath = null;
+        }
+    }
+
+    /// <summary>
+    /// Sets a private [SerializeField] field the way a scene or prefab holds it.
+    /// </summary>
+    internal static class SerializedFields
+    {
+        public static void Set(object _target, string _field, object _value)
+        {
+            for (Type type = _target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    field.SetValue(_target, _value);
+                    return;
+                }
+            }
+            throw new MissingFieldException(_target.GetType().Name, _field);
+        }
+    }
+}
