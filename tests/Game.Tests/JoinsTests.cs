@@ -75,64 +75,60 @@ namespace Game.Tests
         [Fact]
         public void APlayerWhoTakesTheDailyRewardOnTwoDaysInARowGetsTheSecondDaysReward()
         {
-            using (new TestEdition(m_dataFolder, "en-US", "\"_isUseLivesAndCoins\":true"))
-            {
-                var rewards = RewardSettings(10, 20, 30);
-                Set(Prefab<RewardPanel>(AssetUtility.GetAssetId<RewardPanel>()), "m_rewardSettings", rewards);
-                Prefab<FadePanel>(AssetUtility.GetAssetId<FadePanel>());
-                var game = Inactive<DefaultGameServiceProvider>();
-                Set(game, "m_rewardSettings", rewards);
-                game.gameObject.SetActive(true);
-                Register(game);
-                Step();
+            EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
+            var rewards = RewardSettings(10, 20, 30);
+            Set(Prefab<RewardPanel>(AssetUtility.GetAssetId<RewardPanel>()), "m_rewardSettings", rewards);
+            Prefab<FadePanel>(AssetUtility.GetAssetId<FadePanel>());
+            var game = Inactive<DefaultGameServiceProvider>();
+            Set(game, "m_rewardSettings", rewards);
+            game.gameObject.SetActive(true);
+            Register(game);
+            Step();
 
-                TakeDailyReward(game);
-                Assert.Equal(10, m_profile.Coins);
-                m_profile.LastTimeRewardWasGiven = DateTime.Now.AddDays(-1).Ticks;
-                TakeDailyReward(game);
+            TakeDailyReward(game);
+            Assert.Equal(10, m_profile.Coins);
+            m_profile.LastTimeRewardWasGiven = DateTime.Now.AddDays(-1).Ticks;
+            TakeDailyReward(game);
 
-                Assert.Equal(10 + 20, m_profile.Coins);
-            }
+            Assert.Equal(10 + 20, m_profile.Coins);
         }
 
         [Fact]
         public void ADroppedBoosterAddsAUseThatTheAnalyticsProviderDoesNotCountAsAUse()
         {
-            using (new TestEdition(m_dataFolder, "en-US", "\"_isUseLivesAndCoins\":true,\"_isBoosterCanDrop\":true"))
+            EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
+            AdsAnalyticsTests.AddAnalytics();
+            var effect = Prefab<CustomerOrderEffect>("Prefabs/Effects/CustomerOrderEffect");
+            var trail = new GameObject("Trail");
+            trail.transform.SetParent(effect.transform, false);
+            Set(effect, "m_trailParticleSystem", trail.AddComponent<ParticleSystem>());
+            var booster = Inactive<BoosterButton>();
+            Set(booster, "m_boosterId", BoosterConstants.FIRST_BOOSTER_ID);
+            Set(booster, "m_addButtonGameObject", new GameObject("AddButton"));
+            booster.gameObject.SetActive(true);
+            var gameplay = Inactive<CustomersGameplay>();
+            gameplay.enabled = false;
+            gameplay.gameObject.SetActive(true);
+            gameplay.CustomersCounter.MaxValue = 3;
+            var chances = ScriptableObject.CreateInstance<DropChanceBoosters>();
+            chances.SetDropChanceBoosters(100f, 0f, 0f, 3);
+            var drops = Inactive<DropBoosters>();
+            Set(drops, "booster1", booster);
+            Set(drops, "gamePanel", Inactive<CustomersGameplayPanel>());
+            drops.ChanceSettings = chances;
+            drops.gameObject.SetActive(true);
+            Step(40);
+            int uses = m_profile.GetRemainingBoosterUses(BoosterConstants.FIRST_BOOSTER_ID);
+
+            // Customers leave until one drops a booster (a draw of 0 drops nothing).
+            for (int i = 0; i < 10 && UnityEngine.Object.FindObjectOfType<CustomerOrderEffect>() == null; i++)
             {
-                AdsAnalyticsTests.AddAnalytics();
-                var effect = Prefab<CustomerOrderEffect>("Prefabs/Effects/CustomerOrderEffect");
-                var trail = new GameObject("Trail");
-                trail.transform.SetParent(effect.transform, false);
-                Set(effect, "m_trailParticleSystem", trail.AddComponent<ParticleSystem>());
-                var booster = Inactive<BoosterButton>();
-                Set(booster, "m_boosterId", BoosterConstants.FIRST_BOOSTER_ID);
-                Set(booster, "m_addButtonGameObject", new GameObject("AddButton"));
-                booster.gameObject.SetActive(true);
-                var gameplay = Inactive<CustomersGameplay>();
-                gameplay.enabled = false;
-                gameplay.gameObject.SetActive(true);
-                gameplay.CustomersCounter.MaxValue = 3;
-                var chances = ScriptableObject.CreateInstance<DropChanceBoosters>();
-                chances.SetDropChanceBoosters(100f, 0f, 0f, 3);
-                var drops = Inactive<DropBoosters>();
-                Set(drops, "booster1", booster);
-                Set(drops, "gamePanel", Inactive<CustomersGameplayPanel>());
-                drops.ChanceSettings = chances;
-                drops.gameObject.SetActive(true);
-                Step(40);
-                int uses = m_profile.GetRemainingBoosterUses(BoosterConstants.FIRST_BOOSTER_ID);
-
-                // Customers leave until one drops a booster (a draw of 0 drops nothing).
-                for (int i = 0; i < 10 && UnityEngine.Object.FindObjectOfType<CustomerOrderEffect>() == null; i++)
-                {
-                    drops.CheckBonusBooster(new GameObject("Customer"));
-                }
-                Step(40);
-
-                Assert.Equal(uses + 1, m_profile.GetRemainingBoosterUses(BoosterConstants.FIRST_BOOSTER_ID));
-                Assert.DoesNotContain(m_log, _line => _line.Contains("Buster1Used"));
+                drops.CheckBonusBooster(new GameObject("Customer"));
             }
+            Step(40);
+
+            Assert.Equal(uses + 1, m_profile.GetRemainingBoosterUses(BoosterConstants.FIRST_BOOSTER_ID));
+            Assert.DoesNotContain(m_log, _line => _line.Contains("Buster1Used"));
         }
 
         /// <summary>

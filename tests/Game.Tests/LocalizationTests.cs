@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
-using Game.Editions;
 using Game.Services;
 using UnityEngine;
 using Xunit;
@@ -37,46 +35,28 @@ namespace Game.Tests
             Assert.Equal("{level_best_score}", localization.GetString("{level_best_score}"));
         }
 
+        /// <summary>
+        /// The edition's language comes from game.bin, which names the shipped edition and its language.
+        /// </summary>
         [Fact]
         public void ANumberIsFormattedForTheEditionsLanguage()
         {
-            using (new TestEdition(m_dataFolder, "de-DE", "\"_isDesktop\":false"))
+            string streamingAssets = Path.Combine(m_dataFolder, "StreamingAssets");
+            Directory.CreateDirectory(streamingAssets);
+            File.WriteAllText(Path.Combine(streamingAssets, "game.bin"), "{\"edition\":\"mobile\",\"lang\":\"de-DE\"}");
+            Application.streamingAssetsPath = streamingAssets;
+            EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
+            try
             {
                 var localization = Add<DefaultLocalizationServiceProvider>();
 
                 Assert.Equal("1.234.567,5", 1234567.5.ToString("N1", localization.NumberFormatProvider));
             }
-        }
-    }
-
-    /// <summary>
-    /// An edition as the build ships it (Resources/edition.json and StreamingAssets/game.bin),
-    /// read by the game's Edition.LoadEdition; Dispose puts back the edition loaded before.
-    /// </summary>
-    internal sealed class TestEdition : IDisposable
-    {
-        private static readonly FieldInfo s_data = typeof(Edition).GetField("m_data", BindingFlags.NonPublic | BindingFlags.Static);
-
-        private readonly object m_previousData = s_data.GetValue(null);
-
-        public TestEdition(string _dataFolder, string _languageCode, string _editionFields)
-        {
-            string assets = Path.Combine(_dataFolder, "Assets");
-            Directory.CreateDirectory(Path.Combine(assets, "Resources"));
-            Directory.CreateDirectory(Path.Combine(assets, "StreamingAssets"));
-            File.WriteAllText(Path.Combine(assets, "Resources", "edition.json"),
-                "{\"listEditionData\":[{\"m_nameEdition\":\"test\",\"_urlName\":\"\"," + _editionFields + "}]}");
-            File.WriteAllText(Path.Combine(assets, "StreamingAssets", "game.bin"),
-                "{\"edition\":\"test\",\"lang\":\"" + _languageCode + "\"}");
-
-            Application.dataPath = assets;
-            EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
-            Application.dataPath = null;
-        }
-
-        public void Dispose()
-        {
-            s_data.SetValue(null, m_previousData);
+            finally
+            {
+                Application.streamingAssetsPath = null;
+                EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
+            }
         }
     }
 }
