@@ -49,7 +49,7 @@ namespace Game.Tests
         public readonly LevelSettings LevelSettings = ScriptableObject.CreateInstance<LevelSettings>();
         private readonly ChipSettings m_chipSettings = ScriptableObject.CreateInstance<ChipSettings>();
         public readonly Int32Value ContinuePrice = Value<Int32Value>(10);
-        public readonly Int32Value ContinueMoves = Value<Int32Value>(5);
+        public readonly SingleValue ContinueSeconds = Value<SingleValue>(15f);
         public readonly GameObject Services = new GameObject("Services");
         public DefaultGameServiceProvider Game;
         public DefaultProfileServiceProvider Profile;
@@ -102,7 +102,7 @@ namespace Game.Tests
             Services.AddComponent<DefaultEventServiceProvider>();
             Services.AddComponent<DefaultLocalizationServiceProvider>();
             Services.AddComponent<FakeStoreServiceProvider>();
-            Services.AddComponent<FakeAdServiceProvider>();
+            Set(Services.AddComponent<FakeAdServiceProvider>(), "_settings", ScriptableObject.CreateInstance<AdsSettings>());
             Set(Services.AddComponent<DefaultAnalyticsServiceProvider>(), "_settings", ScriptableObject.CreateInstance<Cyvatix.UnityAnalytics.UnityAnalyticsSettings>());
 
             var profile = new Profile();
@@ -285,6 +285,10 @@ namespace Game.Tests
             Set(blender, "m_blenderPointer", Set(new BlenderPointer(), "m_rectTransform", UI("Pointer", blender.transform).GetComponent<RectTransform>()));
             Set(blender, "m_blenderSplash", Set(new BlenderSplash(), "m_particleSystem", Node("Splash", blender.transform).AddComponent<ParticleSystem>()));
             Set(gameplay, "m_blender", blender);
+            var stars = Node("BlenderStars", gameplay.transform).AddComponent<BlenderStar>();
+            Set(stars, "m_star02", Node("Star2", stars.transform).AddComponent<Image>());
+            Set(stars, "m_star03", Node("Star3", stars.transform).AddComponent<Image>());
+            Set(gameplay, "m_blenderStars", stars);
             var booster = UI("FirstBooster", gameplay.transform).AddComponent<BoosterButton>();
             Set(booster, "m_boosterId", "firstBooster");
             Set(booster, "m_boosterMode", EBoosterMode.Manual);
@@ -319,10 +323,10 @@ namespace Game.Tests
             Set(win, "m_nextButton", Node("Next", win.transform).AddComponent<Button>().gameObject.AddComponent<PlaySoundOnClick>().GetComponent<Button>());
             Set(win, "m_restartButton", Node("Restart", win.transform).AddComponent<Button>().gameObject.AddComponent<PlaySoundOnClick>().GetComponent<Button>());
             Set(win, "m_scoreValueField", Node("Score", win.transform).AddComponent<Text>());
-            var stars = Node("Stars", win.transform).AddComponent<StarsShower>();
-            Set(stars, "m_WinPanel", win);
-            Set(stars, "m_speedShow", 4f);
-            Set(stars, "m_starsImages", new[] { Node("Star", stars.transform).AddComponent<Image>(), Node("Star", stars.transform).AddComponent<Image>(), Node("Star", stars.transform).AddComponent<Image>() });
+            var shower = Node("Stars", win.transform).AddComponent<StarsShower>();
+            Set(shower, "m_WinPanel", win);
+            Set(shower, "m_speedShow", 4f);
+            Set(shower, "m_starsImages", new[] { Node("Star", shower.transform).AddComponent<Image>(), Node("Star", shower.transform).AddComponent<Image>(), Node("Star", shower.transform).AddComponent<Image>() });
 
             var lose = Panel<LosePanel>();
             foreach (string button in new[] { "m_addCoinsButton", "m_closeButton", "m_continueButton", "m_restartButton" })
@@ -330,9 +334,7 @@ namespace Game.Tests
                 Set(lose, button, Node(button, lose.transform).AddComponent<Button>());
             }
             Set(lose, "m_coinsText", Node("Coins", lose.transform).AddComponent<Text>());
-            Set(lose, "m_continueMovesCount", ContinueMoves);
-            Set(lose, "m_continueMovesPrice", ContinuePrice);
-            Set(lose, "m_continueTimeCount", Value<SingleValue>(15f));
+            Set(lose, "m_continueTimeCount", ContinueSeconds);
             Set(lose, "m_continueTimePrice", ContinuePrice);
         }
 

@@ -59,7 +59,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 5, 5 }, new[] { field.ColumnCount, field.RowCount });
             Assert.Equal("Prefabs/Chips/RedSimpleChip", field.GetChip(3, 2).AssetId);
             var gameplay = (CustomersGameplay)level.Gameplay;
-            Assert.Equal(20, gameplay.MovesCounter.MaxValue);
+            Assert.Equal(20 + Editions.Edition.Data.AdditionalMoves, gameplay.MovesCounter.MaxValue);
             Assert.Equal(1, gameplay.CustomersCounter.MaxValue);
             Assert.NotNull(Object.FindObjectOfType<CustomersGameplayPanel>());
             Assert.Equal(PlayScene.LEVEL1, SavedProfile().LastPlayedLevelAssetId);
@@ -202,7 +202,8 @@ namespace Game.Tests
         [Fact]
         public void WinSavesTheStarsOfStarsSettingsTheHighScoreAndUnlocksTheNextLevel()
         {
-            var level = StartLevel(s_rows, 8, "Prefabs/Chips/RedSimpleChip;3;3");
+            // Eight moves with the edition's extra ones: seven are left, two stars' worth.
+            var level = StartLevel(s_rows, 8 - Editions.Edition.Data.AdditionalMoves, "Prefabs/Chips/RedSimpleChip;3;3");
 
             Slide((SquareField)level.Field, 3, 2, 2, 2);
             StepUntil(() => m_log.Contains("OnLevelWin()"), 120f);
@@ -218,16 +219,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LoseThenContinueBuysMovesForTheEditionsCoinsAndPlayGoesOn()
+        public void LoseThenContinueBuysTimeForCoinsAndPlayGoesOn()
         {
-            var level = LoseOnMoves();
+            var level = LoseOnTime();
             var gameplay = level.Gameplay;
 
             PressButton(Object.FindObjectOfType<LosePanel>(), "m_continueButton");
             Step(60, 0.05f);
 
             Assert.Equal(100 - m_scene.ContinuePrice.Value, m_scene.Profile.Coins);
-            Assert.Equal(1 + m_scene.ContinueMoves.Value, gameplay.MovesCounter.MaxValue);
+            Assert.Equal(1f + Editions.Edition.Data.AdditionalTime + m_scene.ContinueSeconds.Value, gameplay.TimeCounter.MaxValue);
             Assert.True(gameplay.WasAddTurn);
             Assert.Null(Object.FindObjectOfType<LosePanel>());
             Assert.Equal(0, level.PauseCounter);
@@ -238,7 +239,7 @@ namespace Game.Tests
         [Fact]
         public void LoseThenRestartCostsALifeAndStartsTheLevelAgain()
         {
-            var level = LoseOnMoves();
+            var level = LoseOnTime();
 
             PressButton(Object.FindObjectOfType<LosePanel>(), "m_restartButton");
             Step(200, 0.05f);
@@ -256,7 +257,7 @@ namespace Game.Tests
         [Fact]
         public void LoseThenLeaveCostsALifeAndGoesToTheMap()
         {
-            LoseOnMoves();
+            LoseOnTime();
 
             PressButton(Object.FindObjectOfType<LosePanel>(), "m_closeButton");
             Step(200, 0.05f);
@@ -342,24 +343,6 @@ namespace Game.Tests
             Assert.NotEmpty(field.SolutionList);
         }
 
-        [Fact]
-        public void TimeLimitRunsOnlyOnceTheLevelHasStartedThenLoses()
-        {
-            var level = StartLevel(s_rows, 0, NOBODY, "firstBooster;1", 5f);
-            var time = level.Gameplay.TimeCounter;
-
-            Step(200, 0.05f);
-            Assert.Equal(0f, time.CurrentValue);
-            Assert.Null(Object.FindObjectOfType<LosePanel>());
-
-            Slide((SquareField)level.Field, 3, 2, 2, 2);
-            StepUntil(() => Object.FindObjectOfType<LosePanel>() != null, 30f);
-
-            Assert.True(time.IsFull);
-            Assert.Contains("OnLevelTimeLimitReached()", m_log);
-            Assert.Contains("OnLevelLose()", m_log);
-        }
-
         #endregion
 
         #region Helpers
@@ -384,14 +367,21 @@ namespace Game.Tests
             return list;
         }
 
-        /// <summary>Plays level 1's one move and waits for the lose panel.</summary>
-        private Level LoseOnMoves()
+        /// <summary>
+        /// Level 1 with a one-second time limit (plus the edition's extra time): the time runs only
+        /// once the level has started, with its first destroyed chip; then it loses.
+        /// </summary>
+        private Level LoseOnTime()
         {
-            var level = StartLevel(s_rows, 1, NOBODY);
+            var level = StartLevel(s_rows, 0, NOBODY, "firstBooster;1", 1f);
+            Step(100, 0.05f);
+            Assert.Equal(0f, level.Gameplay.TimeCounter.CurrentValue);
+
             Slide((SquareField)level.Field, 3, 2, 2, 2);
             StepUntil(() => Object.FindObjectOfType<LosePanel>() != null, 30f);
             Step(40, 0.05f);
-            Assert.Contains("OnLevelMoveLimitReached()", m_log);
+            Assert.True(level.Gameplay.TimeCounter.IsFull);
+            Assert.Contains("OnLevelTimeLimitReached()", m_log);
             Assert.Contains("OnLevelLose()", m_log);
             return level;
         }
