@@ -60,7 +60,8 @@ namespace Game.Tests
         /// <param name="_customer">Level 1's one customer: "chip asset id;min;max".</param>
         /// <param name="_booster">The level's booster and its free uses at start: "id;uses".</param>
         /// <param name="_seconds">Level 1's time limit; none when 0.</param>
-        public PlayScene(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1", float _seconds = 0f)
+        /// <param name="_refill">Whether the top row's slots generate chips.</param>
+        public PlayScene(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1", float _seconds = 0f, bool _refill = true)
         {
             Screen.width = 500;
             Screen.height = 500;
@@ -75,9 +76,9 @@ namespace Game.Tests
             m_prefabs = holder.transform;
             BuildPrefabs();
             var packs = ScriptableObject.CreateInstance<PackInfoList>();
-            Level1 = LevelInfo(LEVEL1, LEVEL2, LevelAsset(_rows, _moves, _seconds, _customer, _booster));
+            Level1 = LevelInfo(LEVEL1, LEVEL2, LevelAsset(_rows, _moves, _seconds, _customer, _booster, _refill));
             var pack = Set(Set(new PackInfo(), "m_packId", "Pack002"), "m_levelInfoList",
-                Set(new LevelInfoList(), "m_itemsArray", new[] { Level1, LevelInfo(LEVEL2, null, LevelAsset(_rows, _moves, _seconds, _customer, _booster)) }));
+                Set(new LevelInfoList(), "m_itemsArray", new[] { Level1, LevelInfo(LEVEL2, null, LevelAsset(_rows, _moves, _seconds, _customer, _booster, _refill)) }));
             Set(pack, "m_levelGameplayBackgroundAssetId", "Sprites/Background");
             Set(pack, "m_levelFieldBackgroundAssetId", "Sprites/Background");
             Set(packs, "m_packInfoArray", new[] { pack });
@@ -152,7 +153,7 @@ namespace Game.Tests
         }
 
         /// <summary>The level as its asset holds it: a tree of Metadata placeholders and cells.</summary>
-        private GameObject LevelAsset(string[] _rows, int _moves, float _seconds, string _customer, string _booster)
+        private GameObject LevelAsset(string[] _rows, int _moves, float _seconds, string _customer, string _booster, bool _refill)
         {
             var level = Placeholder("Level", m_prefabs, "Prefabs/Level");
             level.Bundle.SetValue(LevelUtility.SEED_RANDOM_VALUE_KEY, 7);
@@ -172,7 +173,7 @@ namespace Game.Tests
                     cell.Column = column;
                     cell.Row = row;
                     var slot = Placeholder("Slot", cell.transform, "Prefabs/Slots/SimpleSlot");
-                    SlotUtility.SetCanGenerateChip(slot.Bundle, row == rows - 1);
+                    SlotUtility.SetCanGenerateChip(slot.Bundle, _refill && row == rows - 1);
                     SlotUtility.SetCanKeepChip(slot.Bundle, true);
                     char letter = _rows[rows - 1 - row][column];
                     if (letter != '.')

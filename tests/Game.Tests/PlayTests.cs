@@ -343,6 +343,39 @@ namespace Game.Tests
             Assert.NotEmpty(field.SolutionList);
         }
 
+        [Fact]
+        public void FieldLeftWithNoMoveIsShuffledAfterItsNoMovesEffect()
+        {
+            // The top row's swap is the only move; with no refill it leaves none.
+            string[] rows = { "RRGRB", "GBOPY", "OPYGB", "BYGOP", "GOPBY" };
+            var level = StartLevel(rows, 20, NOBODY, "firstBooster;1", 0f, false);
+            var field = (SquareField)level.Field;
+            Slide(field, 3, 4, 2, 4);
+            StepUntil(() => Object.FindObjectOfType<Effects.TextAnimatorEffect>() != null, 20f);
+            var cells = new System.Collections.Generic.Dictionary<Chip, Cell>();
+            for (int column = 0; column < 5; column++)
+            {
+                for (int row = 0; row < 5; row++)
+                {
+                    var chip = field.GetChip(column, row);
+                    if (chip != null)
+                    {
+                        cells[chip] = chip.Cell;
+                    }
+                }
+            }
+            Assert.Equal(22, cells.Count);
+            Assert.Empty(field.SolutionList);
+
+            // The effect's animator ends its state, which calls the state's behaviour.
+            var effect = Object.FindObjectOfType<Effects.TextAnimatorEffect>();
+            ScriptableObject.CreateInstance<Effects.AnimatorEffectStateMachineBehaviour>().OnStateExit(effect.Animator, default(AnimatorStateInfo), 0);
+            StepUntil(() => field.SolutionList.Count > 0, 30f);
+
+            Assert.Contains(m_log, line => line.StartsWith("Analytics.CustomEvent: Shuffle"));
+            Assert.Contains(cells, pair => pair.Key.Cell != pair.Value);
+        }
+
         #endregion
 
         #region Helpers
@@ -398,9 +431,9 @@ namespace Game.Tests
         }
 
         /// <summary>Goes from the map into level 1 and waits until its goal panel has gone.</summary>
-        private Level StartLevel(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1", float _seconds = 0f)
+        private Level StartLevel(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1", float _seconds = 0f, bool _refill = true)
         {
-            m_scene = new PlayScene(_rows, _moves, _customer, _booster, _seconds);
+            m_scene = new PlayScene(_rows, _moves, _customer, _booster, _seconds, _refill);
             return EnterLevel();
         }
 
