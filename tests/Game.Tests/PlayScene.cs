@@ -26,20 +26,19 @@ namespace Game.Tests
     /// The smallest scene that runs a level: the service providers with their settings assets, and
     /// the prefabs the level's code asks the content service for (level, field, slot, chips,
     /// gameplay, effects, panels), built in code the way the prefabs hold them. Level 1 is built
-    /// from rows of chip letters, top row first; level 2 only has to exist.
+    /// from rows of chip letters, top row first; level 2 only has to be listed after it.
     /// </summary>
     internal sealed class PlayScene
     {
         public const string LEVEL1 = "Levels/Level001";
         public const string LEVEL2 = "Levels/Level002";
-        public const float CELL_PIXELS = 100f;
 
         private static readonly Dictionary<char, string> s_chips = new Dictionary<char, string>
         {
             { 'R', "Prefabs/Chips/RedSimpleChip" }, { 'G', "Prefabs/Chips/GreenSimpleChip" },
             { 'B', "Prefabs/Chips/BlueSimpleChip" }, { 'Y', "Prefabs/Chips/YellowSimpleChip" },
             { 'P', "Prefabs/Chips/PurpleSimpleChip" }, { 'O', "Prefabs/Chips/OrangeSimpleChip" },
-            { 'h', "Prefabs/Chips/RedHorizontalLineBombChip" }, { 'v', "Prefabs/Chips/RedVerticalLineBombChip" },
+            { 'h', "Prefabs/Chips/RedHorizontalLineBombChip" },
         };
 
         private readonly Transform m_prefabs;
@@ -69,7 +68,6 @@ namespace Game.Tests
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(0f, 0f, -10f);
             camera.AddComponent<Camera>().orthographic = true;
-            Set(GlobalSettings, "m_soundVolume", 1f);
 
             var holder = new GameObject("Prefabs");
             holder.SetActive(false);
@@ -78,7 +76,7 @@ namespace Game.Tests
             var packs = ScriptableObject.CreateInstance<PackInfoList>();
             Level1 = LevelInfo(LEVEL1, LEVEL2, LevelAsset(_rows, _moves, _seconds, _customer, _booster, _refill));
             var pack = Set(Set(new PackInfo(), "m_packId", "Pack002"), "m_levelInfoList",
-                Set(new LevelInfoList(), "m_itemsArray", new[] { Level1, LevelInfo(LEVEL2, null, LevelAsset(_rows, _moves, _seconds, _customer, _booster, _refill)) }));
+                Set(new LevelInfoList(), "m_itemsArray", new[] { Level1, LevelInfo(LEVEL2, null, null) }));
             Set(pack, "m_levelGameplayBackgroundAssetId", "Sprites/Background");
             Set(pack, "m_levelFieldBackgroundAssetId", "Sprites/Background");
             Set(packs, "m_packInfoArray", new[] { pack });
@@ -243,13 +241,10 @@ namespace Game.Tests
                 Chip<DiagonalCrossBombChip>(color);
                 Chip<SquareBombChip>(color);
             }
-            foreach (string id in new[] { "WaveEffect", "ScaleEffect", "FadeOutEffect", "BoomEffect", "BigBoomEffect", "SmokeEffect" })
-            {
-                Renderers(id == "WaveEffect" ? Prefab<WaveEffect>("Prefabs/Effects/" + id)
-                    : id == "ScaleEffect" ? Prefab<ScaleEffect>("Prefabs/Effects/" + id)
-                    : id == "FadeOutEffect" ? (Effect)Prefab<FadeOutEffect>("Prefabs/Effects/" + id)
-                    : Prefab<AnimatorEffect>("Prefabs/Effects/" + id));
-            }
+            Renderers(Prefab<WaveEffect>("Prefabs/Effects/WaveEffect"));
+            Renderers(Prefab<ScaleEffect>("Prefabs/Effects/ScaleEffect"));
+            Renderers(Prefab<FadeOutEffect>("Prefabs/Effects/FadeOutEffect"));
+            Renderers(Prefab<AnimatorEffect>("Prefabs/Effects/BoomEffect"));
             var order = Prefab<CustomerOrderEffect>("Prefabs/Effects/CustomerOrderEffect");
             Renderers(order);
             Set(order, "m_trailParticleSystem", Node("Trail", order.transform).AddComponent<ParticleSystem>());
@@ -376,7 +371,7 @@ namespace Game.Tests
         }
 
         /// <summary>A match or figure template: the offsets of the other cells from the first.</summary>
-        public static SquareFieldMatchTemplate Template(string _targetChipId, params int[] _offsets)
+        private static SquareFieldMatchTemplate Template(string _targetChipId, params int[] _offsets)
         {
             var template = ScriptableObject.CreateInstance<SquareFieldMatchTemplate>();
             template.TargetChipId = _targetChipId;

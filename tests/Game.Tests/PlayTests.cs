@@ -298,6 +298,10 @@ namespace Game.Tests
             Assert.True(level.Hints);
         }
 
+        #endregion
+
+        #region Rules
+
         [Fact]
         public void IdleFieldHintsAMoveThatMatchesAndTheMoveClearsIt()
         {
