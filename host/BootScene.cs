@@ -11,6 +11,7 @@ using Game.Services;
 using Game.Settings;
 using UnityEngine;
 using UnityEngine.Audio;
+using static Game.Host.Prefabs;
 using Object = UnityEngine.Object;
 
 namespace Game.Host
@@ -132,21 +133,5 @@ namespace Game.Host
             return gameObject;
         }
 
-        /// <summary>
-        /// Sets a serialized field, private ones of base classes included, as the scene file does.
-        /// </summary>
-        private static void Set(object _target, string _field, object _value)
-        {
-            for (Type type = _target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    field.SetValue(_target, _value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(_target.GetType().Name, _field);
-        }
     }
 }

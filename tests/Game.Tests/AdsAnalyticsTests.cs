@@ -4,6 +4,7 @@ using Assets.Scripts.Game.Settings;
 using Cyvatix.ChartboostWrapper;
 using Cyvatix.UnityAnalytics;
 using Framework.Types;
+using Game.Host;
 using Game.Data;
 using Game.Events;
 using Game.Services;
@@ -30,8 +31,7 @@ namespace Game.Tests
             var ads = Add<DefaultAdServiceProvider>();
             ads.RewardedAdsSettings = RewardedVideos("coinsVideo", 25);
             ads._androidChartboostSettings = ScriptableObject.CreateInstance<ChartboostSettings>();
-            FieldInfo platform = Field(ads, "_adsPlatorm");
-            platform.SetValue(ads, Enum.Parse(platform.FieldType, "Android"));
+            Prefabs.Set(ads, "_adsPlatorm", "Android");
             IAdServiceProvider adService = ads;
 
             Step(3);
@@ -64,24 +64,19 @@ namespace Game.Tests
             var gameObject = new GameObject("Analytics");
             gameObject.SetActive(false);
             var analytics = gameObject.AddComponent<DefaultAnalyticsServiceProvider>();
-            Field(analytics, "_settings").SetValue(analytics, ScriptableObject.CreateInstance<UnityAnalyticsSettings>());
+            Prefabs.Set(analytics, "_settings", ScriptableObject.CreateInstance<UnityAnalyticsSettings>());
             gameObject.SetActive(true);
             Singleton<ServiceLocator>.Instance.Register(analytics);
             return analytics;
         }
 
-        private static FieldInfo Field(object _target, string _name)
-        {
-            return _target.GetType().GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic);
-        }
-
         private static RewardedVideoSettings RewardedVideos(string _alias, int _reward)
         {
             var data = new RewardedAdsData();
-            Field(data, "_alias").SetValue(data, _alias);
-            Field(data, "_internalRewardCount").SetValue(data, _reward);
+            Prefabs.Set(data, "_alias", _alias);
+            Prefabs.Set(data, "_internalRewardCount", _reward);
             var settings = ScriptableObject.CreateInstance<RewardedVideoSettings>();
-            Field(settings, "_adsData").SetValue(settings, new[] { data });
+            Prefabs.Set(settings, "_adsData", new[] { data });
             return settings;
         }
 

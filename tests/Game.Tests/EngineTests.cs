@@ -57,18 +57,18 @@ namespace Game.Tests
         {
             MagnetChip template = Prefab<MagnetChip>("MagnetChip");
             var renderer = template.gameObject.AddComponent<SpriteRenderer>();
-            SerializedFields.Set(template, "m_spriteRendererList", new List<SpriteRenderer> { renderer });
+            Prefabs.Set(template, "m_spriteRendererList", new List<SpriteRenderer> { renderer });
             var content = Inactive<DefaultContentServiceProvider>("Content");
             var poolObject = new GameObject("MagnetChipPool");
             poolObject.transform.SetParent(content.transform, false);
             EntityPool pool = poolObject.AddComponent<EntityPool>();
-            SerializedFields.Set(pool, "m_id", AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP);
-            SerializedFields.Set(pool, "m_originalPrefab", template);
-            SerializedFields.Set(pool, "m_initialCount", 1);
-            SerializedFields.Set(pool, "m_maxCount", 2);
-            SerializedFields.Set(pool, "m_canGrow", true);
-            SerializedFields.Set(content, "m_poolsList", new List<EntityPool> { pool });
-            SerializedFields.Set(content, "m_assetInfoList", AssetList((AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP, template.gameObject)));
+            Prefabs.Set(pool, "m_id", AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP);
+            Prefabs.Set(pool, "m_originalPrefab", template);
+            Prefabs.Set(pool, "m_initialCount", 1);
+            Prefabs.Set(pool, "m_maxCount", 2);
+            Prefabs.Set(pool, "m_canGrow", true);
+            Prefabs.Set(content, "m_poolsList", new List<EntityPool> { pool });
+            Prefabs.Set(content, "m_assetInfoList", AssetList((AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP, template.gameObject)));
             content.gameObject.SetActive(true);
 
             Entity chip = content.Create<Entity>(AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP, true);
@@ -121,7 +121,7 @@ namespace Game.Tests
             GameplayUtility.SetHasMoveLimit(gameplayMetadata.Bundle, true);
             GameplayUtility.SetMoveLimit(gameplayMetadata.Bundle, 18);
             Level level = Prefab<Level>("Level");
-            SerializedFields.Set(level, "m_globalSettings", ScriptableObject.CreateInstance<GlobalSettings>());
+            Prefabs.Set(level, "m_globalSettings", ScriptableObject.CreateInstance<GlobalSettings>());
             DefaultGameServiceProvider game = Services(
                 AssetList(
                     (AssetConstants.ASSET_ID_PREFABS_LEVEL, level.gameObject),
@@ -158,9 +158,9 @@ namespace Game.Tests
             var container = new GameObject("Services");
             container.SetActive(false);
             var content = container.AddComponent<DefaultContentServiceProvider>();
-            SerializedFields.Set(content, "m_assetInfoList", _assets);
+            Prefabs.Set(content, "m_assetInfoList", _assets);
             var game = container.AddComponent<DefaultGameServiceProvider>();
-            SerializedFields.Set(game, "m_packInfoList", _packs);
+            Prefabs.Set(game, "m_packInfoList", _packs);
             container.AddComponent<DefaultEventServiceProvider>();
             container.AddComponent<DefaultLocalizationServiceProvider>();
             container.AddComponent<DefaultProfileServiceProvider>();
@@ -194,24 +194,24 @@ namespace Game.Tests
             foreach ((string id, GameObject asset) in _assets)
             {
                 var info = new AssetInfo();
-                SerializedFields.Set(info, "m_id", id);
-                SerializedFields.Set(info, "m_asset", asset);
+                Prefabs.Set(info, "m_id", id);
+                Prefabs.Set(info, "m_asset", asset);
                 infos.Add(info);
             }
             var list = ScriptableObject.CreateInstance<AssetInfoList>();
-            SerializedFields.Set(list, "m_assetInfoList", infos);
+            Prefabs.Set(list, "m_assetInfoList", infos);
             return list;
         }
 
         private static PackInfoList PackList(string _levelId, GameObject _levelAsset)
         {
             var level = new LevelInfo();
-            SerializedFields.Set(level, "m_levelId", _levelId);
-            SerializedFields.Set(level, "m_levelAsset", _levelAsset);
+            Prefabs.Set(level, "m_levelId", _levelId);
+            Prefabs.Set(level, "m_levelAsset", _levelAsset);
             var pack = new PackInfo();
-            SerializedFields.Set(pack.LevelInfoList, "m_itemsArray", new[] { level });
+            Prefabs.Set(pack.LevelInfoList, "m_itemsArray", new[] { level });
             var list = ScriptableObject.CreateInstance<PackInfoList>();
-            SerializedFields.Set(list, "m_packInfoArray", new[] { pack });
+            Prefabs.Set(list, "m_packInfoArray", new[] { pack });
             return list;
         }
 
@@ -229,26 +229,6 @@ namespace Game.Tests
             Application.dataPath = assets;
             EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
             Application.dataPath = null;
-        }
-    }
-
-    /// <summary>
-    /// Sets a private [SerializeField] field the way a scene or prefab holds it.
-    /// </summary>
-    internal static class SerializedFields
-    {
-        public static void Set(object _target, string _field, object _value)
-        {
-            for (Type type = _target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    field.SetValue(_target, _value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(_target.GetType().Name, _field);
         }
     }
 }

@@ -11,6 +11,7 @@ using Game.Services;
 using Game.Settings;
 using UnityEngine;
 using Xunit;
+using static Game.Host.Prefabs;
 
 namespace Game.Tests
 {
@@ -199,18 +200,5 @@ namespace Game.Tests
             return _serviceProvider;
         }
 
-        private static T Set<T>(T _target, string _fieldName, object _value)
-        {
-            Type type = _target.GetType();
-            FieldInfo field = null;
-            while (field == null)
-            {
-                field = type.GetField(_fieldName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                type = type.BaseType;
-            }
-
-            field.SetValue(_target, _value);
-            return _target;
-        }
     }
 }

@@ -18,6 +18,7 @@ using Game.Settings;
 using Game.Slots;
 using UnityEngine;
 using UnityEngine.UI;
+using static Game.Host.Prefabs;
 using AudioClipInfo = Game.NEW.Data.AudioClipInfo;
 
 namespace Game.Tests
@@ -434,20 +435,6 @@ namespace Game.Tests
             return node;
         }
 
-        /// <summary>Sets a serialized field the way a prefab or scene holds it.</summary>
-        public static T Set<T>(T _target, string _field, object _value)
-        {
-            for (Type type = _target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(_field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    field.SetValue(_target, _value);
-                    return _target;
-                }
-            }
-            throw new MissingFieldException(_target.GetType().Name, _field);
-        }
 
         #endregion
     }

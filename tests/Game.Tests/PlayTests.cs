@@ -1,4 +1,5 @@
 using System.Linq;
+using Game.Host;
 using Game.Chips;
 using Game.Fields;
 using Game.Gameplays;
@@ -43,8 +44,8 @@ namespace Game.Tests
             var holder = new GameObject("LevelButton");
             holder.SetActive(false);
             var levelButton = holder.AddComponent<LevelButton>();
-            PlayScene.Set(levelButton, "m_levelNumberValue", 1);
-            PlayScene.Set(levelButton, "m_globalSettnings", m_scene.GlobalSettings);
+            Prefabs.Set(levelButton, "m_levelNumberValue", 1);
+            Prefabs.Set(levelButton, "m_globalSettnings", m_scene.GlobalSettings);
             Host.Prefabs.Bake(holder);
             holder.SetActive(true);
 
@@ -271,7 +272,7 @@ namespace Game.Tests
         public void LevelWithATutorialRunsItsStepsThenMarksDialogsShown()
         {
             m_scene = new PlayScene(s_rows, 20, NOBODY);
-            PlayScene.Set(m_scene.Level1, "m_tutorialId", "Tutorial1");
+            Prefabs.Set(m_scene.Level1, "m_tutorialId", "Tutorial1");
             m_scene.Add("Tutorial/TutorialList", Tutorial("Tutorial1"));
             // As LevelPanel's play button does.
             m_scene.Game.ShowDialogs = true;
@@ -387,20 +388,20 @@ namespace Game.Tests
         /// <summary>A tutorial of a dialog, then a focus on the red chips' swap (cells counted from 1).</summary>
         private static Tutorials.TutorialList Tutorial(string _name)
         {
-            var dialog = PlayScene.Set(new Tutorials.TutorialDialog(), "_localizationKey", "tutorial_hello");
-            PlayScene.Set(dialog, "_dialogFocus", new Tutorials.DialogFocus[0]);
-            var focus = PlayScene.Set(new Tutorials.TutorialFocus(), "_typeFocus", Tutorials.EFocusType.Chips);
-            PlayScene.Set(focus, "_fieldFocuses", new[] { new Vector2(3f, 3f), new Vector2(4f, 3f) });
-            PlayScene.Set(focus, "_orderFocuses", new[] { new Vector2(3f, 3f), new Vector2(4f, 3f) });
+            var dialog = Prefabs.Set(new Tutorials.TutorialDialog(), "_localizationKey", "tutorial_hello");
+            Prefabs.Set(dialog, "_dialogFocus", new Tutorials.DialogFocus[0]);
+            var focus = Prefabs.Set(new Tutorials.TutorialFocus(), "_typeFocus", Tutorials.EFocusType.Chips);
+            Prefabs.Set(focus, "_fieldFocuses", new[] { new Vector2(3f, 3f), new Vector2(4f, 3f) });
+            Prefabs.Set(focus, "_orderFocuses", new[] { new Vector2(3f, 3f), new Vector2(4f, 3f) });
             var turns = new System.Collections.Generic.List<Tutorials.TutorialTurn>
             {
-                PlayScene.Set(PlayScene.Set(new Tutorials.TutorialTurn(), "_type", Tutorials.ETurnType.Dialog), "_tutorialDialog", dialog),
-                PlayScene.Set(PlayScene.Set(new Tutorials.TutorialTurn(), "_type", Tutorials.ETurnType.Focus), "_tutorialFocus", focus),
+                Prefabs.Set(Prefabs.Set(new Tutorials.TutorialTurn(), "_type", Tutorials.ETurnType.Dialog), "_tutorialDialog", dialog),
+                Prefabs.Set(Prefabs.Set(new Tutorials.TutorialTurn(), "_type", Tutorials.ETurnType.Focus), "_tutorialFocus", focus),
             };
-            var tutorial = PlayScene.Set(ScriptableObject.CreateInstance<Tutorials.LevelTutorial>(), "_nameTutorial", _name);
-            PlayScene.Set(tutorial, "_tutorialTurns", turns);
+            var tutorial = Prefabs.Set(ScriptableObject.CreateInstance<Tutorials.LevelTutorial>(), "_nameTutorial", _name);
+            Prefabs.Set(tutorial, "_tutorialTurns", turns);
             var list = ScriptableObject.CreateInstance<Tutorials.TutorialList>();
-            PlayScene.Set(list, "_levelTutorial", new System.Collections.Generic.List<Tutorials.LevelTutorial> { tutorial });
+            Prefabs.Set(list, "_levelTutorial", new System.Collections.Generic.List<Tutorials.LevelTutorial> { tutorial });
             return list;
         }
 

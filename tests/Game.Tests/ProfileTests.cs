@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using Framework.Types;
+using Game.Host;
 using Game.Data;
 using Game.Events;
 using Game.Profiles;
@@ -100,11 +101,11 @@ namespace Game.Tests
         private static T NewProvider<T>(string _settingsField) where T : DefaultProfileServiceProvider
         {
             var settings = ScriptableObject.CreateInstance<DefaultProfileSettings>();
-            SerializedFields.Set(settings, "m_profile", new Profile());
+            Prefabs.Set(settings, "m_profile", new Profile());
             var gameObject = new GameObject(typeof(T).Name);
             gameObject.SetActive(false);
             T provider = gameObject.AddComponent<T>();
-            SerializedFields.Set(provider, _settingsField, settings);
+            Prefabs.Set(provider, _settingsField, settings);
             gameObject.SetActive(true);
             Singleton<ServiceLocator>.Instance.Register(provider);
             return provider;
