@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Framework.Types;
+using Game.Assets;
+using Game.Audio;
+using Game.Data;
+using Game.Editions;
+using Game.Host;
+using Game.Levels;
+using Game.Panels;
+using Game.Profiles;
+using Game.Services;
+using Game.Settings;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The screens and their flow. Each panel is built as its prefab would be: a template under an
+    /// inactive holder, listed in the content provider's AssetInfoList, which the UI provider clones.
+    /// </summary>
+    public sealed class ScreensTests : SceneTest
+    {
+        #region Fields
+
+        private const float FRAME = 1f / 30f;
+
+        private readonly GameObject m_prefabs;
+        private readonly List<AssetInfo> m_assets = new List<AssetInfo>();
+        private readonly GlobalSettings m_globalSettings;
+        private readonly PackInfoList m_packInfoList;
+        private readonly AudioPlaylist m_mapPlaylist;
+        private readonly AudioPlaylist m_gameplayPlaylist;
+
+        private DefaultUIServiceProvider m_ui;
+        private DefaultGameServiceProvider m_game;
+        private AudioPlayer m_audioPlayer;
+
+        #endregion
+
+        public ScreensTests()
+        {
+            // Prefab assets never wake: the templates live under an inactive holder.
+            m_prefabs = new GameObject("Prefabs");
+            m_prefabs.SetActive(false);
+            m_globalSettings = With(ScriptableObject.CreateInstance<GlobalSettings>(), "m_applicationVersion", "1.2", "m_applicationBuild", "34");
+            m_mapPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
+            m_gameplayPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
+            m_packInfoList = ScriptableObject.CreateInstance<PackInfoList>();
+            LevelInfo[] levels = new LevelInfo[3];
+            for (int i = 0; i < levels.Length; i++)
+            {
+                levels[i] = With(new LevelInfo(), "m_levelId", "Level" + (i + 1), "m_nextLevelId", i + 1 < levels.Length ? "Level" + (i + 2) : null,
+                    "m_descriptionKey", "level_task_" + (i + 1), "m_isAlwaysUnlocked", i == 0);
+            }
+            PackInfo pack = With(new PackInfo(), "m_packId", "Pack000", "m_levelInfoList", With(new LevelInfoList(), "m_itemsArray", levels));
+            With(m_packInfoList, "m_packInfoArray", new[] { pack });
+        }
+
+        #region Tests
+
+        [Fact]
+        public void OptionsKeepScreenAndCursorInSettingsFileAndSoundInProfileOnDesktop()
+        {
+            OptionsPanel prefab = Prefab<OptionsPanel>();
+            With(prefab, "_soundToggle", Child<Toggle>(prefab), "_musicToggle", Child<Toggle>(prefab), "m_fullScreenModeToggle", Child<Toggle>(prefab),
+                "m_systemCursorToggle", Child<Toggle>(prefab), "m_outClickDesk", Child<OutClickReaction>(prefab), "m_outClickMob", Child<OutClickReaction>(prefab));
+            Scene(true);
+            Profiles.CreateNewProfile("Anna");
+            Profiles.SetSelectedProfile("Anna");
+
+            m_ui.DoShowPanel<FadePanel>(EShowAnimation.FadeIn, true);
+            OptionsPanel options = Show<OptionsPanel>(false);
+            options.OnSoundToggleValueChanged(false);
+            options.OnFullScreenToggleValueChanged(false);
+            options.OnSystemCursorToggleValueChanged(false);
+            options.OnCloseButtonClick();
+            Step(40);
+
+            Assert.Null(Find<OptionsPanel>());
+            Assert.Null(Find<FadePanel>());
+            Assert.Equal(0f, Singleton<ServiceLocator>.Instance.AudioServiceProvider.EffectsVolume);
+            GlobalSettings kept = ScriptableObject.CreateInstance<GlobalSettings>();
+            ReadWriteSettings.Load(kept);
+            Assert.False(kept.FullScreen);
+            Assert.False(kept.GameCursor);
+            MultipleProfileServiceProvider reread = Add<MultipleProfileServiceProvider>();
+            reread.Load();
+            Assert.Equal(0f, reread.SoundVolume);
+        }
+
+        /// <summary>
+        /// A modal show opens a layer and locks the one below; in the new layer only the top panel
+        /// is unlocked once shown; sorting runs on across layers; the lower layer is unlocked when
+        /// the upper one empties.
+        /// </summary>
+        [Fact]
+        public void ModalLayerLocksTheLayerBelowUntilItEmpties()
+        {
+            Prefab<WaitPanel>();
+            Scene(false);
+            WaitPanel below = Show<WaitPanel>();
+            FadePanel fade;
+            m_ui.DoShowPanel(EShowAnimation.FadeIn, true, out fade);
+            WaitPanel dialog = Show<WaitPanel>(false);
+            Step(30);
+
+            Assert.Equal(new[] { true, true, false }, new[] { below.IsLocked, fade.IsLocked, dialog.IsLocked });
+            Assert.Equal(new[] { 0, 1, 2 }, new[] { below.Canvas.sortingOrder, fade.Canvas.sortingOrder, dialog.Canvas.sortingOrder });
+
+            m_ui.DoHidePanel(EHideAnimation.None, dialog);
+            Step(2);
+            Assert.True(below.IsLocked);
+            Assert.True(fade.IsLocked);
+
+            m_ui.DoHidePanel(EHideAnimation.FadeOut, fade);
+            Step(32);
+            Assert.False(below.IsLocked);
+            Assert.True(dialog == null && fade == null);
+            Assert.Equal(0, below.Canvas.sortingOrder);
+        }
+
+        #endregion
+
+        #region Scene
+
+        private static IProfileServiceProvider Profiles
+        {
+            get { return Singleton<ServiceLocator>.Instance.ProfileServiceProvider; }
+        }
+
+        /// <summary>
+        /// Game.bin picks the edition, then Edition.LoadEdition runs as before the scene loads.
+        /// </summary>
+        private void LoadEdition(bool _desktop)
+        {
+            string dataPath = Path.Combine(m_dataFolder, "Assets");
+            Directory.CreateDirectory(Path.Combine(dataPath, "Resources", "Localization"));
+            Directory.CreateDirectory(Path.Combine(dataPath, "StreamingAssets"));
+            File.Copy(Path.Combine(Application.dataPath, "Resources", "Localization", "en-US.txt"), Path.Combine(dataPath, "Resources", "Localization", "en-US.txt"));
+            File.WriteAllText(Path.Combine(dataPath, "Resources", "edition.json"), "{\"listEditionData\":[" +
+                "{\"m_nameEdition\":\"Desktop\",\"_isDesktop\":true,\"_isExitBtnEnable\":true,\"_urlName\":\"play.url\",\"m_splashData\":{\"m_splashFadeDuration\":0.5,\"m_splashShowDuration\":1,\"m_splashFolderName\":\"Splash\",\"m_splashNames\":[\"logo\",\"studio\"]},\"_copyrightText\":\"(c)\"}," +
+                "{\"m_nameEdition\":\"Mobile\",\"_isUseLivesAndCoins\":true,\"_playWithoutUrl\":true,\"_urlName\":\"\",\"_liveCooldown\":30}]}");
+            File.WriteAllText(Path.Combine(dataPath, "StreamingAssets", "game.bin"), "{\"edition\":\"" + (_desktop ? "Desktop" : "Mobile") + "\",\"lang\":\"en-US\"}");
+            Application.dataPath = dataPath;
+            EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
+        }
+
+        /// <summary>
+        /// The boot scene's part the screens use: a main camera, the providers on one container,
+        /// registered as EntryPoint registers them, then woken.
+        /// </summary>
+        private void Scene(bool _desktop)
+        {
+            LoadEdition(_desktop);
+            // A new run of the player: the settings file path is cached per run.
+            typeof(ReadWriteSettings).GetField("m_dataFilePath", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Prefab<FadePanel>();
+
+            GameObject camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+
+            Layout layout = new GameObject("Layout").AddComponent<Layout>();
+            layout.gameObject.AddComponent<RectTransform>();
+            layout.GetComponent<Canvas>().worldCamera = camera.GetComponent<Camera>();
+            Prefabs.Bake(layout.gameObject);
+
+            GameObject container = new GameObject("Services");
+            container.SetActive(false);
+            m_audioPlayer = container.AddComponent<AudioPlayer>();
+            With(m_audioPlayer, "m_audioSource", container.GetComponent<AudioSource>());
+            Profile profile = new Profile();
+            DefaultProfileSettings profileSettings = With(ScriptableObject.CreateInstance<DefaultProfileSettings>(), "m_profile", profile);
+            DefaultProfileServiceProvider profiles = _desktop ? (DefaultProfileServiceProvider)container.AddComponent<MultipleProfileServiceProvider>() : container.AddComponent<DefaultProfileServiceProvider>();
+            With(profiles, _desktop ? "m_defaultProfileSettings" : "m_newPlayerProfileSettings", profileSettings);
+            m_ui = With(container.AddComponent<DefaultUIServiceProvider>(), "m_layout", layout);
+            m_game = With(container.AddComponent<DefaultGameServiceProvider>(), "m_globalSettings", m_globalSettings, "m_packInfoList", m_packInfoList,
+                "m_mapAudioPlaylist", m_mapPlaylist, "m_gameplayAudioPlaylist", m_gameplayPlaylist, "m_gameSettings", ScriptableObject.CreateInstance<GameSettings>());
+            ServiceLocator locator = Singleton<ServiceLocator>.Instance;
+            locator.Register(container.AddComponent<FakeAdServiceProvider>());
+            locator.Register(container.AddComponent<FakeAnalyticsServiceProvider>());
+            locator.Register(container.AddComponent<FakeStoreServiceProvider>());
+            locator.Register(With(container.AddComponent<DefaultAudioServiceProvider>(), "m_audioMixer", new AudioMixer(), "m_audioPlayer", m_audioPlayer, "m_globalSettings", m_globalSettings));
+            locator.Register(With(container.AddComponent<DefaultContentServiceProvider>(), "m_assetInfoList", With(ScriptableObject.CreateInstance<AssetInfoList>(), "m_assetInfoList", m_assets)));
+            locator.Register(container.AddComponent<DefaultEventServiceProvider>());
+            locator.Register(m_game);
+            locator.Register(container.AddComponent<DefaultLocalizationServiceProvider>());
+            locator.Register(profiles);
+            locator.Register(m_ui);
+            Prefabs.Bake(container);
+            Prefabs.Bake(m_prefabs);
+            container.SetActive(true);
+            Step();
+        }
+
+        /// <summary>
+        /// A panel's prefab: the panel, its Canvas and CanvasGroup, and a first child, which the
+        /// slide animations move.
+        /// </summary>
+        private T Prefab<T>(params object[] _fieldValues) where T : Panel
+        {
+            GameObject gameObject = new GameObject(typeof(T).Name);
+            gameObject.transform.SetParent(m_prefabs.transform, false);
+            gameObject.AddComponent<RectTransform>();
+            new GameObject("Content").transform.SetParent(gameObject.transform, false);
+            m_assets.Add(With(new AssetInfo(), "m_id", AssetUtility.GetAssetId<T>(), "m_asset", gameObject));
+            return With(gameObject.AddComponent<T>(), _fieldValues);
+        }
+
+        private static T Child<T>(Component _parent, params object[] _fieldValues) where T : Component
+        {
+            GameObject gameObject = new GameObject(typeof(T).Name);
+            gameObject.transform.SetParent(_parent.transform, false);
+            gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 200f);
+            return With(gameObject.AddComponent<T>(), _fieldValues);
+        }
+
+        /// <summary>
+        /// Shows a panel as the game's code does and lets its show animation run out.
+        /// </summary>
+        private T Show<T>(bool _asModal = true) where T : Panel
+        {
+            T panel;
+            m_ui.DoShowPanel(EShowAnimation.None, _asModal, out panel);
+            Step(2);
+            return panel;
+        }
+
+        private static T Find<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        /// <summary>
+        /// Sets serialized fields (name, value pairs) as a prefab or scene does.
+        /// </summary>
+        private static T With<T>(T _target, params object[] _fieldValues)
+        {
+            for (int i = 0; i < _fieldValues.Length; i += 2)
+            {
+                string name = (string)_fieldValues[i];
+                Type type = _target.GetType();
+                FieldInfo field = null;
+                for (; field == null && type != null; type = type.BaseType)
+                {
+                    field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                }
+                if (field == null)
+                {
+                    throw new MissingFieldException(_target.GetType().Name, name);
+                }
+                field.SetValue(_target, _fieldValues[i + 1]);
+            }
+            return _target;
+        }
+
+        #endregion
+    }
+}
