@@ -126,6 +126,97 @@ namespace Game.Tests
             Assert.Equal(0, below.Canvas.sortingOrder);
         }
 
+        /// <summary>
+        /// Desktop: a new name is checked as it is typed, created and selected; a taken one is
+        /// refused with the panel's message; a row selects its profile; its delete button, once
+        /// confirmed, deletes it and selects the next one; every change is saved.
+        /// </summary>
+        [Fact]
+        public void ProfilesAreCreatedCheckedSelectedAndDeleted()
+        {
+            ProfilesPrefab();
+            NewProfilePrefab();
+            MessagePrefab();
+            Scene(true);
+            m_ui.DoShowPanel<FadePanel>(EShowAnimation.FadeIn, true);
+            ProfilesPanel profilesPanel = Show<ProfilesPanel>(false);
+
+            foreach (string name in new[] { "Anna", "Boris" })
+            {
+                profilesPanel.OnCreateNewPlayerButtonClick();
+                Step(2);
+                NewProfilePanel newProfilePanel = Find<NewProfilePanel>();
+                newProfilePanel.OnProfileNameInputFieldValueChanged(name + " ");
+                // The field takes the name without its space; its value-changed event calls in again.
+                newProfilePanel.OnProfileNameInputFieldValueChanged(newProfilePanel.GetComponentInChildren<InputField>().text);
+                newProfilePanel.OnCreateNewProfileButtonClick();
+                Step(40);
+            }
+            Assert.Equal(new[] { "Anna", "Boris" }, Profiles.AllProfileNames);
+            Assert.Equal("Boris", Profiles.ProfileName);
+
+            profilesPanel.OnCreateNewPlayerButtonClick();
+            Step(2);
+            NewProfilePanel taken = Find<NewProfilePanel>();
+            taken.OnProfileNameInputFieldValueChanged("Anna");
+            Text message = taken.GetComponentsInChildren<Text>().Single();
+            Assert.Equal("profiles_txt_name_exists", message.text);
+            Assert.True(message.gameObject.activeSelf);
+            Assert.False(taken.GetComponentsInChildren<Button>()[0].interactable);
+            taken.OnCloseButtonClick();
+            Step(40);
+
+            ProfileView[] rows = profilesPanel.GetComponentsInChildren<ProfileView>();
+            Assert.Equal(new[] { "Anna", "Boris" }, rows.Select(_row => _row.ProfileName));
+            rows[0].OnProfileSelected(true);
+            profilesPanel.OnSelectProfile();
+            Assert.Equal("Anna", Profiles.ProfileName);
+
+            rows[0].OnDeleteButtonClick();
+            Step(2);
+            MessagePanel confirm = Find<MessagePanel>();
+            Assert.Equal("Delete profile", confirm.GetComponentsInChildren<Text>()[0].text);
+            confirm.GetComponentsInChildren<Button>()[0].onClick.Invoke();
+            Step(40);
+
+            Assert.Equal(new[] { "Boris" }, profilesPanel.GetComponentsInChildren<ProfileView>().Select(_row => _row.ProfileName));
+            MultipleProfileServiceProvider saved = With(Add<MultipleProfileServiceProvider>(), "m_defaultProfileSettings", ScriptableObject.CreateInstance<DefaultProfileSettings>());
+            saved.Load();
+            Assert.Equal(new[] { "Boris" }, saved.AllProfileNames);
+            Assert.Equal("Boris", saved.ProfileName);
+        }
+
+        #endregion
+
+        #region Screens
+
+        private void ProfilesPrefab()
+        {
+            ProfileView row = new GameObject("ProfileView").AddComponent<ProfileView>();
+            row.transform.SetParent(m_prefabs.transform, false);
+            With(row, "m_toggle", row.GetComponent<Toggle>(), "m_deleteButton", Child<Button>(row));
+            ProfilesPanel panel = Prefab<ProfilesPanel>();
+            With(panel, "m_profileViewPrefab", row, "m_profileListView", Child<RectTransform>(panel), "m_profileViewGroup", Child<ToggleGroup>(panel),
+                "m_outClickObject", Child<OutClickReaction>(panel));
+        }
+
+        private void NewProfilePrefab()
+        {
+            NewProfilePanel panel = Prefab<NewProfilePanel>("m_alreadyExistsNameKey", "profiles_txt_name_exists", "m_onPlayerCreatedEvent", new NewProfilePanel.PlayerCreated());
+            With(panel, "m_createNewProfileButton", Child<Button>(panel), "m_closeButton", Child<Button>(panel), "m_inputNameField", Child<InputField>(panel),
+                "m_invalidNameText", Child<Text>(panel), "m_outClickObject", Child<OutClickReaction>(panel));
+        }
+
+        /// <summary>
+        /// Texts: header, description; buttons: confirm, cancel, OK.
+        /// </summary>
+        private void MessagePrefab()
+        {
+            MessagePanel panel = Prefab<MessagePanel>();
+            With(panel, "m_headerTextField", Child<Text>(panel), "m_descriptionTextField", Child<Text>(panel), "m_confirmButton", Child<Button>(panel),
+                "m_cancelButton", Child<Button>(panel), "m_okButton", Child<Button>(panel), "m_outClickObj", Child<OutClickReaction>(panel));
+        }
+
         #endregion
 
         #region Scene
