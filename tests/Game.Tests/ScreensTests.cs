@@ -29,7 +29,10 @@ namespace Game.Tests
     {
         #region Fields
 
-        private const float FRAME = 1f / 30f;
+        /// <summary>
+        /// The map's length: MapPanel places the car by the index of the last of its 90 buttons.
+        /// </summary>
+        private const int LEVELS = 90;
 
         private readonly GameObject m_prefabs;
         private readonly List<AssetInfo> m_assets = new List<AssetInfo>();
@@ -53,14 +56,14 @@ namespace Game.Tests
             m_mapPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
             m_gameplayPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
             m_packInfoList = ScriptableObject.CreateInstance<PackInfoList>();
-            LevelInfo[] levels = new LevelInfo[3];
+            LevelInfo[] levels = new LevelInfo[LEVELS];
             for (int i = 0; i < levels.Length; i++)
             {
                 levels[i] = With(new LevelInfo(), "m_levelId", "Level" + (i + 1), "m_nextLevelId", i + 1 < levels.Length ? "Level" + (i + 2) : null,
                     "m_descriptionKey", "level_task_" + (i + 1), "m_isAlwaysUnlocked", i == 0);
             }
             PackInfo pack = With(new PackInfo(), "m_packId", "Pack000", "m_levelInfoList", With(new LevelInfoList(), "m_itemsArray", levels));
-            With(m_packInfoList, "m_packInfoArray", new[] { pack });
+            With(m_packInfoList, "m_packInfoArray", new[] { pack }, "m_defaultClosedSprite", NewSprite(), "m_defaultOpenedSprite", NewSprite(), "m_defaultCompletedSprite", NewSprite());
         }
 
         #region Tests
@@ -186,9 +189,107 @@ namespace Game.Tests
             Assert.Equal("Boris", saved.ProfileName);
         }
 
+        /// <summary>
+        /// From the title to the map: each level's button shows its state and stars from the
+        /// profile, the car stands at the last unlocked level, and an open level opens LevelPanel.
+        /// </summary>
+        [Fact]
+        public void MapShowsLevelsFromTheProfileAndOpensALevel()
+        {
+            MapPrefab();
+            Scene(false);
+            Profiles.SetHighScore("Level1", 120);
+            Profiles.SetStarsCount("Level1", 2);
+            Profiles.UnlockLevel("Level2");
+            Profiles.Lives = 5;
+            ToMap();
+
+            MapPanel map = Find<MapPanel>();
+            LevelButton[] buttons = map.GetComponentsInChildren<LevelButton>().Reverse().ToArray();
+            Assert.Same(m_packInfoList.DefaultCompletedSprite, Images(buttons[0])[1].sprite);
+            Assert.Same(m_packInfoList.DefaultOpenedSprite, Images(buttons[1])[0].sprite);
+            Assert.Same(m_packInfoList.DefaultClosedSprite, Images(buttons[2])[0].sprite);
+            Assert.Equal(new[] { true, true, false }, buttons.Take(3).Select(_button => _button.Button.interactable));
+            Assert.Equal(new[] { 2, 0, 0 }, buttons.Take(3).Select(_button => Stars(_button).Count(_star => _star.activeSelf)));
+            Assert.Equal(new Vector3(2f, 0f, 0f), map.RoadPointer.GetComponentInChildren<Animator>().transform.localPosition);
+            Assert.Equal("5", Find<MapUIPanel>().CurentLivesField.text);
+
+            buttons[1].Button.onClick.Invoke();
+            Step(40);
+            Assert.Equal("Level2", Find<LevelPanel>().LevelAssetId);
+            Assert.Equal("2", Singleton<ServiceLocator>.Instance.LocalizationServiceProvider.GetString("{level_number}"));
+        }
+
         #endregion
 
         #region Screens
+
+        /// <summary>
+        /// The title, the map with its 90 buttons (listed from the last level down, as the map keeps
+        /// them) and car, the map's UI, and the level panel.
+        /// </summary>
+        private void MapPrefab()
+        {
+            StartLoadingPanel title = Prefab<StartLoadingPanel>();
+            With(title, "_playerBtn", Child<Button>(title).gameObject, "_optionBtn", Child<Button>(title).gameObject, "_exitBtn", Child<Button>(title).gameObject,
+                "_helloField", Child<Text>(title).gameObject, "_playButton", Child<Button>(title), "m_profileNameText", Child<Text>(title),
+                "m_profileNameKeyWithProfileName", "title_txt_hello", "m_copyrightText", Child<Text>(title));
+
+            GameObject car = new GameObject("Car");
+            car.transform.SetParent(m_prefabs.transform, false);
+            car.AddComponent<Animator>();
+            RoadsOfLevels roads = ScriptableObject.CreateInstance<RoadsOfLevels>();
+            roads.m_roads = Enumerable.Range(1, LEVELS).Select(_number => new PointsOfLevel { m_parking = new Vector3(_number, 0f, 0f) }).ToList();
+            MapPanel map = Prefab<MapPanel>("m_globalSettings", m_globalSettings, "m_timerPlaceholderKey", "map_txt_lives_full");
+            RoadList.RoadPointer road = Child<RoadList.RoadPointer>(map);
+            With(road, "m_roads", roads, "m_parent", road.transform, "m_globalSettings", m_globalSettings, "m_carAvatarPrefab", car);
+            With(map, "m_roadPointer", road);
+            for (int number = LEVELS; number > 0; number--)
+            {
+                LevelButton button = Child<LevelButton>(map, "m_globalSettnings", m_globalSettings, "m_levelNumberValue", number);
+                button.GetComponent<Button>().interactable = false;
+                With(button, "m_boxImage", Child<Image>(button), "m_dishImage", Child<Image>(button),
+                    "m_stars", new[] { Child<Image>(button).gameObject, Child<Image>(button).gameObject, Child<Image>(button).gameObject });
+            }
+
+            MapUIPanel mapUI = Prefab<MapUIPanel>();
+            mapUI.gameObject.AddComponent<CanvasScaler>();
+            mapUI.uiLayer = Child<RectTransform>(mapUI).gameObject;
+            mapUI.CurentLivesField = Child<Text>(mapUI);
+            mapUI.CurentCoinsField = Child<Text>(mapUI);
+            mapUI.TimeTillNewLife = Child<Text>(mapUI);
+            mapUI.AddLifesButton = Child<Button>(mapUI);
+            With(mapUI, "worksLayer", Child<RectTransform>(mapUI).gameObject);
+
+            LevelPanel level = Prefab<LevelPanel>();
+            With(level, "m_levelDescriptionText", Child<Text>(level), "m_levelNameText", Child<Text>(level), "m_outClickObj", Child<OutClickReaction>(level));
+        }
+
+        /// <summary>
+        /// The game's way in from no screen: the title, then its play button, then the map.
+        /// </summary>
+        private void ToMap()
+        {
+            m_game.DoTransitionFromNoneToMap();
+            Step(2);
+            Find<StartLoadingPanel>().OnPlayButtonClick();
+            Step(5);
+        }
+
+        private static Image[] Images(LevelButton _button)
+        {
+            return _button.GetComponentsInChildren<Image>(true);
+        }
+
+        private static GameObject[] Stars(LevelButton _button)
+        {
+            return Images(_button).Skip(2).Select(_image => _image.gameObject).ToArray();
+        }
+
+        private static Sprite NewSprite()
+        {
+            return Sprite.Create(new Texture2D(1, 1, TextureFormat.ARGB32, false), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+        }
 
         private void ProfilesPrefab()
         {
