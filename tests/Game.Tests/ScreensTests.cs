@@ -220,6 +220,59 @@ namespace Game.Tests
             Assert.Equal("2", Singleton<ServiceLocator>.Instance.LocalizationServiceProvider.GetString("{level_number}"));
         }
 
+        /// <summary>
+        /// In an edition with lives, a level's button with no lives left opens the lives shop
+        /// instead of the level.
+        /// </summary>
+        [Fact]
+        public void MapWithNoLivesOpensTheLivesShop()
+        {
+            MapPrefab();
+            LivesShopPanel shop = Prefab<LivesShopPanel>();
+            With(shop, "m_buyButton", Child<Button>(shop), "_adsButton", Child<Button>(shop), "_textForTimer", Child<Text>(shop));
+            Scene(false);
+            // The last life lost just now: the refill timer starts from now.
+            Profiles.Lives = 5;
+            Profiles.Lives = 0;
+            ToMap();
+
+            Find<MapPanel>().GetComponentsInChildren<LevelButton>().Last().Button.onClick.Invoke();
+            Step(40);
+
+            Assert.NotNull(Find<LivesShopPanel>());
+            Assert.Null(Find<LevelPanel>());
+        }
+
+        /// <summary>
+        /// After the last level (its win sets GlobalSettings.FinishWindow) the map puts the car at
+        /// the end and shows FinishPanel with its music; OK closes it and the map's music returns.
+        /// </summary>
+        [Fact]
+        public void MapAfterTheLastLevelShowsFinishPanel()
+        {
+            MapPrefab();
+            AudioPlaylist finishPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
+            FinishPanel finish = Prefab<FinishPanel>("m_finishAudioPlaylist", finishPlaylist);
+            finish.gameObject.AddComponent<CanvasScaler>();
+            With(finish, "m_headerTextField", Child<Text>(finish), "m_descriptionTextField", Child<Text>(finish), "m_okButton", Child<Button>(finish),
+                "m_animatorField", Child<Animator>(finish), "m_particlesMob", Child<RectTransform>(finish).gameObject, "m_particlesDesk", Child<RectTransform>(finish).gameObject,
+                "m_outClickObj", Child<OutClickReaction>(finish));
+            Scene(false);
+            m_globalSettings.FinishWindow = true;
+            ToMap();
+
+            FinishPanel shown = Find<FinishPanel>();
+            Assert.Equal("Well done!", shown.GetComponentInChildren<Text>().text);
+            Assert.Equal(new Vector3(LEVELS, 0f, 0f), Find<MapPanel>().RoadPointer.GetComponentInChildren<Animator>().transform.localPosition);
+            Assert.Same(finishPlaylist, m_audioPlayer.AudioPlaylist);
+
+            shown.GetComponentInChildren<Button>().onClick.Invoke();
+            Step(40);
+            Assert.Null(Find<FinishPanel>());
+            Assert.Same(m_mapPlaylist, m_audioPlayer.AudioPlaylist);
+            Assert.False(m_globalSettings.FinishWindow);
+        }
+
         #endregion
 
         #region Screens
@@ -376,7 +429,7 @@ namespace Game.Tests
             m_game = With(container.AddComponent<DefaultGameServiceProvider>(), "m_globalSettings", m_globalSettings, "m_packInfoList", m_packInfoList,
                 "m_mapAudioPlaylist", m_mapPlaylist, "m_gameplayAudioPlaylist", m_gameplayPlaylist, "m_gameSettings", ScriptableObject.CreateInstance<GameSettings>());
             ServiceLocator locator = Singleton<ServiceLocator>.Instance;
-            locator.Register(container.AddComponent<FakeAdServiceProvider>());
+            locator.Register(With(container.AddComponent<FakeAdServiceProvider>(), "_settings", ScriptableObject.CreateInstance<AdsSettings>()));
             locator.Register(container.AddComponent<FakeAnalyticsServiceProvider>());
             locator.Register(container.AddComponent<FakeStoreServiceProvider>());
             locator.Register(With(container.AddComponent<DefaultAudioServiceProvider>(), "m_audioMixer", new AudioMixer(), "m_audioPlayer", m_audioPlayer, "m_globalSettings", m_globalSettings));
