@@ -14,6 +14,7 @@ using Game.Panels;
 using Game.Profiles;
 using Game.Services;
 using Game.Settings;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
@@ -33,6 +34,11 @@ namespace Game.Tests
         /// The map's length: MapPanel places the car by the index of the last of its 90 buttons.
         /// </summary>
         private const int LEVELS = 90;
+
+        /// <summary>
+        /// The desktop edition's build: the shipped edition's data with the desktop flags.
+        /// </summary>
+        private static readonly object[] DESKTOP = { "m_nameEdition", "desktop", "_isDesktop", true, "_isUseLivesAndCoins", false, "_isExitBtnEnable", true };
 
         private readonly GameObject m_prefabs;
         private readonly List<AssetInfo> m_assets = new List<AssetInfo>();
@@ -381,19 +387,29 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Game.bin picks the edition, then Edition.LoadEdition runs as before the scene loads.
+        /// The shipped edition (Resources/edition.json, StreamingAssets/game.bin), or with field
+        /// changes (name, value pairs) another edition's build: its player folder holds that edition
+        /// and the game's strings. Edition.LoadEdition then runs as before the scene loads.
         /// </summary>
-        private void LoadEdition(bool _desktop)
+        private void LoadEdition(params object[] _changes)
         {
-            string dataPath = Path.Combine(m_dataFolder, "Assets");
-            Directory.CreateDirectory(Path.Combine(dataPath, "Resources", "Localization"));
-            Directory.CreateDirectory(Path.Combine(dataPath, "StreamingAssets"));
-            File.Copy(Path.Combine(Application.dataPath, "Resources", "Localization", "en-US.txt"), Path.Combine(dataPath, "Resources", "Localization", "en-US.txt"));
-            File.WriteAllText(Path.Combine(dataPath, "Resources", "edition.json"), "{\"listEditionData\":[" +
-                "{\"m_nameEdition\":\"Desktop\",\"_isDesktop\":true,\"_isExitBtnEnable\":true,\"_urlName\":\"play.url\",\"m_splashData\":{\"m_splashFadeDuration\":0.5,\"m_splashShowDuration\":1,\"m_splashFolderName\":\"Splash\",\"m_splashNames\":[\"logo\",\"studio\"]},\"_copyrightText\":\"(c)\"}," +
-                "{\"m_nameEdition\":\"Mobile\",\"_isUseLivesAndCoins\":true,\"_playWithoutUrl\":true,\"_urlName\":\"\",\"_liveCooldown\":30}]}");
-            File.WriteAllText(Path.Combine(dataPath, "StreamingAssets", "game.bin"), "{\"edition\":\"" + (_desktop ? "Desktop" : "Mobile") + "\",\"lang\":\"en-US\"}");
-            Application.dataPath = dataPath;
+            if (_changes.Length > 0)
+            {
+                string dataPath = Path.Combine(m_dataFolder, "Assets");
+                string resources = Path.Combine(dataPath, "Resources");
+                Directory.CreateDirectory(Path.Combine(resources, "Localization"));
+                Directory.CreateDirectory(Path.Combine(dataPath, "StreamingAssets"));
+                File.Copy(Path.Combine(Application.dataPath, "Resources", "Localization", "en-US.txt"), Path.Combine(resources, "Localization", "en-US.txt"));
+                JObject editions = JObject.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "Resources", "edition.json")));
+                JToken edition = editions["listEditionData"][0];
+                for (int i = 0; i < _changes.Length; i += 2)
+                {
+                    edition[(string)_changes[i]] = JToken.FromObject(_changes[i + 1]);
+                }
+                File.WriteAllText(Path.Combine(resources, "edition.json"), editions.ToString());
+                File.WriteAllText(Path.Combine(dataPath, "StreamingAssets", "game.bin"), "{\"edition\":\"" + edition["m_nameEdition"] + "\",\"lang\":\"en-US\"}");
+                Application.dataPath = dataPath;
+            }
             EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
         }
 
@@ -401,9 +417,9 @@ namespace Game.Tests
         /// The boot scene's part the screens use: a main camera, the providers on one container,
         /// registered as EntryPoint registers them, then woken.
         /// </summary>
-        private void Scene(bool _desktop)
+        private void Scene(bool _desktop, params object[] _editionChanges)
         {
-            LoadEdition(_desktop);
+            LoadEdition(_desktop ? DESKTOP.Concat(_editionChanges).ToArray() : _editionChanges);
             // A new run of the player: the settings file path is cached per run.
             typeof(ReadWriteSettings).GetField("m_dataFilePath", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Prefab<FadePanel>();
