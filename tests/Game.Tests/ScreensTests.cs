@@ -77,9 +77,7 @@ namespace Game.Tests
         [Fact]
         public void OptionsKeepScreenAndCursorInSettingsFileAndSoundInProfileOnDesktop()
         {
-            OptionsPanel prefab = Prefab<OptionsPanel>();
-            With(prefab, "_soundToggle", Child<Toggle>(prefab), "_musicToggle", Child<Toggle>(prefab), "m_fullScreenModeToggle", Child<Toggle>(prefab),
-                "m_systemCursorToggle", Child<Toggle>(prefab), "m_outClickDesk", Child<OutClickReaction>(prefab), "m_outClickMob", Child<OutClickReaction>(prefab));
+            OptionsPrefab();
             Scene(true);
             Profiles.CreateNewProfile("Anna");
             Profiles.SetSelectedProfile("Anna");
@@ -279,6 +277,51 @@ namespace Game.Tests
             Assert.False(m_globalSettings.FinishWindow);
         }
 
+        /// <summary>
+        /// Desktop title: options and players open their panels; play with no profile yet asks for
+        /// one, which the title then greets; quit asks first and, confirmed, quits (logged).
+        /// </summary>
+        [Fact]
+        public void TitleButtonsOpenOptionsPlayersNewProfileAndQuit()
+        {
+            MapPrefab();
+            OptionsPrefab();
+            ProfilesPrefab();
+            NewProfilePrefab();
+            MessagePrefab();
+            Scene(true);
+            m_game.DoTransitionFromNoneToMap();
+            Step(2);
+            StartLoadingPanel title = Find<StartLoadingPanel>();
+            Assert.True(title.PlayButtonVisible);
+
+            title.OnOptionsButtonClick();
+            Step(40);
+            Find<OptionsPanel>().OnCloseButtonClick();
+            title.OnPlayersButtonClick();
+            Step(40);
+            Find<ProfilesPanel>().OnCloseButtonClick();
+            title.OnPlayButtonClick();
+            Step(40);
+            NewProfilePanel newProfile = Find<NewProfilePanel>();
+            newProfile.OnProfileNameInputFieldValueChanged("Anna");
+            newProfile.OnCreateNewProfileButtonClick();
+            Step(40);
+            Assert.Null(Find<OptionsPanel>());
+            Assert.Null(Find<ProfilesPanel>());
+            Assert.Null(Find<NewProfilePanel>());
+            Assert.Equal("Anna", Singleton<ServiceLocator>.Instance.LocalizationServiceProvider.GetString("{current_profile_name}"));
+            Assert.False(title.IsReady);
+
+            title.OnCloseButtonClick();
+            Step(40);
+            MessagePanel exit = Find<MessagePanel>();
+            Assert.Equal("Exit", exit.GetComponentsInChildren<Text>()[0].text);
+            Assert.DoesNotContain("Application.Quit", m_log);
+            exit.GetComponentsInChildren<Button>()[0].onClick.Invoke();
+            Assert.Contains("Application.Quit", m_log);
+        }
+
         #endregion
 
         #region Screens
@@ -360,6 +403,13 @@ namespace Game.Tests
                 "m_outClickObject", Child<OutClickReaction>(panel));
         }
 
+        private void OptionsPrefab()
+        {
+            OptionsPanel panel = Prefab<OptionsPanel>();
+            With(panel, "_soundToggle", Child<Toggle>(panel), "_musicToggle", Child<Toggle>(panel), "m_fullScreenModeToggle", Child<Toggle>(panel),
+                "m_systemCursorToggle", Child<Toggle>(panel), "m_outClickDesk", Child<OutClickReaction>(panel), "m_outClickMob", Child<OutClickReaction>(panel));
+        }
+
         private void NewProfilePrefab()
         {
             NewProfilePanel panel = Prefab<NewProfilePanel>("m_alreadyExistsNameKey", "profiles_txt_name_exists", "m_onPlayerCreatedEvent", new NewProfilePanel.PlayerCreated());
@@ -408,6 +458,8 @@ namespace Game.Tests
                 }
                 File.WriteAllText(Path.Combine(resources, "edition.json"), editions.ToString());
                 File.WriteAllText(Path.Combine(dataPath, "StreamingAssets", "game.bin"), "{\"edition\":\"" + edition["m_nameEdition"] + "\",\"lang\":\"en-US\"}");
+                string url = Path.Combine(Application.dataPath, "..", "play.url");
+                File.Copy(url, Path.Combine(m_dataFolder, "play.url"));
                 Application.dataPath = dataPath;
             }
             EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
