@@ -17,6 +17,7 @@ using Game.Settings;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -322,6 +323,47 @@ namespace Game.Tests
             Assert.Contains("Application.Quit", m_log);
         }
 
+        /// <summary>
+        /// Desktop, from the splash to the map: a new profile is shown the start comics, frame by
+        /// frame; a click after the last frame closes them, marks them shown and the map follows.
+        /// </summary>
+        [Fact]
+        public void StartComicsShowForANewProfileAndAreMarkedShown()
+        {
+            MapPrefab();
+            StartComicsPanel comics = Prefab<StartComicsPanel>();
+            DesktopComicsShow show = Child<DesktopComicsShow>(comics);
+            show.gameObject.SetActive(false);
+            show.enabled = false;
+            show.isFinish = new UnityEvent();
+            Image[] frames = { Child<Image>(show), Child<Image>(show), Child<Image>(show) };
+            foreach (Image frame in frames)
+            {
+                frame.color = new Color(1f, 1f, 1f, 0f);
+            }
+            With(show, "frameList", frames.Select(_frame => new ComicsImage { Image = _frame }).ToList());
+            With(comics, "m_desktopComics", show.gameObject, "m_mobileComics", Child<RectTransform>(comics).gameObject);
+            Scene(true);
+            Profiles.CreateNewProfile("Anna");
+            Profiles.SetSelectedProfile("Anna");
+
+            m_game.DoTransitionFromSplashToMap();
+            Step(2);
+            Find<StartLoadingPanel>().OnPlayButtonClick();
+            Step(10);
+            StartComicsPanel shown = Find<StartComicsPanel>();
+            Assert.NotNull(shown);
+            Step(300);
+            Assert.All(shown.GetComponentsInChildren<Image>(), _frame => Assert.True(_frame.color.a > 0.99f));
+            Assert.False(Profiles.IsStartComicsShowed);
+            Click();
+            Step(5);
+
+            Assert.Null(Find<StartComicsPanel>());
+            Assert.True(Profiles.IsStartComicsShowed);
+            Assert.NotNull(Find<MapPanel>());
+        }
+
         #endregion
 
         #region Screens
@@ -376,6 +418,17 @@ namespace Game.Tests
             Step(2);
             Find<StartLoadingPanel>().OnPlayButtonClick();
             Step(5);
+        }
+
+        /// <summary>
+        /// A click as DefaultGameServiceProvider reads it: the mouse button down, then up.
+        /// </summary>
+        private static void Click()
+        {
+            Input.SetMouseButton(0, true);
+            Step();
+            Input.SetMouseButton(0, false);
+            Step();
         }
 
         private static Image[] Images(LevelButton _button)
