@@ -364,6 +364,51 @@ namespace Game.Tests
             Assert.NotNull(Find<MapPanel>());
         }
 
+        /// <summary>
+        /// The edition's splash images, read from the player's folder, are shown one after the
+        /// other; then, the first level not being complete, DefaultGameServiceProvider takes the way
+        /// into that level: the title first, with the gameplay music and the level's number set.
+        /// </summary>
+        [Fact]
+        public void SplashShowsTheEditionsImagesInTurnThenGoesTowardsTheFirstLevel()
+        {
+            MapPrefab();
+            SplashPanel splashes = Prefab<SplashPanel>();
+            Splash[] splashArray = new Splash[2];
+            for (int i = 0; i < splashArray.Length; i++)
+            {
+                splashArray[i] = Child<Image>(splashes).gameObject.AddComponent<Splash>();
+            }
+            With(splashes, "m_splashArray", splashArray);
+            Directory.CreateDirectory(Path.Combine(m_dataFolder, "Splash"));
+            WritePng(Path.Combine(m_dataFolder, "Splash", "logo.png"), 640, 480);
+            WritePng(Path.Combine(m_dataFolder, "Splash", "studio.png"), 320, 200);
+            Scene(false, "m_splashData", new { m_splashFadeDuration = 0.5f, m_splashShowDuration = 1f, m_splashFolderName = "Splash", m_splashNames = new[] { "logo", "studio" } });
+
+            m_game.DoTransitionFromNoneToSplash();
+            Step();
+            SplashPanel panel = Find<SplashPanel>();
+            List<string> shown = new List<string>();
+            for (int frame = 0; frame < 200 && panel != null; frame++)
+            {
+                Step();
+                foreach (Splash splash in panel != null ? panel.GetComponentsInChildren<Splash>() : new Splash[0])
+                {
+                    string image = splash.Image.sprite.name + " " + splash.RectTransform.sizeDelta.x;
+                    if (shown.LastOrDefault() != image)
+                    {
+                        shown.Add(image);
+                    }
+                }
+            }
+
+            Assert.Equal(new[] { "logo 640", "studio 320" }, shown);
+            Assert.True(panel == null);
+            Assert.True(Find<StartLoadingPanel>().PlayButtonVisible);
+            Assert.Same(m_gameplayPlaylist, m_audioPlayer.AudioPlaylist);
+            Assert.Equal("1", Singleton<ServiceLocator>.Instance.LocalizationServiceProvider.GetString("{level_number}"));
+        }
+
         #endregion
 
         #region Screens
@@ -429,6 +474,16 @@ namespace Game.Tests
             Step();
             Input.SetMouseButton(0, false);
             Step();
+        }
+
+        /// <summary>
+        /// A PNG's signature and header, which give its size.
+        /// </summary>
+        private static void WritePng(string _path, int _width, int _height)
+        {
+            byte[] bytes = { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R',
+                0, 0, (byte)(_width >> 8), (byte)_width, 0, 0, (byte)(_height >> 8), (byte)_height };
+            File.WriteAllBytes(_path, bytes);
         }
 
         private static Image[] Images(LevelButton _button)
