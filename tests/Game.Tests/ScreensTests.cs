@@ -409,6 +409,37 @@ namespace Game.Tests
             Assert.Equal("1", Singleton<ServiceLocator>.Instance.LocalizationServiceProvider.GetString("{level_number}"));
         }
 
+        /// <summary>
+        /// The shipped edition reads its URL file from the player's folder when the game service
+        /// wakes; when the game closes (the service destroyed) the page is opened.
+        /// </summary>
+        [Fact]
+        public void EditionUrlIsReadFromItsFileAndOpenedWhenTheGameCloses()
+        {
+            Scene(false);
+
+            Assert.Equal("http://localhost:8080/", Edition.Data.URL);
+            Assert.DoesNotContain("Application.Quit", m_log);
+            UnityEngine.Object.DestroyImmediate(m_game.gameObject);
+            Assert.Contains("Application.OpenURL: http://localhost:8080/", m_log);
+        }
+
+        /// <summary>
+        /// The shipped edition can not play without its URL file: a player folder without it quits.
+        /// </summary>
+        [Fact]
+        public void EditionWithoutItsUrlFileQuits()
+        {
+            LoadEdition();
+            Application.dataPath = Path.Combine(m_dataFolder, "Assets");
+            Services(false);
+
+            Assert.Contains("Application.Quit", m_log);
+            Assert.Equal(string.Empty, Edition.Data.URL);
+            UnityEngine.Object.DestroyImmediate(m_game.gameObject);
+            Assert.DoesNotContain(m_log, _line => _line.StartsWith("Application.OpenURL"));
+        }
+
         #endregion
 
         #region Screens
@@ -580,6 +611,11 @@ namespace Game.Tests
         private void Scene(bool _desktop, params object[] _editionChanges)
         {
             LoadEdition(_desktop ? DESKTOP.Concat(_editionChanges).ToArray() : _editionChanges);
+            Services(_desktop);
+        }
+
+        private void Services(bool _desktop)
+        {
             // A new run of the player: the settings file path is cached per run.
             typeof(ReadWriteSettings).GetField("m_dataFilePath", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Prefab<FadePanel>();
