@@ -440,6 +440,55 @@ namespace Game.Tests
             Assert.DoesNotContain(m_log, _line => _line.StartsWith("Application.OpenURL"));
         }
 
+        /// <summary>
+        /// From the options: help turns its pages with continue and back and closes; credits close
+        /// on a click outside them, leaving the options open.
+        /// </summary>
+        [Fact]
+        public void HelpTurnsItsPagesAndCreditsCloseOnAClickOutside()
+        {
+            OptionsPrefab();
+            HelpPanel help = Prefab<HelpPanel>();
+            Type pageType = typeof(HelpPanel).GetNestedType("HelpPageData", BindingFlags.NonPublic);
+            Array pages = Array.CreateInstance(pageType, 2);
+            for (int i = 0; i < pages.Length; i++)
+            {
+                pages.SetValue(With(Activator.CreateInstance(pageType), "DescriptionLocalizationKey", "help_txt_page" + (i + 1)), i);
+            }
+            With(help, "m_helpPagesDataArray", pages, "m_descriptionTextField", Child<Text>(help), "m_continueButton", Child<Button>(help),
+                "m_backButton", Child<Button>(help), "m_outClickObj", Child<OutClickReaction>(help));
+            CreditsPanel credits = Prefab<CreditsPanel>();
+            OutClickReaction creditsRect = Child<OutClickReaction>(credits);
+            creditsRect.GetComponent<RectTransform>().sizeDelta = new Vector2(2f, 2f);
+            With(credits, "m_outClickObj", creditsRect);
+            Scene(false);
+            m_ui.DoShowPanel<FadePanel>(EShowAnimation.FadeIn, true);
+            OptionsPanel options = Show<OptionsPanel>(false);
+
+            options.OnHelpButtonClick();
+            Step(40);
+            HelpPanel shown = Find<HelpPanel>();
+            Text text = shown.GetComponentInChildren<Text>();
+            Button[] buttons = shown.GetComponentsInChildren<Button>(true);
+            Assert.Equal(("help_txt_page1", true, false), (text.text, buttons[0].gameObject.activeSelf, buttons[1].gameObject.activeSelf));
+            buttons[0].onClick.Invoke();
+            Assert.Equal(("help_txt_page2", false, true), (text.text, buttons[0].gameObject.activeSelf, buttons[1].gameObject.activeSelf));
+            buttons[1].onClick.Invoke();
+            Assert.Equal("help_txt_page1", text.text);
+            shown.OnCloseButtonClick();
+            Step(40);
+            Assert.Null(Find<HelpPanel>());
+
+            options.OnCreditButtonClick();
+            Step(40);
+            Assert.NotNull(Find<CreditsPanel>());
+            Input.mousePosition = Vector3.zero;
+            Click();
+            Step(40);
+            Assert.Null(Find<CreditsPanel>());
+            Assert.NotNull(Find<OptionsPanel>());
+        }
+
         #endregion
 
         #region Screens
