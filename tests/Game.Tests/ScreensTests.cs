@@ -324,6 +324,24 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// The shipped (mobile) edition's title offers play alone: options, players, the greeting
+        /// and exit are hidden, and an edition without a copyright shows none.
+        /// </summary>
+        [Fact]
+        public void MobileTitleOffersPlayAlone()
+        {
+            MapPrefab();
+            Scene(false);
+            m_game.DoTransitionFromNoneToMap();
+            Step(2);
+
+            StartLoadingPanel title = Find<StartLoadingPanel>();
+            Assert.True(title.PlayButtonVisible);
+            Assert.Single(title.GetComponentsInChildren<Button>());
+            Assert.False(title.GetComponentsInChildren<Text>(true).Last().enabled);
+        }
+
+        /// <summary>
         /// Desktop, from the splash to the map: a new profile is shown the start comics, frame by
         /// frame; a click after the last frame closes them, marks them shown and the map follows.
         /// </summary>
