@@ -75,63 +75,112 @@ namespace Game.Tests
 
         #region Tests
 
+        /// <summary>
+        /// The edition's splash images, read from the player's folder, are shown one after the
+        /// other; then, the first level not being complete, DefaultGameServiceProvider takes the way
+        /// into that level: the title first, with the gameplay music and the level's number set.
+        /// </summary>
         [Fact]
-        public void OptionsKeepScreenAndCursorInSettingsFileAndSoundInProfileOnDesktop()
+        public void SplashShowsTheEditionsImagesInTurnThenGoesTowardsTheFirstLevel()
         {
-            OptionsPrefab();
-            Scene(true);
-            Profiles.CreateNewProfile("Anna");
-            Profiles.SetSelectedProfile("Anna");
+            TitleAndMapPrefabs();
+            SplashPanel splashes = Prefab<SplashPanel>();
+            Splash[] splashArray = new Splash[2];
+            for (int i = 0; i < splashArray.Length; i++)
+            {
+                splashArray[i] = Child<Image>(splashes).gameObject.AddComponent<Splash>();
+            }
+            With(splashes, "m_splashArray", splashArray);
+            Directory.CreateDirectory(Path.Combine(m_dataFolder, "Splash"));
+            WritePng(Path.Combine(m_dataFolder, "Splash", "logo.png"), 640, 480);
+            WritePng(Path.Combine(m_dataFolder, "Splash", "studio.png"), 320, 200);
+            Scene(false, "m_splashData", new { m_splashFadeDuration = 0.5f, m_splashShowDuration = 1f, m_splashFolderName = "Splash", m_splashNames = new[] { "logo", "studio" } });
 
-            m_ui.DoShowPanel<FadePanel>(EShowAnimation.FadeIn, true);
-            OptionsPanel options = Show<OptionsPanel>(false);
-            options.OnSoundToggleValueChanged(false);
-            options.OnFullScreenToggleValueChanged(false);
-            options.OnSystemCursorToggleValueChanged(false);
-            options.OnCloseButtonClick();
-            Step(40);
+            m_game.DoTransitionFromNoneToSplash();
+            Step();
+            SplashPanel panel = Find<SplashPanel>();
+            List<string> shown = new List<string>();
+            for (int frame = 0; frame < 200 && panel != null; frame++)
+            {
+                foreach (Splash splash in panel.GetComponentsInChildren<Splash>())
+                {
+                    string image = splash.Image.sprite.name + " " + splash.RectTransform.sizeDelta.x;
+                    if (shown.LastOrDefault() != image)
+                    {
+                        shown.Add(image);
+                    }
+                }
+                Step();
+            }
 
-            Assert.Null(Find<OptionsPanel>());
-            Assert.Null(Find<FadePanel>());
-            Assert.Equal(0f, Singleton<ServiceLocator>.Instance.AudioServiceProvider.EffectsVolume);
-            GlobalSettings kept = ScriptableObject.CreateInstance<GlobalSettings>();
-            ReadWriteSettings.Load(kept);
-            Assert.False(kept.FullScreen);
-            Assert.False(kept.GameCursor);
-            MultipleProfileServiceProvider reread = Add<MultipleProfileServiceProvider>();
-            reread.Load();
-            Assert.Equal(0f, reread.SoundVolume);
+            Assert.Equal(new[] { "logo 640", "studio 320" }, shown);
+            Assert.True(panel == null);
+            Assert.True(Find<StartLoadingPanel>().PlayButtonVisible);
+            Assert.Same(m_gameplayPlaylist, m_audioPlayer.AudioPlaylist);
+            Assert.Equal("1", Singleton<ServiceLocator>.Instance.LocalizationServiceProvider.GetString("{level_number}"));
         }
 
         /// <summary>
-        /// A modal show opens a layer and locks the one below; in the new layer only the top panel
-        /// is unlocked once shown; sorting runs on across layers; the lower layer is unlocked when
-        /// the upper one empties.
+        /// Desktop title: options and players open their panels; play with no profile yet asks for
+        /// one, which the title then greets; quit asks first and, confirmed, quits (logged).
         /// </summary>
         [Fact]
-        public void ModalLayerLocksTheLayerBelowUntilItEmpties()
+        public void TitleButtonsOpenOptionsPlayersNewProfileAndQuit()
         {
-            Prefab<WaitPanel>();
-            Scene(false);
-            WaitPanel below = Show<WaitPanel>();
-            FadePanel fade;
-            m_ui.DoShowPanel(EShowAnimation.FadeIn, true, out fade);
-            WaitPanel dialog = Show<WaitPanel>(false);
-            Step(30);
-
-            Assert.Equal(new[] { true, true, false }, new[] { below.IsLocked, fade.IsLocked, dialog.IsLocked });
-            Assert.Equal(new[] { 0, 1, 2 }, new[] { below.Canvas.sortingOrder, fade.Canvas.sortingOrder, dialog.Canvas.sortingOrder });
-
-            m_ui.DoHidePanel(EHideAnimation.None, dialog);
+            TitleAndMapPrefabs();
+            OptionsPrefab();
+            ProfilesPrefab();
+            NewProfilePrefab();
+            MessagePrefab();
+            Scene(true);
+            m_game.DoTransitionFromNoneToMap();
             Step(2);
-            Assert.True(below.IsLocked);
-            Assert.True(fade.IsLocked);
+            StartLoadingPanel title = Find<StartLoadingPanel>();
+            Assert.True(title.PlayButtonVisible);
 
-            m_ui.DoHidePanel(EHideAnimation.FadeOut, fade);
-            Step(32);
-            Assert.False(below.IsLocked);
-            Assert.True(dialog == null && fade == null);
-            Assert.Equal(0, below.Canvas.sortingOrder);
+            title.OnOptionsButtonClick();
+            Step(40);
+            Find<OptionsPanel>().OnCloseButtonClick();
+            title.OnPlayersButtonClick();
+            Step(40);
+            Find<ProfilesPanel>().OnCloseButtonClick();
+            title.OnPlayButtonClick();
+            Step(40);
+            NewProfilePanel newProfile = Find<NewProfilePanel>();
+            newProfile.OnProfileNameInputFieldValueChanged("Anna");
+            newProfile.OnCreateNewProfileButtonClick();
+            Step(40);
+            Assert.Null(Find<OptionsPanel>());
+            Assert.Null(Find<ProfilesPanel>());
+            Assert.Null(Find<NewProfilePanel>());
+            Assert.Equal("Anna", Singleton<ServiceLocator>.Instance.LocalizationServiceProvider.GetString("{current_profile_name}"));
+            Assert.False(title.IsReady);
+
+            title.OnCloseButtonClick();
+            Step(40);
+            MessagePanel exit = Find<MessagePanel>();
+            Assert.Equal("Exit", exit.GetComponentsInChildren<Text>()[0].text);
+            Assert.DoesNotContain("Application.Quit", m_log);
+            exit.GetComponentsInChildren<Button>()[0].onClick.Invoke();
+            Assert.Contains("Application.Quit", m_log);
+        }
+
+        /// <summary>
+        /// The shipped (mobile) edition's title offers play alone: options, players, the greeting
+        /// and exit are hidden, and an edition without a copyright shows none.
+        /// </summary>
+        [Fact]
+        public void MobileTitleOffersPlayAlone()
+        {
+            TitleAndMapPrefabs();
+            Scene(false);
+            m_game.DoTransitionFromNoneToMap();
+            Step(2);
+
+            StartLoadingPanel title = Find<StartLoadingPanel>();
+            Assert.True(title.PlayButtonVisible);
+            Assert.Single(title.GetComponentsInChildren<Button>());
+            Assert.False(title.GetComponentsInChildren<Text>(true).Last().enabled);
         }
 
         /// <summary>
@@ -195,160 +244,13 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// From the title to the map: each level's button shows its state and stars from the
-        /// profile, the car stands at the last unlocked level, and an open level opens LevelPanel.
-        /// </summary>
-        [Fact]
-        public void MapShowsLevelsFromTheProfileAndOpensALevel()
-        {
-            MapPrefab();
-            Scene(false);
-            Profiles.SetHighScore("Level1", 120);
-            Profiles.SetStarsCount("Level1", 2);
-            Profiles.UnlockLevel("Level2");
-            Profiles.Lives = 5;
-            ToMap();
-
-            MapPanel map = Find<MapPanel>();
-            LevelButton[] buttons = map.GetComponentsInChildren<LevelButton>().Reverse().ToArray();
-            Assert.Same(m_packInfoList.DefaultCompletedSprite, Images(buttons[0])[1].sprite);
-            Assert.Same(m_packInfoList.DefaultOpenedSprite, Images(buttons[1])[0].sprite);
-            Assert.Same(m_packInfoList.DefaultClosedSprite, Images(buttons[2])[0].sprite);
-            Assert.Equal(new[] { true, true, false }, buttons.Take(3).Select(_button => _button.Button.interactable));
-            Assert.Equal(new[] { 2, 0, 0 }, buttons.Take(3).Select(_button => Stars(_button).Count(_star => _star.activeSelf)));
-            Assert.Equal(new Vector3(2f, 0f, 0f), map.RoadPointer.GetComponentInChildren<Animator>().transform.localPosition);
-            Assert.Equal("5", Find<MapUIPanel>().CurentLivesField.text);
-
-            buttons[1].Button.onClick.Invoke();
-            Step(40);
-            Assert.Equal("Level2", Find<LevelPanel>().LevelAssetId);
-            Assert.Equal("2", Singleton<ServiceLocator>.Instance.LocalizationServiceProvider.GetString("{level_number}"));
-        }
-
-        /// <summary>
-        /// In an edition with lives, a level's button with no lives left opens the lives shop
-        /// instead of the level.
-        /// </summary>
-        [Fact]
-        public void MapWithNoLivesOpensTheLivesShop()
-        {
-            MapPrefab();
-            LivesShopPanel shop = Prefab<LivesShopPanel>();
-            With(shop, "m_buyButton", Child<Button>(shop), "_adsButton", Child<Button>(shop), "_textForTimer", Child<Text>(shop));
-            Scene(false);
-            // The last life lost just now: the refill timer starts from now.
-            Profiles.Lives = 5;
-            Profiles.Lives = 0;
-            ToMap();
-
-            Find<MapPanel>().GetComponentsInChildren<LevelButton>().Last().Button.onClick.Invoke();
-            Step(40);
-
-            Assert.NotNull(Find<LivesShopPanel>());
-            Assert.Null(Find<LevelPanel>());
-        }
-
-        /// <summary>
-        /// After the last level (its win sets GlobalSettings.FinishWindow) the map puts the car at
-        /// the end and shows FinishPanel with its music; OK closes it and the map's music returns.
-        /// </summary>
-        [Fact]
-        public void MapAfterTheLastLevelShowsFinishPanel()
-        {
-            MapPrefab();
-            AudioPlaylist finishPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
-            FinishPanel finish = Prefab<FinishPanel>("m_finishAudioPlaylist", finishPlaylist);
-            finish.gameObject.AddComponent<CanvasScaler>();
-            With(finish, "m_headerTextField", Child<Text>(finish), "m_descriptionTextField", Child<Text>(finish), "m_okButton", Child<Button>(finish),
-                "m_animatorField", Child<Animator>(finish), "m_particlesMob", Child<RectTransform>(finish).gameObject, "m_particlesDesk", Child<RectTransform>(finish).gameObject,
-                "m_outClickObj", Child<OutClickReaction>(finish));
-            Scene(false);
-            m_globalSettings.FinishWindow = true;
-            ToMap();
-
-            FinishPanel shown = Find<FinishPanel>();
-            Assert.Equal("Well done!", shown.GetComponentInChildren<Text>().text);
-            Assert.Equal(new Vector3(LEVELS, 0f, 0f), Find<MapPanel>().RoadPointer.GetComponentInChildren<Animator>().transform.localPosition);
-            Assert.Same(finishPlaylist, m_audioPlayer.AudioPlaylist);
-
-            shown.GetComponentInChildren<Button>().onClick.Invoke();
-            Step(40);
-            Assert.Null(Find<FinishPanel>());
-            Assert.Same(m_mapPlaylist, m_audioPlayer.AudioPlaylist);
-            Assert.False(m_globalSettings.FinishWindow);
-        }
-
-        /// <summary>
-        /// Desktop title: options and players open their panels; play with no profile yet asks for
-        /// one, which the title then greets; quit asks first and, confirmed, quits (logged).
-        /// </summary>
-        [Fact]
-        public void TitleButtonsOpenOptionsPlayersNewProfileAndQuit()
-        {
-            MapPrefab();
-            OptionsPrefab();
-            ProfilesPrefab();
-            NewProfilePrefab();
-            MessagePrefab();
-            Scene(true);
-            m_game.DoTransitionFromNoneToMap();
-            Step(2);
-            StartLoadingPanel title = Find<StartLoadingPanel>();
-            Assert.True(title.PlayButtonVisible);
-
-            title.OnOptionsButtonClick();
-            Step(40);
-            Find<OptionsPanel>().OnCloseButtonClick();
-            title.OnPlayersButtonClick();
-            Step(40);
-            Find<ProfilesPanel>().OnCloseButtonClick();
-            title.OnPlayButtonClick();
-            Step(40);
-            NewProfilePanel newProfile = Find<NewProfilePanel>();
-            newProfile.OnProfileNameInputFieldValueChanged("Anna");
-            newProfile.OnCreateNewProfileButtonClick();
-            Step(40);
-            Assert.Null(Find<OptionsPanel>());
-            Assert.Null(Find<ProfilesPanel>());
-            Assert.Null(Find<NewProfilePanel>());
-            Assert.Equal("Anna", Singleton<ServiceLocator>.Instance.LocalizationServiceProvider.GetString("{current_profile_name}"));
-            Assert.False(title.IsReady);
-
-            title.OnCloseButtonClick();
-            Step(40);
-            MessagePanel exit = Find<MessagePanel>();
-            Assert.Equal("Exit", exit.GetComponentsInChildren<Text>()[0].text);
-            Assert.DoesNotContain("Application.Quit", m_log);
-            exit.GetComponentsInChildren<Button>()[0].onClick.Invoke();
-            Assert.Contains("Application.Quit", m_log);
-        }
-
-        /// <summary>
-        /// The shipped (mobile) edition's title offers play alone: options, players, the greeting
-        /// and exit are hidden, and an edition without a copyright shows none.
-        /// </summary>
-        [Fact]
-        public void MobileTitleOffersPlayAlone()
-        {
-            MapPrefab();
-            Scene(false);
-            m_game.DoTransitionFromNoneToMap();
-            Step(2);
-
-            StartLoadingPanel title = Find<StartLoadingPanel>();
-            Assert.True(title.PlayButtonVisible);
-            Assert.Single(title.GetComponentsInChildren<Button>());
-            Assert.False(title.GetComponentsInChildren<Text>(true).Last().enabled);
-        }
-
-        /// <summary>
         /// Desktop, from the splash to the map: a new profile is shown the start comics, frame by
         /// frame; a click after the last frame closes them, marks them shown and the map follows.
         /// </summary>
         [Fact]
         public void StartComicsShowForANewProfileAndAreMarkedShown()
         {
-            MapPrefab();
+            TitleAndMapPrefabs();
             StartComicsPanel comics = Prefab<StartComicsPanel>();
             DesktopComicsShow show = Child<DesktopComicsShow>(comics);
             show.gameObject.SetActive(false);
@@ -383,79 +285,119 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// The edition's splash images, read from the player's folder, are shown one after the
-        /// other; then, the first level not being complete, DefaultGameServiceProvider takes the way
-        /// into that level: the title first, with the gameplay music and the level's number set.
+        /// From the title to the map: each level's button shows its state and stars from the
+        /// profile, the car stands at the last unlocked level, and an open level opens LevelPanel.
         /// </summary>
         [Fact]
-        public void SplashShowsTheEditionsImagesInTurnThenGoesTowardsTheFirstLevel()
+        public void MapShowsLevelsFromTheProfileAndOpensALevel()
         {
-            MapPrefab();
-            SplashPanel splashes = Prefab<SplashPanel>();
-            Splash[] splashArray = new Splash[2];
-            for (int i = 0; i < splashArray.Length; i++)
-            {
-                splashArray[i] = Child<Image>(splashes).gameObject.AddComponent<Splash>();
-            }
-            With(splashes, "m_splashArray", splashArray);
-            Directory.CreateDirectory(Path.Combine(m_dataFolder, "Splash"));
-            WritePng(Path.Combine(m_dataFolder, "Splash", "logo.png"), 640, 480);
-            WritePng(Path.Combine(m_dataFolder, "Splash", "studio.png"), 320, 200);
-            Scene(false, "m_splashData", new { m_splashFadeDuration = 0.5f, m_splashShowDuration = 1f, m_splashFolderName = "Splash", m_splashNames = new[] { "logo", "studio" } });
-
-            m_game.DoTransitionFromNoneToSplash();
-            Step();
-            SplashPanel panel = Find<SplashPanel>();
-            List<string> shown = new List<string>();
-            for (int frame = 0; frame < 200 && panel != null; frame++)
-            {
-                Step();
-                foreach (Splash splash in panel != null ? panel.GetComponentsInChildren<Splash>() : new Splash[0])
-                {
-                    string image = splash.Image.sprite.name + " " + splash.RectTransform.sizeDelta.x;
-                    if (shown.LastOrDefault() != image)
-                    {
-                        shown.Add(image);
-                    }
-                }
-            }
-
-            Assert.Equal(new[] { "logo 640", "studio 320" }, shown);
-            Assert.True(panel == null);
-            Assert.True(Find<StartLoadingPanel>().PlayButtonVisible);
-            Assert.Same(m_gameplayPlaylist, m_audioPlayer.AudioPlaylist);
-            Assert.Equal("1", Singleton<ServiceLocator>.Instance.LocalizationServiceProvider.GetString("{level_number}"));
-        }
-
-        /// <summary>
-        /// The shipped edition reads its URL file from the player's folder when the game service
-        /// wakes; when the game closes (the service destroyed) the page is opened.
-        /// </summary>
-        [Fact]
-        public void EditionUrlIsReadFromItsFileAndOpenedWhenTheGameCloses()
-        {
+            TitleAndMapPrefabs();
             Scene(false);
+            Profiles.SetHighScore("Level1", 120);
+            Profiles.SetStarsCount("Level1", 2);
+            Profiles.UnlockLevel("Level2");
+            Profiles.Lives = 5;
+            ToMap();
 
-            Assert.Equal("http://localhost:8080/", Edition.Data.URL);
-            Assert.DoesNotContain("Application.Quit", m_log);
-            UnityEngine.Object.DestroyImmediate(m_game.gameObject);
-            Assert.Contains("Application.OpenURL: http://localhost:8080/", m_log);
+            MapPanel map = Find<MapPanel>();
+            LevelButton[] buttons = map.GetComponentsInChildren<LevelButton>().Reverse().ToArray();
+            Assert.Same(m_packInfoList.DefaultCompletedSprite, Images(buttons[0])[1].sprite);
+            Assert.Same(m_packInfoList.DefaultOpenedSprite, Images(buttons[1])[0].sprite);
+            Assert.Same(m_packInfoList.DefaultClosedSprite, Images(buttons[2])[0].sprite);
+            Assert.Equal(new[] { true, true, false }, buttons.Take(3).Select(_button => _button.Button.interactable));
+            Assert.Equal(new[] { 2, 0, 0 }, buttons.Take(3).Select(_button => Stars(_button).Count(_star => _star.activeSelf)));
+            Assert.Equal(new Vector3(2f, 0f, 0f), map.RoadPointer.GetComponentInChildren<Animator>().transform.localPosition);
+            Assert.Equal("5", Find<MapUIPanel>().CurentLivesField.text);
+
+            buttons[1].Button.onClick.Invoke();
+            Step(40);
+            Assert.Equal("Level2", Find<LevelPanel>().LevelAssetId);
+            Assert.Equal("2", Singleton<ServiceLocator>.Instance.LocalizationServiceProvider.GetString("{level_number}"));
         }
 
         /// <summary>
-        /// The shipped edition can not play without its URL file: a player folder without it quits.
+        /// In an edition with lives, a level's button with no lives left opens the lives shop
+        /// instead of the level.
         /// </summary>
         [Fact]
-        public void EditionWithoutItsUrlFileQuits()
+        public void MapWithNoLivesOpensTheLivesShop()
         {
-            LoadEdition();
-            Application.dataPath = Path.Combine(m_dataFolder, "Assets");
-            Services(false);
+            TitleAndMapPrefabs();
+            LivesShopPanel shop = Prefab<LivesShopPanel>();
+            With(shop, "m_buyButton", Child<Button>(shop), "_adsButton", Child<Button>(shop), "_textForTimer", Child<Text>(shop));
+            Scene(false);
+            // The last life lost just now: the refill timer starts from now.
+            Profiles.Lives = 5;
+            Profiles.Lives = 0;
+            ToMap();
 
-            Assert.Contains("Application.Quit", m_log);
-            Assert.Equal(string.Empty, Edition.Data.URL);
-            UnityEngine.Object.DestroyImmediate(m_game.gameObject);
-            Assert.DoesNotContain(m_log, _line => _line.StartsWith("Application.OpenURL"));
+            Find<MapPanel>().GetComponentsInChildren<LevelButton>().Last().Button.onClick.Invoke();
+            Step(40);
+
+            Assert.NotNull(Find<LivesShopPanel>());
+            Assert.Null(Find<LevelPanel>());
+        }
+
+        /// <summary>
+        /// After the last level (its win sets GlobalSettings.FinishWindow) the map puts the car at
+        /// the end and shows FinishPanel with its music; OK closes it and the map's music returns.
+        /// </summary>
+        [Fact]
+        public void MapAfterTheLastLevelShowsFinishPanel()
+        {
+            TitleAndMapPrefabs();
+            AudioPlaylist finishPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
+            FinishPanel finish = Prefab<FinishPanel>("m_finishAudioPlaylist", finishPlaylist);
+            finish.gameObject.AddComponent<CanvasScaler>();
+            With(finish, "m_headerTextField", Child<Text>(finish), "m_descriptionTextField", Child<Text>(finish), "m_okButton", Child<Button>(finish),
+                "m_animatorField", Child<Animator>(finish), "m_particlesMob", Child<RectTransform>(finish).gameObject, "m_particlesDesk", Child<RectTransform>(finish).gameObject,
+                "m_outClickObj", Child<OutClickReaction>(finish));
+            Scene(false);
+            m_globalSettings.FinishWindow = true;
+            ToMap();
+
+            FinishPanel shown = Find<FinishPanel>();
+            Assert.Equal("Well done!", shown.GetComponentInChildren<Text>().text);
+            Assert.Equal(new Vector3(LEVELS, 0f, 0f), Find<MapPanel>().RoadPointer.GetComponentInChildren<Animator>().transform.localPosition);
+            Assert.Same(finishPlaylist, m_audioPlayer.AudioPlaylist);
+
+            shown.GetComponentInChildren<Button>().onClick.Invoke();
+            Step(40);
+            Assert.Null(Find<FinishPanel>());
+            Assert.Same(m_mapPlaylist, m_audioPlayer.AudioPlaylist);
+            Assert.False(m_globalSettings.FinishWindow);
+        }
+
+        /// <summary>
+        /// Desktop options: sound off reaches the audio and the selected profile, saved; full
+        /// screen and the game cursor off are kept in Settings.bin when the panel closes.
+        /// </summary>
+        [Fact]
+        public void OptionsKeepScreenAndCursorInSettingsFileAndSoundInProfileOnDesktop()
+        {
+            OptionsPrefab();
+            Scene(true);
+            Profiles.CreateNewProfile("Anna");
+            Profiles.SetSelectedProfile("Anna");
+
+            m_ui.DoShowPanel<FadePanel>(EShowAnimation.FadeIn, true);
+            OptionsPanel options = Show<OptionsPanel>(false);
+            options.OnSoundToggleValueChanged(false);
+            options.OnFullScreenToggleValueChanged(false);
+            options.OnSystemCursorToggleValueChanged(false);
+            options.OnCloseButtonClick();
+            Step(40);
+
+            Assert.Null(Find<OptionsPanel>());
+            Assert.Null(Find<FadePanel>());
+            Assert.Equal(0f, Singleton<ServiceLocator>.Instance.AudioServiceProvider.EffectsVolume);
+            GlobalSettings kept = ScriptableObject.CreateInstance<GlobalSettings>();
+            ReadWriteSettings.Load(kept);
+            Assert.False(kept.FullScreen);
+            Assert.False(kept.GameCursor);
+            MultipleProfileServiceProvider reread = Add<MultipleProfileServiceProvider>();
+            reread.Load();
+            Assert.Equal(0f, reread.SoundVolume);
         }
 
         /// <summary>
@@ -507,6 +449,68 @@ namespace Game.Tests
             Assert.NotNull(Find<OptionsPanel>());
         }
 
+        /// <summary>
+        /// The shipped edition reads its URL file from the player's folder when the game service
+        /// wakes; when the game closes (the service destroyed) the page is opened.
+        /// </summary>
+        [Fact]
+        public void EditionUrlIsReadFromItsFileAndOpenedWhenTheGameCloses()
+        {
+            Scene(false);
+
+            Assert.Equal("http://localhost:8080/", Edition.Data.URL);
+            Assert.DoesNotContain("Application.Quit", m_log);
+            UnityEngine.Object.DestroyImmediate(m_game.gameObject);
+            Assert.Contains("Application.OpenURL: http://localhost:8080/", m_log);
+        }
+
+        /// <summary>
+        /// The shipped edition can not play without its URL file: a player folder without it quits.
+        /// </summary>
+        [Fact]
+        public void EditionWithoutItsUrlFileQuits()
+        {
+            LoadEdition();
+            Application.dataPath = Path.Combine(m_dataFolder, "Assets");
+            Services(false);
+
+            Assert.Contains("Application.Quit", m_log);
+            Assert.Equal(string.Empty, Edition.Data.URL);
+            UnityEngine.Object.DestroyImmediate(m_game.gameObject);
+            Assert.DoesNotContain(m_log, _line => _line.StartsWith("Application.OpenURL"));
+        }
+
+        /// <summary>
+        /// A modal show opens a layer and locks the one below; in the new layer only the top panel
+        /// is unlocked once shown; sorting runs on across layers; the lower layer is unlocked when
+        /// the upper one empties.
+        /// </summary>
+        [Fact]
+        public void ModalLayerLocksTheLayerBelowUntilItEmpties()
+        {
+            Prefab<WaitPanel>();
+            Scene(false);
+            WaitPanel below = Show<WaitPanel>();
+            FadePanel fade;
+            m_ui.DoShowPanel(EShowAnimation.FadeIn, true, out fade);
+            WaitPanel dialog = Show<WaitPanel>(false);
+            Step(30);
+
+            Assert.Equal(new[] { true, true, false }, new[] { below.IsLocked, fade.IsLocked, dialog.IsLocked });
+            Assert.Equal(new[] { 0, 1, 2 }, new[] { below.Canvas.sortingOrder, fade.Canvas.sortingOrder, dialog.Canvas.sortingOrder });
+
+            m_ui.DoHidePanel(EHideAnimation.None, dialog);
+            Step(2);
+            Assert.True(below.IsLocked);
+            Assert.True(fade.IsLocked);
+
+            m_ui.DoHidePanel(EHideAnimation.FadeOut, fade);
+            Step(32);
+            Assert.False(below.IsLocked);
+            Assert.True(dialog == null && fade == null);
+            Assert.Equal(0, below.Canvas.sortingOrder);
+        }
+
         #endregion
 
         #region Screens
@@ -515,7 +519,7 @@ namespace Game.Tests
         /// The title, the map with its 90 buttons (listed from the last level down, as the map keeps
         /// them) and car, the map's UI, and the level panel.
         /// </summary>
-        private void MapPrefab()
+        private void TitleAndMapPrefabs()
         {
             StartLoadingPanel title = Prefab<StartLoadingPanel>();
             With(title, "_playerBtn", Child<Button>(title).gameObject, "_optionBtn", Child<Button>(title).gameObject, "_exitBtn", Child<Button>(title).gameObject,
