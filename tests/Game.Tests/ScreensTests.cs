@@ -8,6 +8,7 @@ using Game.Assets;
 using Game.Audio;
 using Game.Data;
 using Game.Editions;
+using Game.Fields;
 using Game.Host;
 using Game.Levels;
 using Game.Panels;
@@ -450,6 +451,60 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// In a started level of the shipped edition (with lives): the gameplay panel's pause opens
+        /// PausePanel, whose sound toggle reaches the audio and the profile; exit asks on
+        /// LevelExitPanel and, confirmed, costs a life (saved) and goes back to the map.
+        /// </summary>
+        [Fact]
+        public void PauseThenExitAsksCostsALifeAndGoesToTheMap()
+        {
+            LoadEdition();
+            PlayScene scene = new PlayScene(new[] { "GBGBG", "BGBGB", "RRGRB", "GBGBG", "BGBGB" }, 20, "Prefabs/Chips/YellowSimpleChip;9;9");
+            PausePanel pause = Prefab<PausePanel>();
+            With(pause, "_musicToggle", Child<Toggle>(pause), "_soundToggle", Child<Toggle>(pause), "_fullScreenModeToggle", Child<Toggle>(pause),
+                "_systemCursorToggle", Child<Toggle>(pause), "m_outClickMob", Child<OutClickReaction>(pause), "m_outClickDesk", Child<OutClickReaction>(pause));
+            LevelExitPanel exit = Prefab<LevelExitPanel>();
+            With(exit, "m_descriptUseLive", Child<Text>(exit), "m_descriptDefault", Child<Text>(exit), "m_confirmButtonText", Child<Text>(exit),
+                "m_confirmButtonDesktopText", Child<Text>(exit), "m_outClickLive", Child<OutClickReaction>(exit), "m_outClickNoLive", Child<OutClickReaction>(exit));
+            Prefabs.Bake(m_prefabs);
+            foreach (AssetInfo asset in m_assets)
+            {
+                scene.Add(asset.Id, asset.Object);
+            }
+            Step(2);
+            scene.Game.DoTransitionFromMapToGame(PlayScene.LEVEL1);
+            StepUntil(() => Find<GoalPanel>() != null);
+            StepUntil(() => Find<GoalPanel>() == null);
+            Step(30);
+            SquareField field = (SquareField)Find<Level>().Field;
+            foreach (Vector3 cell in new[] { PlayScene.CellOnScreen(field, 3, 2), PlayScene.CellOnScreen(field, 2, 2) })
+            {
+                Input.mousePosition = cell;
+                Input.SetMouseButton(0, true);
+                Step();
+            }
+            Input.SetMouseButton(0, false);
+            StepUntil(() => Find<Level>().IsStarted);
+
+            Find<CustomersGameplayPanel>().OnPauseButtonClick();
+            Step(40);
+            Find<PausePanel>().OnSoundToggleValueChanged(false);
+            Find<PausePanel>().OnExitButtonClick();
+            Step(40);
+            Assert.Null(Find<PausePanel>());
+            Assert.NotNull(Find<Level>());
+            Find<LevelExitPanel>().OnConfirmButtonClick();
+            StepUntil(() => Find<MapPanel>() != null);
+
+            Assert.Null(Find<Level>());
+            Assert.Equal(0f, Singleton<ServiceLocator>.Instance.AudioServiceProvider.EffectsVolume);
+            DefaultProfileServiceProvider saved = Add<DefaultProfileServiceProvider>();
+            saved.Load();
+            Assert.Equal(4, saved.Lives);
+            Assert.Equal(0f, saved.SoundVolume);
+        }
+
+        /// <summary>
         /// The shipped edition reads its URL file from the player's folder when the game service
         /// wakes; when the game closes (the service destroyed) the page is opened.
         /// </summary>
@@ -565,6 +620,18 @@ namespace Game.Tests
             Step(2);
             Find<StartLoadingPanel>().OnPlayButtonClick();
             Step(5);
+        }
+
+        /// <summary>
+        /// Steps frames until the condition holds; fails after ten seconds of game time.
+        /// </summary>
+        private static void StepUntil(Func<bool> _condition)
+        {
+            for (int frame = 0; !_condition(); frame++)
+            {
+                Assert.True(frame < 300, "timed out");
+                Step();
+            }
         }
 
         /// <summary>
@@ -773,18 +840,7 @@ namespace Game.Tests
         {
             for (int i = 0; i < _fieldValues.Length; i += 2)
             {
-                string name = (string)_fieldValues[i];
-                Type type = _target.GetType();
-                FieldInfo field = null;
-                for (; field == null && type != null; type = type.BaseType)
-                {
-                    field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                }
-                if (field == null)
-                {
-                    throw new MissingFieldException(_target.GetType().Name, name);
-                }
-                field.SetValue(_target, _fieldValues[i + 1]);
+                Prefabs.Set(_target, (string)_fieldValues[i], _fieldValues[i + 1]);
             }
             return _target;
         }
