@@ -140,6 +140,7 @@ namespace Game.Tutorials
 		protected override YieldInstruction DoEnd()
 		{
 			GameServiceProvider.ShowDialogs = false;
+			ProfileServiceProvider.SetTutorialAsShown(TutorialName);
 
 			HideTutorialPanel();
 			UnlockBoosters();
