@@ -205,21 +205,17 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (Object obj in s_liveObjects)
-            {
-                if (obj is T && IsFindable(obj))
-                {
-                    return (T)obj;
-                }
-            }
-            return null;
+            T[] found = FindObjectsOfType<T>();
+            return found.Length > 0 ? found[0] : null;
         }
 
+        /// <summary>Newest object first, as in Unity, where each object made at run time gets a lower instance id.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             List<T> result = new List<T>();
-            foreach (Object obj in s_liveObjects)
+            for (int i = s_liveObjects.Count - 1; i >= 0; i--)
             {
+                Object obj = s_liveObjects[i];
                 if (obj is T && IsFindable(obj))
                 {
                     result.Add((T)obj);

@@ -301,7 +301,7 @@ namespace Game.Tests
             ToMap();
 
             MapPanel map = Find<MapPanel>();
-            LevelButton[] buttons = map.GetComponentsInChildren<LevelButton>().Reverse().ToArray();
+            LevelButton[] buttons = map.GetComponentsInChildren<LevelButton>();
             Assert.Same(m_packInfoList.DefaultCompletedSprite, Images(buttons[0])[1].sprite);
             Assert.Same(m_packInfoList.DefaultOpenedSprite, Images(buttons[1])[0].sprite);
             Assert.Same(m_packInfoList.DefaultClosedSprite, Images(buttons[2])[0].sprite);
@@ -332,7 +332,7 @@ namespace Game.Tests
             Profiles.Lives = 0;
             ToMap();
 
-            Find<MapPanel>().GetComponentsInChildren<LevelButton>().Last().Button.onClick.Invoke();
+            Find<MapPanel>().GetComponentsInChildren<LevelButton>()[0].Button.onClick.Invoke();
             Step(40);
 
             Assert.NotNull(Find<LivesShopPanel>());
@@ -590,7 +590,7 @@ namespace Game.Tests
             RoadList.RoadPointer road = Child<RoadList.RoadPointer>(map);
             With(road, "m_roads", roads, "m_parent", road.transform, "m_globalSettings", m_globalSettings, "m_carAvatarPrefab", car);
             With(map, "m_roadPointer", road);
-            for (int number = LEVELS; number > 0; number--)
+            for (int number = 1; number <= LEVELS; number++)
             {
                 LevelButton button = Child<LevelButton>(map, "m_globalSettnings", m_globalSettings, "m_levelNumberValue", number);
                 button.GetComponent<Button>().interactable = false;
