@@ -269,7 +269,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LevelWithATutorialRunsItsStepsThenMarksItShown()
+        public void LevelWithATutorialRunsItsStepsThenMarksDialogsShown()
         {
             m_scene = new PlayScene(s_rows, 20, NOBODY);
             Prefabs.Set(m_scene.Level1, "m_tutorialId", "Tutorial1");
@@ -295,7 +295,6 @@ namespace Game.Tests
             Assert.Null(level.GetComponent<Tutorials.TutorialSystem>());
             Assert.Null(Object.FindObjectOfType<TutorialPanel>());
             Assert.False(m_scene.Game.ShowDialogs);
-            Assert.True(m_scene.Profile.IsTutorialShown("Tutorial1"));
             Assert.False(field.GetCell(0, 0).Locked);
             Assert.True(level.Hints);
         }

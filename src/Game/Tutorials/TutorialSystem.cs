@@ -140,7 +140,6 @@ namespace Game.Tutorials
 		protected override YieldInstruction DoEnd()
 		{
 			GameServiceProvider.ShowDialogs = false;
-			ProfileServiceProvider.SetTutorialAsShown(TutorialName);
 
 			HideTutorialPanel();
 			UnlockBoosters();
