@@ -14,6 +14,7 @@ using Game.Services;
 using Game.Settings;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.PrefabShelf;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests
@@ -30,17 +31,11 @@ namespace Game.Tests
 
         private readonly EditionData m_previousEdition = Edition.Data;
 
-        /// <summary>
-        /// Prefab templates live under an inactive root, like assets outside the scene: they get no
-        /// messages, and their clones (made without a parent) are active.
-        /// </summary>
-        private readonly Transform m_prefabs;
+        private readonly PrefabShelf m_shelf;
 
         public EngineTests()
         {
-            var prefabs = new GameObject("Prefabs");
-            prefabs.SetActive(false);
-            m_prefabs = prefabs.transform;
+            m_shelf = new PrefabShelf();
         }
 
         public override void Dispose()
@@ -55,10 +50,10 @@ namespace Game.Tests
         [Fact]
         public void ContentProviderClonesAnEntityFromItsTemplateAndTakesItBackIntoItsPool()
         {
-            MagnetChip template = Prefab<MagnetChip>("MagnetChip");
+            MagnetChip template = m_shelf.Prefab<MagnetChip>(AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP);
             var renderer = template.gameObject.AddComponent<SpriteRenderer>();
             Prefabs.Set(template, "m_spriteRendererList", new List<SpriteRenderer> { renderer });
-            var content = Inactive<DefaultContentServiceProvider>("Content");
+            var content = m_shelf.Content(Inactive<DefaultContentServiceProvider>("Content"));
             var poolObject = new GameObject("MagnetChipPool");
             poolObject.transform.SetParent(content.transform, false);
             EntityPool pool = poolObject.AddComponent<EntityPool>();
@@ -68,7 +63,6 @@ namespace Game.Tests
             Prefabs.Set(pool, "m_maxCount", 2);
             Prefabs.Set(pool, "m_canGrow", true);
             Prefabs.Set(content, "m_poolsList", new List<EntityPool> { pool });
-            Prefabs.Set(content, "m_assetInfoList", AssetList((AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP, template.gameObject)));
             content.gameObject.SetActive(true);
 
             Entity chip = content.Create<Entity>(AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP, true);
@@ -109,7 +103,7 @@ namespace Game.Tests
         public void NextLevelReplacesItsMetadataPlaceholdersByTheEntitiesTheyName()
         {
             var levelAsset = new GameObject("Level001");
-            levelAsset.transform.SetParent(m_prefabs, false);
+            levelAsset.transform.SetParent(m_shelf.Holder, false);
             Metadata levelMetadata = levelAsset.AddComponent<Metadata>();
             levelMetadata.Id = AssetConstants.ASSET_ID_PREFABS_LEVEL;
             levelMetadata.Bundle.SetValue(LevelUtility.VERSION_KEY, 3);
@@ -120,14 +114,11 @@ namespace Game.Tests
             gameplayMetadata.Id = AssetConstants.ASSET_ID_PREFABS_GAMEPLAYS_CUSTOMERS_GAMEPLAY;
             GameplayUtility.SetHasMoveLimit(gameplayMetadata.Bundle, true);
             GameplayUtility.SetMoveLimit(gameplayMetadata.Bundle, 18);
-            Level level = Prefab<Level>("Level");
+            Level level = m_shelf.Prefab<Level>(AssetConstants.ASSET_ID_PREFABS_LEVEL);
             Prefabs.Set(level, "m_globalSettings", ScriptableObject.CreateInstance<GlobalSettings>());
-            DefaultGameServiceProvider game = Services(
-                AssetList(
-                    (AssetConstants.ASSET_ID_PREFABS_LEVEL, level.gameObject),
-                    (AssetConstants.ASSET_ID_PREFABS_GAMEPLAYS_CUSTOMERS_GAMEPLAY, Prefab<CustomersGameplay>("CustomersGameplay").gameObject),
-                    (AssetUtility.GetAssetId<LoadingPanel>(), Prefabs.Bake(Prefab<LoadingPanel>("LoadingPanel")).gameObject)),
-                PackList("Level001", levelAsset));
+            m_shelf.Prefab<CustomersGameplay>(AssetConstants.ASSET_ID_PREFABS_GAMEPLAYS_CUSTOMERS_GAMEPLAY);
+            Prefabs.Bake(m_shelf.Prefab<LoadingPanel>(AssetUtility.GetAssetId<LoadingPanel>()));
+            DefaultGameServiceProvider game = Services(PackList(Pack("Pack001", LevelInfo("Level001", null, levelAsset))));
 
             game.DoTransitionFromGameToGame("Level001");
             Level created = null;
@@ -153,12 +144,11 @@ namespace Game.Tests
         /// <summary>
         /// The service container of the boot scene, with the providers the level transition calls.
         /// </summary>
-        private DefaultGameServiceProvider Services(AssetInfoList _assets, PackInfoList _packs)
+        private DefaultGameServiceProvider Services(PackInfoList _packs)
         {
             var container = new GameObject("Services");
             container.SetActive(false);
-            var content = container.AddComponent<DefaultContentServiceProvider>();
-            Prefabs.Set(content, "m_assetInfoList", _assets);
+            m_shelf.Content(container.AddComponent<DefaultContentServiceProvider>());
             var game = container.AddComponent<DefaultGameServiceProvider>();
             Prefabs.Set(game, "m_packInfoList", _packs);
             container.AddComponent<DefaultEventServiceProvider>();
@@ -172,47 +162,6 @@ namespace Game.Tests
             Prefabs.Bake(container);
             container.SetActive(true);
             return game;
-        }
-
-        private T Prefab<T>(string _name) where T : Component
-        {
-            var gameObject = new GameObject(_name);
-            gameObject.transform.SetParent(m_prefabs, false);
-            return gameObject.AddComponent<T>();
-        }
-
-        private static T Inactive<T>(string _name) where T : Component
-        {
-            var gameObject = new GameObject(_name);
-            gameObject.SetActive(false);
-            return gameObject.AddComponent<T>();
-        }
-
-        private static AssetInfoList AssetList(params (string, GameObject)[] _assets)
-        {
-            var infos = new List<AssetInfo>();
-            foreach ((string id, GameObject asset) in _assets)
-            {
-                var info = new AssetInfo();
-                Prefabs.Set(info, "m_id", id);
-                Prefabs.Set(info, "m_asset", asset);
-                infos.Add(info);
-            }
-            var list = ScriptableObject.CreateInstance<AssetInfoList>();
-            Prefabs.Set(list, "m_assetInfoList", infos);
-            return list;
-        }
-
-        private static PackInfoList PackList(string _levelId, GameObject _levelAsset)
-        {
-            var level = new LevelInfo();
-            Prefabs.Set(level, "m_levelId", _levelId);
-            Prefabs.Set(level, "m_levelAsset", _levelAsset);
-            var pack = new PackInfo();
-            Prefabs.Set(pack.LevelInfoList, "m_itemsArray", new[] { level });
-            var list = ScriptableObject.CreateInstance<PackInfoList>();
-            Prefabs.Set(list, "m_packInfoArray", new[] { pack });
-            return list;
         }
 
         /// <summary>

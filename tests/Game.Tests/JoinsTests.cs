@@ -12,13 +12,13 @@ using Game.Settings;
 using UnityEngine;
 using Xunit;
 using static Game.Host.Prefabs;
+using static Game.Tests.PrefabShelf;
 
 namespace Game.Tests
 {
     public sealed class JoinsTests : SceneTest
     {
-        private readonly List<AssetInfo> m_assets = new List<AssetInfo>();
-        private readonly Transform m_prefabs;
+        private readonly PrefabShelf m_shelf;
         private readonly DefaultProfileServiceProvider m_profile;
         private readonly DefaultUIServiceProvider m_ui;
 
@@ -28,26 +28,30 @@ namespace Game.Tests
         /// </summary>
         public JoinsTests()
         {
-            var prefabs = new GameObject("Prefabs");
-            prefabs.SetActive(false);
-            m_prefabs = prefabs.transform;
+            m_shelf = new PrefabShelf();
 
             Register(Add<DefaultEventServiceProvider>());
             m_profile = Register(Add<DefaultProfileServiceProvider>());
             Register(Add<DefaultLocalizationServiceProvider>());
-            var assetInfoList = ScriptableObject.CreateInstance<AssetInfoList>();
-            Set(assetInfoList, "m_assetInfoList", m_assets);
-            Set(Register(Add<DefaultContentServiceProvider>()), "m_assetInfoList", assetInfoList);
+            m_shelf.Content(Register(Add<DefaultContentServiceProvider>()));
             var layout = new GameObject("Layout");
             layout.AddComponent<RectTransform>();
             m_ui = Register(Add<DefaultUIServiceProvider>());
             m_ui.Layout = Host.Prefabs.Bake(layout.AddComponent<Layout>());
         }
 
+        /// <summary>
+        /// Escape closes the open panel; a second one while a panel slides out, still locked by
+        /// its hide, is not taken.
+        /// </summary>
         [Fact]
         public void EscapeRunsTheReactionOfTheOpenPanel()
         {
-            Prefab<CheatsPanel>(AssetUtility.GetAssetId<CheatsPanel>());
+            m_shelf.Panel<CheatsPanel>();
+            m_shelf.Panel<FadePanel>();
+            LevelPanel levelPrefab = m_shelf.Panel<LevelPanel>();
+            Set(levelPrefab, "m_outClickObj", Child<OutClickReaction>(levelPrefab));
+            Host.Prefabs.Bake(m_shelf.Holder.gameObject);
             CheatsPanel cheats;
             m_ui.DoShowPanel(EShowAnimation.None, true, out cheats);
             Step(2);
@@ -55,13 +59,31 @@ namespace Game.Tests
             PressEscape();
 
             Assert.True(cheats == null);
+
+            var settings = ScriptableObject.CreateInstance<GlobalSettings>();
+            Register(Set(Inactive<DefaultGameServiceProvider>(), "m_globalSettings", settings));
+            LevelPanel level;
+            m_ui.DoShowPanel<FadePanel>(EShowAnimation.FadeIn, true);
+            m_ui.DoShowPanel(EShowAnimation.SlideFromTopCenter, false, out level);
+            Step(40);
+            Input.SetKey(KeyCode.Escape, true);
+            Step();
+            Input.SetKey(KeyCode.Escape, false);
+            Step(2);
+
+            PressEscape();
+
+            Assert.True(level == null);
+            Assert.Equal(0, settings.CurentRectLayer);
+            Assert.DoesNotContain(m_log, _line => _line.Contains("Exception"));
         }
 
         [Fact]
         public void EscapeLeavesAnOpenPanelThatDoesNotReactAndThePanelsUnderIt()
         {
-            Prefab<CheatsPanel>(AssetUtility.GetAssetId<CheatsPanel>());
-            Prefab<FadePanel>(AssetUtility.GetAssetId<FadePanel>());
+            m_shelf.Panel<CheatsPanel>();
+            m_shelf.Panel<FadePanel>();
+            Host.Prefabs.Bake(m_shelf.Holder.gameObject);
             CheatsPanel cheats;
             FadePanel fade;
             m_ui.DoShowPanel(EShowAnimation.None, true, out cheats);
@@ -78,8 +100,9 @@ namespace Game.Tests
         {
             EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
             var rewards = RewardSettings(10, 20, 30);
-            Set(Prefab<RewardPanel>(AssetUtility.GetAssetId<RewardPanel>()), "m_rewardSettings", rewards);
-            Prefab<FadePanel>(AssetUtility.GetAssetId<FadePanel>());
+            Set(m_shelf.Panel<RewardPanel>(), "m_rewardSettings", rewards);
+            m_shelf.Panel<FadePanel>();
+            Host.Prefabs.Bake(m_shelf.Holder.gameObject);
             var game = Inactive<DefaultGameServiceProvider>();
             Set(game, "m_rewardSettings", rewards);
             game.gameObject.SetActive(true);
@@ -99,10 +122,11 @@ namespace Game.Tests
         {
             EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
             AdsAnalyticsTests.AddAnalytics();
-            var effect = Prefab<CustomerOrderEffect>("Prefabs/Effects/CustomerOrderEffect");
+            var effect = m_shelf.Prefab<CustomerOrderEffect>("Prefabs/Effects/CustomerOrderEffect");
             var trail = new GameObject("Trail");
             trail.transform.SetParent(effect.transform, false);
             Set(effect, "m_trailParticleSystem", trail.AddComponent<ParticleSystem>());
+            Host.Prefabs.Bake(effect);
             var booster = Inactive<BoosterButton>();
             Set(booster, "m_boosterId", BoosterConstants.FIRST_BOOSTER_ID);
             Set(booster, "m_addButtonGameObject", new GameObject("AddButton"));
@@ -166,32 +190,6 @@ namespace Game.Tests
             var rewardSettings = ScriptableObject.CreateInstance<RewardSettings>();
             Set(rewardSettings, "m_rewardData", rewardData);
             return rewardSettings;
-        }
-
-        /// <summary>
-        /// A prefab of the content provider's list: the entity on a root with one child, the part
-        /// the panels' slide animations move.
-        /// </summary>
-        private T Prefab<T>(string _assetId) where T : Entity
-        {
-            var root = new GameObject(typeof(T).Name);
-            root.transform.SetParent(m_prefabs, false);
-            new GameObject("Content").transform.SetParent(root.transform, false);
-            T entity = root.AddComponent<T>();
-            Host.Prefabs.Bake(root);
-
-            var assetInfo = new AssetInfo();
-            Set(assetInfo, "m_id", _assetId);
-            Set(assetInfo, "m_asset", root);
-            m_assets.Add(assetInfo);
-            return entity;
-        }
-
-        private static T Inactive<T>() where T : Component
-        {
-            var gameObject = new GameObject(typeof(T).Name);
-            gameObject.SetActive(false);
-            return gameObject.AddComponent<T>();
         }
 
         private static T Register<T>(T _serviceProvider) where T : Services.IServiceProvider

@@ -19,6 +19,7 @@ using Game.Slots;
 using UnityEngine;
 using UnityEngine.UI;
 using static Game.Host.Prefabs;
+using static Game.Tests.PrefabShelf;
 using AudioClipInfo = Game.NEW.Data.AudioClipInfo;
 
 namespace Game.Tests
@@ -42,8 +43,7 @@ namespace Game.Tests
             { 'h', "Prefabs/Chips/RedHorizontalLineBombChip" },
         };
 
-        private readonly Transform m_prefabs;
-        private readonly List<AssetInfo> m_assets = new List<AssetInfo>();
+        public readonly PrefabShelf Shelf = new PrefabShelf();
 
         public readonly GlobalSettings GlobalSettings = ScriptableObject.CreateInstance<GlobalSettings>();
         public readonly LevelSettings LevelSettings = ScriptableObject.CreateInstance<LevelSettings>();
@@ -70,20 +70,14 @@ namespace Game.Tests
             camera.transform.position = new Vector3(0f, 0f, -10f);
             camera.AddComponent<Camera>().orthographic = true;
 
-            var holder = new GameObject("Prefabs");
-            holder.SetActive(false);
-            m_prefabs = holder.transform;
             BuildPrefabs();
-            var packs = ScriptableObject.CreateInstance<PackInfoList>();
             Level1 = LevelInfo(LEVEL1, LEVEL2, LevelAsset(_rows, _moves, _seconds, _customer, _booster, _refill));
-            var pack = Set(Set(new PackInfo(), "m_packId", "Pack002"), "m_levelInfoList",
-                Set(new LevelInfoList(), "m_itemsArray", new[] { Level1, LevelInfo(LEVEL2, null, null) }));
+            var pack = Pack("Pack002", Level1, LevelInfo(LEVEL2));
             Set(pack, "m_levelGameplayBackgroundAssetId", "Sprites/Background");
             Set(pack, "m_levelFieldBackgroundAssetId", "Sprites/Background");
-            Set(packs, "m_packInfoArray", new[] { pack });
             Set(Level1, "m_isAlwaysUnlocked", true);
-            Host.Prefabs.Bake(holder);
-            BuildServices(packs);
+            Host.Prefabs.Bake(Shelf.Holder.gameObject);
+            BuildServices(PackList(pack));
         }
 
         #region Services
@@ -97,8 +91,7 @@ namespace Game.Tests
             var stars = ScriptableObject.CreateInstance<StarsSettings>();
             Set(stars, "m_moveStarsThresholds", new[] { 0, 5, 10 });
 
-            var content = Services.AddComponent<DefaultContentServiceProvider>();
-            Set(content, "m_assetInfoList", Set(ScriptableObject.CreateInstance<AssetInfoList>(), "m_assetInfoList", m_assets));
+            Shelf.Content(Services.AddComponent<DefaultContentServiceProvider>());
             Services.AddComponent<DefaultEventServiceProvider>();
             Services.AddComponent<DefaultLocalizationServiceProvider>();
             Services.AddComponent<FakeStoreServiceProvider>();
@@ -145,16 +138,10 @@ namespace Game.Tests
 
         #region Level asset
 
-        private static LevelInfo LevelInfo(string _id, string _next, GameObject _asset)
-        {
-            var info = Set(Set(new LevelInfo(), "m_levelId", _id), "m_levelAsset", _asset);
-            return Set(info, "m_nextLevelId", _next);
-        }
-
         /// <summary>The level as its asset holds it: a tree of Metadata placeholders and cells.</summary>
         private GameObject LevelAsset(string[] _rows, int _moves, float _seconds, string _customer, string _booster, bool _refill)
         {
-            var level = Placeholder("Level", m_prefabs, "Prefabs/Level");
+            var level = Placeholder("Level", Shelf.Holder, "Prefabs/Level");
             level.Bundle.SetValue(LevelUtility.SEED_RANDOM_VALUE_KEY, 7);
             level.Bundle.SetValue(LevelUtility.BOOSTERS, new[] { _booster });
             int columns = _rows[0].Length;
@@ -203,13 +190,13 @@ namespace Game.Tests
 
         private void BuildPrefabs()
         {
-            var level = Prefab<Level>("Prefabs/Level");
+            var level = Shelf.Prefab<Level>("Prefabs/Level");
             Set(level, "m_levelSettings", LevelSettings);
             Set(level, "m_globalSettings", GlobalSettings);
             Set(level, "m_winAudioClipInfo", Clip());
             Set(level, "m_loseAudioClipInfo", Clip());
 
-            var field = Prefab<SquareField>("Prefabs/Fields/SquareField");
+            var field = Shelf.Prefab<SquareField>("Prefabs/Fields/SquareField");
             Renderers(field);
             var sprites = new Sprite[8];
             for (int i = 0; i < sprites.Length; i++)
@@ -231,9 +218,9 @@ namespace Game.Tests
             Set(field, "m_hint", Set(new Hint(), "m_chipSettings", m_chipSettings));
             Set(field, "m_hintTimer", Set(new Timer(), "m_maxValue", 5f));
 
-            Prefab<CustomersGameplay>("Prefabs/Gameplays/CustomersGameplay");
-            Prefab<Customer>("Prefabs/Gameplays/Customer");
-            Prefab<SimpleSlot>("Prefabs/Slots/SimpleSlot");
+            Shelf.Prefab<CustomersGameplay>("Prefabs/Gameplays/CustomersGameplay");
+            Shelf.Prefab<Customer>("Prefabs/Gameplays/Customer");
+            Shelf.Prefab<SimpleSlot>("Prefabs/Slots/SimpleSlot");
             foreach (EColor color in new[] { EColor.Red, EColor.Green, EColor.Blue, EColor.Yellow, EColor.Purple, EColor.Orange })
             {
                 Chip<SimpleChip>(color);
@@ -242,28 +229,28 @@ namespace Game.Tests
                 Chip<DiagonalCrossBombChip>(color);
                 Chip<SquareBombChip>(color);
             }
-            Renderers(Prefab<WaveEffect>("Prefabs/Effects/WaveEffect"));
-            Renderers(Prefab<ScaleEffect>("Prefabs/Effects/ScaleEffect"));
-            Renderers(Prefab<FadeOutEffect>("Prefabs/Effects/FadeOutEffect"));
-            Renderers(Prefab<AnimatorEffect>("Prefabs/Effects/BoomEffect"));
-            var order = Prefab<CustomerOrderEffect>("Prefabs/Effects/CustomerOrderEffect");
+            Renderers(Shelf.Prefab<WaveEffect>("Prefabs/Effects/WaveEffect"));
+            Renderers(Shelf.Prefab<ScaleEffect>("Prefabs/Effects/ScaleEffect"));
+            Renderers(Shelf.Prefab<FadeOutEffect>("Prefabs/Effects/FadeOutEffect"));
+            Renderers(Shelf.Prefab<AnimatorEffect>("Prefabs/Effects/BoomEffect"));
+            var order = Shelf.Prefab<CustomerOrderEffect>("Prefabs/Effects/CustomerOrderEffect");
             Renderers(order);
             Set(order, "m_trailParticleSystem", Node("Trail", order.transform).AddComponent<ParticleSystem>());
-            Prefab<TextAnimatorEffect>("Prefabs/Effects/NoMovesLeftEffect").gameObject.AddComponent<Text>();
-            m_assets.Add(Asset("Sprites/Background", NewSprite()));
+            Shelf.Prefab<TextAnimatorEffect>("Prefabs/Effects/NoMovesLeftEffect").gameObject.AddComponent<Text>();
+            Shelf.Add("Sprites/Background", NewSprite());
 
             BuildPanels();
         }
 
         private void BuildPanels()
         {
-            Panel<FadePanel>();
-            Panel<LoadingPanel>();
-            Panel<GoalPanel>();
-            var levelPanel = Panel<LevelPanel>();
+            Shelf.Panel<FadePanel>();
+            Shelf.Panel<LoadingPanel>();
+            Shelf.Panel<GoalPanel>();
+            var levelPanel = Shelf.Panel<LevelPanel>();
             Set(levelPanel, "m_outClickObj", UI("OutClick", levelPanel.transform).AddComponent<OutClickReaction>());
 
-            var gameplay = Panel<CustomersGameplayPanel>();
+            var gameplay = Shelf.Panel<CustomersGameplayPanel>();
             Set(gameplay, "m_levelSettings", LevelSettings);
             Set(gameplay, "m_levelLoadedSound", Clip());
             Set(gameplay, "m_allOrdersCompleted", Clip());
@@ -294,12 +281,12 @@ namespace Game.Tests
             Set(booster, "m_addButtonGameObject", Node("Add", booster.transform));
             Set(booster, "m_buttonCount", Node("Count", booster.transform));
             Set(gameplay, "m_firstBoosterButton", booster.GetComponent<Button>());
-            Set(Panel<MapPanel>(), "m_globalSettings", GlobalSettings);
-            var mapUI = Panel<MapUIPanel>();
+            Set(Shelf.Panel<MapPanel>(), "m_globalSettings", GlobalSettings);
+            var mapUI = Shelf.Panel<MapUIPanel>();
             mapUI.gameObject.AddComponent<CanvasScaler>();
             Set(mapUI, "worksLayer", Node("Works", mapUI.transform));
             Set(mapUI, "uiLayer", Node("UI", mapUI.transform));
-            var tutorial = Panel<TutorialPanel>();
+            var tutorial = Shelf.Panel<TutorialPanel>();
             Set(tutorial, "_emotions", ScriptableObject.CreateInstance<Game.Tutorials.CharacterEmotionSettings>());
             Set(tutorial, "_dialog", UI("Dialog", tutorial.transform));
             Set(tutorial, "_dialogText", Node("Text", tutorial.transform).AddComponent<Text>());
@@ -312,11 +299,11 @@ namespace Game.Tests
                 Set(tutorial, field, Node(field, tutorial.transform).AddComponent<Image>());
             }
             Set(tutorial, "m_fadeInAreaTransform", UI("FadeIn", tutorial.transform).transform);
-            Set(tutorial, "m_fadeOutArea", UI("FadeOutArea", m_prefabs));
-            var shop = Panel<BoostersShopPanel>();
+            Set(tutorial, "m_fadeOutArea", UI("FadeOutArea", Shelf.Holder));
+            var shop = Shelf.Panel<BoostersShopPanel>();
             Set(shop, "m_bannerImage", Node("Banner", shop.transform).AddComponent<Image>());
 
-            var win = Panel<WinPanel>();
+            var win = Shelf.Panel<WinPanel>();
             Set(win, "m_nextButton", Node("Next", win.transform).AddComponent<Button>().gameObject.AddComponent<PlaySoundOnClick>().GetComponent<Button>());
             Set(win, "m_restartButton", Node("Restart", win.transform).AddComponent<Button>().gameObject.AddComponent<PlaySoundOnClick>().GetComponent<Button>());
             Set(win, "m_scoreValueField", Node("Score", win.transform).AddComponent<Text>());
@@ -325,7 +312,7 @@ namespace Game.Tests
             Set(shower, "m_speedShow", 4f);
             Set(shower, "m_starsImages", new[] { Node("Star", shower.transform).AddComponent<Image>(), Node("Star", shower.transform).AddComponent<Image>(), Node("Star", shower.transform).AddComponent<Image>() });
 
-            var lose = Panel<LosePanel>();
+            var lose = Shelf.Panel<LosePanel>();
             foreach (string button in new[] { "m_addCoinsButton", "m_closeButton", "m_continueButton", "m_restartButton" })
             {
                 Set(lose, button, Node(button, lose.transform).AddComponent<Button>());
@@ -335,17 +322,9 @@ namespace Game.Tests
             Set(lose, "m_continueTimePrice", ContinuePrice);
         }
 
-        private T Panel<T>() where T : Panel
-        {
-            var panel = Prefab<T>(AssetUtility.GetAssetId<T>());
-            panel.gameObject.AddComponent<RectTransform>();
-            UI("Content", panel.transform);
-            return panel;
-        }
-
         private T Chip<T>(EColor _color) where T : Chip
         {
-            var chip = Prefab<T>(string.Format("Prefabs/Chips/{0}{1}", _color, typeof(T).Name));
+            var chip = Shelf.Prefab<T>(string.Format("Prefabs/Chips/{0}{1}", _color, typeof(T).Name));
             Renderers(chip);
             foreach (string flag in new[] { "m_canBlast", "m_canCombine", "m_canMatch", "m_canMove", "m_canReposition", "m_canSwap" })
             {
@@ -355,13 +334,6 @@ namespace Game.Tests
             Set(chip, "m_groupId", (int)_color);
             Set(chip, "m_points", Value<Int32Value>(typeof(T) == typeof(SimpleChip) ? 10 : 50));
             return chip;
-        }
-
-        private T Prefab<T>(string _assetId) where T : Component
-        {
-            var component = Node(typeof(T).Name, m_prefabs).AddComponent<T>();
-            m_assets.Add(Asset(_assetId, component.gameObject));
-            return component;
         }
 
         private static void Renderers(Entity _entity)
@@ -387,23 +359,12 @@ namespace Game.Tests
 
         #region Helpers
 
-        /// <summary>Adds an asset the content service finds by its id.</summary>
-        public void Add(string _id, UnityEngine.Object _asset)
-        {
-            m_assets.Add(Asset(_id, _asset));
-        }
-
         /// <summary>The screen point of a cell of the level's field (centred, one unit a cell).</summary>
         public static Vector3 CellOnScreen(SquareField _field, int _column, int _row)
         {
             Vector3 world = _field.transform.position + Vector3.Scale(_field.transform.lossyScale,
                 new Vector3(_column - (_field.ColumnCount - 1) * 0.5f, _row - (_field.RowCount - 1) * 0.5f));
             return new Vector3((world.x / 5f + 1f) * Screen.width * 0.5f, (world.y / 5f + 1f) * Screen.height * 0.5f);
-        }
-
-        private static AssetInfo Asset(string _id, UnityEngine.Object _asset)
-        {
-            return Set(Set(new AssetInfo(), "m_id", _id), "m_asset", _asset);
         }
 
         private static AudioClipInfo Clip()

@@ -273,7 +273,7 @@ namespace Game.Tests
         {
             m_scene = new PlayScene(s_rows, 20, NOBODY);
             Prefabs.Set(m_scene.Level1, "m_tutorialId", "Tutorial1");
-            m_scene.Add("Tutorial/TutorialList", Tutorial("Tutorial1"));
+            m_scene.Shelf.Add("Tutorial/TutorialList", Tutorial("Tutorial1"));
             // As LevelPanel's play button does.
             m_scene.Game.ShowDialogs = true;
             var level = EnterLevel();

@@ -21,6 +21,8 @@ using UnityEngine.Audio;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Host.Prefabs;
+using static Game.Tests.PrefabShelf;
 
 namespace Game.Tests
 {
@@ -42,8 +44,7 @@ namespace Game.Tests
         /// </summary>
         private static readonly object[] DESKTOP = { "m_nameEdition", "desktop", "_isDesktop", true, "_isUseLivesAndCoins", false, "_isExitBtnEnable", true };
 
-        private readonly GameObject m_prefabs;
-        private readonly List<AssetInfo> m_assets = new List<AssetInfo>();
+        private readonly PrefabShelf m_shelf;
         private readonly GlobalSettings m_globalSettings;
         private readonly PackInfoList m_packInfoList;
         private readonly AudioPlaylist m_mapPlaylist;
@@ -57,21 +58,21 @@ namespace Game.Tests
 
         public ScreensTests()
         {
-            // Prefab assets never wake: the templates live under an inactive holder.
-            m_prefabs = new GameObject("Prefabs");
-            m_prefabs.SetActive(false);
-            m_globalSettings = With(ScriptableObject.CreateInstance<GlobalSettings>(), "m_applicationVersion", "1.2", "m_applicationBuild", "34");
+            m_shelf = new PrefabShelf();
+            m_globalSettings = Set(Set(ScriptableObject.CreateInstance<GlobalSettings>(), "m_applicationVersion", "1.2"), "m_applicationBuild", "34");
             m_mapPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
             m_gameplayPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
-            m_packInfoList = ScriptableObject.CreateInstance<PackInfoList>();
             LevelInfo[] levels = new LevelInfo[LEVELS];
             for (int i = 0; i < levels.Length; i++)
             {
-                levels[i] = With(new LevelInfo(), "m_levelId", "Level" + (i + 1), "m_nextLevelId", i + 1 < levels.Length ? "Level" + (i + 2) : null,
-                    "m_descriptionKey", "level_task_" + (i + 1), "m_isAlwaysUnlocked", i == 0);
+                levels[i] = LevelInfo("Level" + (i + 1), i + 1 < levels.Length ? "Level" + (i + 2) : null);
+                Set(levels[i], "m_descriptionKey", "level_task_" + (i + 1));
+                Set(levels[i], "m_isAlwaysUnlocked", i == 0);
             }
-            PackInfo pack = With(new PackInfo(), "m_packId", "Pack000", "m_levelInfoList", With(new LevelInfoList(), "m_itemsArray", levels));
-            With(m_packInfoList, "m_packInfoArray", new[] { pack }, "m_defaultClosedSprite", NewSprite(), "m_defaultOpenedSprite", NewSprite(), "m_defaultCompletedSprite", NewSprite());
+            m_packInfoList = PackList(Pack("Pack000", levels));
+            Set(m_packInfoList, "m_defaultClosedSprite", NewSprite());
+            Set(m_packInfoList, "m_defaultOpenedSprite", NewSprite());
+            Set(m_packInfoList, "m_defaultCompletedSprite", NewSprite());
         }
 
         #region Tests
@@ -85,13 +86,13 @@ namespace Game.Tests
         public void SplashShowsTheEditionsImagesInTurnThenGoesTowardsTheFirstLevel()
         {
             TitleAndMapPrefabs();
-            SplashPanel splashes = Prefab<SplashPanel>();
+            SplashPanel splashes = m_shelf.Panel<SplashPanel>();
             Splash[] splashArray = new Splash[2];
             for (int i = 0; i < splashArray.Length; i++)
             {
                 splashArray[i] = Child<Image>(splashes).gameObject.AddComponent<Splash>();
             }
-            With(splashes, "m_splashArray", splashArray);
+            Set(splashes, "m_splashArray", splashArray);
             Directory.CreateDirectory(Path.Combine(m_dataFolder, "Splash"));
             WritePng(Path.Combine(m_dataFolder, "Splash", "logo.png"), 640, 480);
             WritePng(Path.Combine(m_dataFolder, "Splash", "studio.png"), 320, 200);
@@ -238,7 +239,7 @@ namespace Game.Tests
             Step(40);
 
             Assert.Equal(new[] { "Boris" }, profilesPanel.GetComponentsInChildren<ProfileView>().Select(_row => _row.ProfileName));
-            MultipleProfileServiceProvider saved = With(Add<MultipleProfileServiceProvider>(), "m_defaultProfileSettings", ScriptableObject.CreateInstance<DefaultProfileSettings>());
+            MultipleProfileServiceProvider saved = Set(Add<MultipleProfileServiceProvider>(), "m_defaultProfileSettings", ScriptableObject.CreateInstance<DefaultProfileSettings>());
             saved.Load();
             Assert.Equal(new[] { "Boris" }, saved.AllProfileNames);
             Assert.Equal("Boris", saved.ProfileName);
@@ -252,7 +253,7 @@ namespace Game.Tests
         public void StartComicsShowForANewProfileAndAreMarkedShown()
         {
             TitleAndMapPrefabs();
-            StartComicsPanel comics = Prefab<StartComicsPanel>();
+            StartComicsPanel comics = m_shelf.Panel<StartComicsPanel>();
             DesktopComicsShow show = Child<DesktopComicsShow>(comics);
             show.gameObject.SetActive(false);
             show.enabled = false;
@@ -262,8 +263,9 @@ namespace Game.Tests
             {
                 frame.color = new Color(1f, 1f, 1f, 0f);
             }
-            With(show, "frameList", frames.Select(_frame => new ComicsImage { Image = _frame }).ToList());
-            With(comics, "m_desktopComics", show.gameObject, "m_mobileComics", Child<RectTransform>(comics).gameObject);
+            Set(show, "frameList", frames.Select(_frame => new ComicsImage { Image = _frame }).ToList());
+            Set(comics, "m_desktopComics", show.gameObject);
+            Set(comics, "m_mobileComics", Child<RectTransform>(comics).gameObject);
             Scene(true);
             Profiles.CreateNewProfile("Anna");
             Profiles.SetSelectedProfile("Anna");
@@ -324,8 +326,10 @@ namespace Game.Tests
         public void MapWithNoLivesOpensTheLivesShop()
         {
             TitleAndMapPrefabs();
-            LivesShopPanel shop = Prefab<LivesShopPanel>();
-            With(shop, "m_buyButton", Child<Button>(shop), "_adsButton", Child<Button>(shop), "_textForTimer", Child<Text>(shop));
+            LivesShopPanel shop = m_shelf.Panel<LivesShopPanel>();
+            Set(shop, "m_buyButton", Child<Button>(shop));
+            Set(shop, "_adsButton", Child<Button>(shop));
+            Set(shop, "_textForTimer", Child<Text>(shop));
             Scene(false);
             // The last life lost just now: the refill timer starts from now.
             Profiles.Lives = 5;
@@ -348,11 +352,15 @@ namespace Game.Tests
         {
             TitleAndMapPrefabs();
             AudioPlaylist finishPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
-            FinishPanel finish = Prefab<FinishPanel>("m_finishAudioPlaylist", finishPlaylist);
+            FinishPanel finish = Set(m_shelf.Panel<FinishPanel>(), "m_finishAudioPlaylist", finishPlaylist);
             finish.gameObject.AddComponent<CanvasScaler>();
-            With(finish, "m_headerTextField", Child<Text>(finish), "m_descriptionTextField", Child<Text>(finish), "m_okButton", Child<Button>(finish),
-                "m_animatorField", Child<Animator>(finish), "m_particlesMob", Child<RectTransform>(finish).gameObject, "m_particlesDesk", Child<RectTransform>(finish).gameObject,
-                "m_outClickObj", Child<OutClickReaction>(finish));
+            Set(finish, "m_headerTextField", Child<Text>(finish));
+            Set(finish, "m_descriptionTextField", Child<Text>(finish));
+            Set(finish, "m_okButton", Child<Button>(finish));
+            Set(finish, "m_animatorField", Child<Animator>(finish));
+            Set(finish, "m_particlesMob", Child<RectTransform>(finish).gameObject);
+            Set(finish, "m_particlesDesk", Child<RectTransform>(finish).gameObject);
+            Set(finish, "m_outClickObj", Child<OutClickReaction>(finish));
             Scene(false);
             m_globalSettings.FinishWindow = true;
             ToMap();
@@ -409,19 +417,22 @@ namespace Game.Tests
         public void HelpTurnsItsPagesAndCreditsCloseOnAClickOutside()
         {
             OptionsPrefab();
-            HelpPanel help = Prefab<HelpPanel>();
+            HelpPanel help = m_shelf.Panel<HelpPanel>();
             Type pageType = typeof(HelpPanel).GetNestedType("HelpPageData", BindingFlags.NonPublic);
             Array pages = Array.CreateInstance(pageType, 2);
             for (int i = 0; i < pages.Length; i++)
             {
-                pages.SetValue(With(Activator.CreateInstance(pageType), "DescriptionLocalizationKey", "help_txt_page" + (i + 1)), i);
+                pages.SetValue(Set(Activator.CreateInstance(pageType), "DescriptionLocalizationKey", "help_txt_page" + (i + 1)), i);
             }
-            With(help, "m_helpPagesDataArray", pages, "m_descriptionTextField", Child<Text>(help), "m_continueButton", Child<Button>(help),
-                "m_backButton", Child<Button>(help), "m_outClickObj", Child<OutClickReaction>(help));
-            CreditsPanel credits = Prefab<CreditsPanel>();
+            Set(help, "m_helpPagesDataArray", pages);
+            Set(help, "m_descriptionTextField", Child<Text>(help));
+            Set(help, "m_continueButton", Child<Button>(help));
+            Set(help, "m_backButton", Child<Button>(help));
+            Set(help, "m_outClickObj", Child<OutClickReaction>(help));
+            CreditsPanel credits = m_shelf.Panel<CreditsPanel>();
             OutClickReaction creditsRect = Child<OutClickReaction>(credits);
             creditsRect.GetComponent<RectTransform>().sizeDelta = new Vector2(2f, 2f);
-            With(credits, "m_outClickObj", creditsRect);
+            Set(credits, "m_outClickObj", creditsRect);
             Scene(false);
             m_ui.DoShowPanel<FadePanel>(EShowAnimation.FadeIn, true);
             OptionsPanel options = Show<OptionsPanel>(false);
@@ -460,17 +471,21 @@ namespace Game.Tests
         {
             LoadEdition();
             PlayScene scene = new PlayScene(new[] { "GBGBG", "BGBGB", "RRGRB", "GBGBG", "BGBGB" }, 20, "Prefabs/Chips/YellowSimpleChip;9;9");
-            PausePanel pause = Prefab<PausePanel>();
-            With(pause, "_musicToggle", Child<Toggle>(pause), "_soundToggle", Child<Toggle>(pause), "_fullScreenModeToggle", Child<Toggle>(pause),
-                "_systemCursorToggle", Child<Toggle>(pause), "m_outClickMob", Child<OutClickReaction>(pause), "m_outClickDesk", Child<OutClickReaction>(pause));
-            LevelExitPanel exit = Prefab<LevelExitPanel>();
-            With(exit, "m_descriptUseLive", Child<Text>(exit), "m_descriptDefault", Child<Text>(exit), "m_confirmButtonText", Child<Text>(exit),
-                "m_confirmButtonDesktopText", Child<Text>(exit), "m_outClickLive", Child<OutClickReaction>(exit), "m_outClickNoLive", Child<OutClickReaction>(exit));
-            Prefabs.Bake(m_prefabs);
-            foreach (AssetInfo asset in m_assets)
-            {
-                scene.Add(asset.Id, asset.Object);
-            }
+            PausePanel pause = scene.Shelf.Panel<PausePanel>();
+            Set(pause, "_musicToggle", Child<Toggle>(pause));
+            Set(pause, "_soundToggle", Child<Toggle>(pause));
+            Set(pause, "_fullScreenModeToggle", Child<Toggle>(pause));
+            Set(pause, "_systemCursorToggle", Child<Toggle>(pause));
+            Set(pause, "m_outClickMob", Child<OutClickReaction>(pause));
+            Set(pause, "m_outClickDesk", Child<OutClickReaction>(pause));
+            LevelExitPanel exit = scene.Shelf.Panel<LevelExitPanel>();
+            Set(exit, "m_descriptUseLive", Child<Text>(exit));
+            Set(exit, "m_descriptDefault", Child<Text>(exit));
+            Set(exit, "m_confirmButtonText", Child<Text>(exit));
+            Set(exit, "m_confirmButtonDesktopText", Child<Text>(exit));
+            Set(exit, "m_outClickLive", Child<OutClickReaction>(exit));
+            Set(exit, "m_outClickNoLive", Child<OutClickReaction>(exit));
+            Prefabs.Bake(scene.Shelf.Holder.gameObject);
             Step(2);
             scene.Game.DoTransitionFromMapToGame(PlayScene.LEVEL1);
             StepUntil(() => Find<GoalPanel>() != null);
@@ -543,7 +558,7 @@ namespace Game.Tests
         [Fact]
         public void ModalLayerLocksTheLayerBelowUntilItEmpties()
         {
-            Prefab<WaitPanel>();
+            m_shelf.Panel<WaitPanel>();
             Scene(false);
             WaitPanel below = Show<WaitPanel>();
             FadePanel fade;
@@ -576,39 +591,50 @@ namespace Game.Tests
         /// </summary>
         private void TitleAndMapPrefabs()
         {
-            StartLoadingPanel title = Prefab<StartLoadingPanel>();
-            With(title, "_playerBtn", Child<Button>(title).gameObject, "_optionBtn", Child<Button>(title).gameObject, "_exitBtn", Child<Button>(title).gameObject,
-                "_helloField", Child<Text>(title).gameObject, "_playButton", Child<Button>(title), "m_profileNameText", Child<Text>(title),
-                "m_profileNameKeyWithProfileName", "title_txt_hello", "m_copyrightText", Child<Text>(title));
+            StartLoadingPanel title = m_shelf.Panel<StartLoadingPanel>();
+            Set(title, "_playerBtn", Child<Button>(title).gameObject);
+            Set(title, "_optionBtn", Child<Button>(title).gameObject);
+            Set(title, "_exitBtn", Child<Button>(title).gameObject);
+            Set(title, "_helloField", Child<Text>(title).gameObject);
+            Set(title, "_playButton", Child<Button>(title));
+            Set(title, "m_profileNameText", Child<Text>(title));
+            Set(title, "m_profileNameKeyWithProfileName", "title_txt_hello");
+            Set(title, "m_copyrightText", Child<Text>(title));
 
             GameObject car = new GameObject("Car");
-            car.transform.SetParent(m_prefabs.transform, false);
+            car.transform.SetParent(m_shelf.Holder, false);
             car.AddComponent<Animator>();
             RoadsOfLevels roads = ScriptableObject.CreateInstance<RoadsOfLevels>();
             roads.m_roads = Enumerable.Range(1, LEVELS).Select(_number => new PointsOfLevel { m_parking = new Vector3(_number, 0f, 0f) }).ToList();
-            MapPanel map = Prefab<MapPanel>("m_globalSettings", m_globalSettings, "m_timerPlaceholderKey", "map_txt_lives_full");
+            MapPanel map = Set(Set(m_shelf.Panel<MapPanel>(), "m_globalSettings", m_globalSettings), "m_timerPlaceholderKey", "map_txt_lives_full");
             RoadList.RoadPointer road = Child<RoadList.RoadPointer>(map);
-            With(road, "m_roads", roads, "m_parent", road.transform, "m_globalSettings", m_globalSettings, "m_carAvatarPrefab", car);
-            With(map, "m_roadPointer", road);
+            Set(road, "m_roads", roads);
+            Set(road, "m_parent", road.transform);
+            Set(road, "m_globalSettings", m_globalSettings);
+            Set(road, "m_carAvatarPrefab", car);
+            Set(map, "m_roadPointer", road);
             for (int number = 1; number <= LEVELS; number++)
             {
-                LevelButton button = Child<LevelButton>(map, "m_globalSettnings", m_globalSettings, "m_levelNumberValue", number);
+                LevelButton button = Set(Set(Child<LevelButton>(map), "m_globalSettnings", m_globalSettings), "m_levelNumberValue", number);
                 button.GetComponent<Button>().interactable = false;
-                With(button, "m_boxImage", Child<Image>(button), "m_dishImage", Child<Image>(button),
-                    "m_stars", new[] { Child<Image>(button).gameObject, Child<Image>(button).gameObject, Child<Image>(button).gameObject });
+                Set(button, "m_boxImage", Child<Image>(button));
+                Set(button, "m_dishImage", Child<Image>(button));
+                Set(button, "m_stars", new[] { Child<Image>(button).gameObject, Child<Image>(button).gameObject, Child<Image>(button).gameObject });
             }
 
-            MapUIPanel mapUI = Prefab<MapUIPanel>();
+            MapUIPanel mapUI = m_shelf.Panel<MapUIPanel>();
             mapUI.gameObject.AddComponent<CanvasScaler>();
             mapUI.uiLayer = Child<RectTransform>(mapUI).gameObject;
             mapUI.CurentLivesField = Child<Text>(mapUI);
             mapUI.CurentCoinsField = Child<Text>(mapUI);
             mapUI.TimeTillNewLife = Child<Text>(mapUI);
             mapUI.AddLifesButton = Child<Button>(mapUI);
-            With(mapUI, "worksLayer", Child<RectTransform>(mapUI).gameObject);
+            Set(mapUI, "worksLayer", Child<RectTransform>(mapUI).gameObject);
 
-            LevelPanel level = Prefab<LevelPanel>();
-            With(level, "m_levelDescriptionText", Child<Text>(level), "m_levelNameText", Child<Text>(level), "m_outClickObj", Child<OutClickReaction>(level));
+            LevelPanel level = m_shelf.Panel<LevelPanel>();
+            Set(level, "m_levelDescriptionText", Child<Text>(level));
+            Set(level, "m_levelNameText", Child<Text>(level));
+            Set(level, "m_outClickObj", Child<OutClickReaction>(level));
         }
 
         /// <summary>
@@ -673,25 +699,35 @@ namespace Game.Tests
         private void ProfilesPrefab()
         {
             ProfileView row = new GameObject("ProfileView").AddComponent<ProfileView>();
-            row.transform.SetParent(m_prefabs.transform, false);
-            With(row, "m_toggle", row.GetComponent<Toggle>(), "m_deleteButton", Child<Button>(row));
-            ProfilesPanel panel = Prefab<ProfilesPanel>();
-            With(panel, "m_profileViewPrefab", row, "m_profileListView", Child<RectTransform>(panel), "m_profileViewGroup", Child<ToggleGroup>(panel),
-                "m_outClickObject", Child<OutClickReaction>(panel));
+            row.transform.SetParent(m_shelf.Holder, false);
+            Set(row, "m_toggle", row.GetComponent<Toggle>());
+            Set(row, "m_deleteButton", Child<Button>(row));
+            ProfilesPanel panel = m_shelf.Panel<ProfilesPanel>();
+            Set(panel, "m_profileViewPrefab", row);
+            Set(panel, "m_profileListView", Child<RectTransform>(panel));
+            Set(panel, "m_profileViewGroup", Child<ToggleGroup>(panel));
+            Set(panel, "m_outClickObject", Child<OutClickReaction>(panel));
         }
 
         private void OptionsPrefab()
         {
-            OptionsPanel panel = Prefab<OptionsPanel>();
-            With(panel, "_soundToggle", Child<Toggle>(panel), "_musicToggle", Child<Toggle>(panel), "m_fullScreenModeToggle", Child<Toggle>(panel),
-                "m_systemCursorToggle", Child<Toggle>(panel), "m_outClickDesk", Child<OutClickReaction>(panel), "m_outClickMob", Child<OutClickReaction>(panel));
+            OptionsPanel panel = m_shelf.Panel<OptionsPanel>();
+            Set(panel, "_soundToggle", Child<Toggle>(panel));
+            Set(panel, "_musicToggle", Child<Toggle>(panel));
+            Set(panel, "m_fullScreenModeToggle", Child<Toggle>(panel));
+            Set(panel, "m_systemCursorToggle", Child<Toggle>(panel));
+            Set(panel, "m_outClickDesk", Child<OutClickReaction>(panel));
+            Set(panel, "m_outClickMob", Child<OutClickReaction>(panel));
         }
 
         private void NewProfilePrefab()
         {
-            NewProfilePanel panel = Prefab<NewProfilePanel>("m_alreadyExistsNameKey", "profiles_txt_name_exists", "m_onPlayerCreatedEvent", new NewProfilePanel.PlayerCreated());
-            With(panel, "m_createNewProfileButton", Child<Button>(panel), "m_closeButton", Child<Button>(panel), "m_inputNameField", Child<InputField>(panel),
-                "m_invalidNameText", Child<Text>(panel), "m_outClickObject", Child<OutClickReaction>(panel));
+            NewProfilePanel panel = Set(Set(m_shelf.Panel<NewProfilePanel>(), "m_alreadyExistsNameKey", "profiles_txt_name_exists"), "m_onPlayerCreatedEvent", new NewProfilePanel.PlayerCreated());
+            Set(panel, "m_createNewProfileButton", Child<Button>(panel));
+            Set(panel, "m_closeButton", Child<Button>(panel));
+            Set(panel, "m_inputNameField", Child<InputField>(panel));
+            Set(panel, "m_invalidNameText", Child<Text>(panel));
+            Set(panel, "m_outClickObject", Child<OutClickReaction>(panel));
         }
 
         /// <summary>
@@ -699,9 +735,13 @@ namespace Game.Tests
         /// </summary>
         private void MessagePrefab()
         {
-            MessagePanel panel = Prefab<MessagePanel>();
-            With(panel, "m_headerTextField", Child<Text>(panel), "m_descriptionTextField", Child<Text>(panel), "m_confirmButton", Child<Button>(panel),
-                "m_cancelButton", Child<Button>(panel), "m_okButton", Child<Button>(panel), "m_outClickObj", Child<OutClickReaction>(panel));
+            MessagePanel panel = m_shelf.Panel<MessagePanel>();
+            Set(panel, "m_headerTextField", Child<Text>(panel));
+            Set(panel, "m_descriptionTextField", Child<Text>(panel));
+            Set(panel, "m_confirmButton", Child<Button>(panel));
+            Set(panel, "m_cancelButton", Child<Button>(panel));
+            Set(panel, "m_okButton", Child<Button>(panel));
+            Set(panel, "m_outClickObj", Child<OutClickReaction>(panel));
         }
 
         #endregion
@@ -756,7 +796,7 @@ namespace Game.Tests
         {
             // A new run of the player: the settings file path is cached per run.
             typeof(ReadWriteSettings).GetField("m_dataFilePath", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            Prefab<FadePanel>();
+            m_shelf.Panel<FadePanel>();
 
             GameObject camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
@@ -770,51 +810,34 @@ namespace Game.Tests
             GameObject container = new GameObject("Services");
             container.SetActive(false);
             m_audioPlayer = container.AddComponent<AudioPlayer>();
-            With(m_audioPlayer, "m_audioSource", container.GetComponent<AudioSource>());
+            Set(m_audioPlayer, "m_audioSource", container.GetComponent<AudioSource>());
             Profile profile = new Profile();
-            DefaultProfileSettings profileSettings = With(ScriptableObject.CreateInstance<DefaultProfileSettings>(), "m_profile", profile);
+            DefaultProfileSettings profileSettings = Set(ScriptableObject.CreateInstance<DefaultProfileSettings>(), "m_profile", profile);
             DefaultProfileServiceProvider profiles = _desktop ? (DefaultProfileServiceProvider)container.AddComponent<MultipleProfileServiceProvider>() : container.AddComponent<DefaultProfileServiceProvider>();
-            With(profiles, _desktop ? "m_defaultProfileSettings" : "m_newPlayerProfileSettings", profileSettings);
-            m_ui = With(container.AddComponent<DefaultUIServiceProvider>(), "m_layout", layout);
-            m_game = With(container.AddComponent<DefaultGameServiceProvider>(), "m_globalSettings", m_globalSettings, "m_packInfoList", m_packInfoList,
-                "m_mapAudioPlaylist", m_mapPlaylist, "m_gameplayAudioPlaylist", m_gameplayPlaylist, "m_gameSettings", ScriptableObject.CreateInstance<GameSettings>());
+            Set(profiles, _desktop ? "m_defaultProfileSettings" : "m_newPlayerProfileSettings", profileSettings);
+            m_ui = Set(container.AddComponent<DefaultUIServiceProvider>(), "m_layout", layout);
+            m_game = Set(container.AddComponent<DefaultGameServiceProvider>(), "m_globalSettings", m_globalSettings);
+            Set(m_game, "m_packInfoList", m_packInfoList);
+            Set(m_game, "m_mapAudioPlaylist", m_mapPlaylist);
+            Set(m_game, "m_gameplayAudioPlaylist", m_gameplayPlaylist);
+            Set(m_game, "m_gameSettings", ScriptableObject.CreateInstance<GameSettings>());
             ServiceLocator locator = Singleton<ServiceLocator>.Instance;
-            locator.Register(With(container.AddComponent<FakeAdServiceProvider>(), "_settings", ScriptableObject.CreateInstance<AdsSettings>()));
+            locator.Register(Set(container.AddComponent<FakeAdServiceProvider>(), "_settings", ScriptableObject.CreateInstance<AdsSettings>()));
             locator.Register(container.AddComponent<FakeAnalyticsServiceProvider>());
             locator.Register(container.AddComponent<FakeStoreServiceProvider>());
-            locator.Register(With(container.AddComponent<DefaultAudioServiceProvider>(), "m_audioMixer", new AudioMixer(), "m_audioPlayer", m_audioPlayer, "m_globalSettings", m_globalSettings));
-            locator.Register(With(container.AddComponent<DefaultContentServiceProvider>(), "m_assetInfoList", With(ScriptableObject.CreateInstance<AssetInfoList>(), "m_assetInfoList", m_assets)));
+            DefaultAudioServiceProvider audio = Set(container.AddComponent<DefaultAudioServiceProvider>(), "m_audioMixer", new AudioMixer());
+            Set(audio, "m_audioPlayer", m_audioPlayer);
+            locator.Register(Set(audio, "m_globalSettings", m_globalSettings));
+            locator.Register(m_shelf.Content(container.AddComponent<DefaultContentServiceProvider>()));
             locator.Register(container.AddComponent<DefaultEventServiceProvider>());
             locator.Register(m_game);
             locator.Register(container.AddComponent<DefaultLocalizationServiceProvider>());
             locator.Register(profiles);
             locator.Register(m_ui);
             Prefabs.Bake(container);
-            Prefabs.Bake(m_prefabs);
+            Prefabs.Bake(m_shelf.Holder.gameObject);
             container.SetActive(true);
             Step();
-        }
-
-        /// <summary>
-        /// A panel's prefab: the panel, its Canvas and CanvasGroup, and a first child, which the
-        /// slide animations move.
-        /// </summary>
-        private T Prefab<T>(params object[] _fieldValues) where T : Panel
-        {
-            GameObject gameObject = new GameObject(typeof(T).Name);
-            gameObject.transform.SetParent(m_prefabs.transform, false);
-            gameObject.AddComponent<RectTransform>();
-            new GameObject("Content").transform.SetParent(gameObject.transform, false);
-            m_assets.Add(With(new AssetInfo(), "m_id", AssetUtility.GetAssetId<T>(), "m_asset", gameObject));
-            return With(gameObject.AddComponent<T>(), _fieldValues);
-        }
-
-        private static T Child<T>(Component _parent, params object[] _fieldValues) where T : Component
-        {
-            GameObject gameObject = new GameObject(typeof(T).Name);
-            gameObject.transform.SetParent(_parent.transform, false);
-            gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(200f, 200f);
-            return With(gameObject.AddComponent<T>(), _fieldValues);
         }
 
         /// <summary>
@@ -831,18 +854,6 @@ namespace Game.Tests
         private static T Find<T>() where T : UnityEngine.Object
         {
             return UnityEngine.Object.FindObjectOfType<T>();
-        }
-
-        /// <summary>
-        /// Sets serialized fields (name, value pairs) as a prefab or scene does.
-        /// </summary>
-        private static T With<T>(T _target, params object[] _fieldValues)
-        {
-            for (int i = 0; i < _fieldValues.Length; i += 2)
-            {
-                Prefabs.Set(_target, (string)_fieldValues[i], _fieldValues[i + 1]);
-            }
-            return _target;
         }
 
         #endregion

@@ -214,15 +214,17 @@ namespace Game.Services
         #endregion IUIServiceProvider
 
         /// <summary>
-        /// Escape goes to the top panel of the top layer, if that panel reacts to it.
+        /// Escape goes to the top panel of the top layer, if that panel reacts to it and is not
+        /// locked by its show or hide.
         /// </summary>
         private void Update()
         {
             var layersList = LayersList;
             if (Input.GetKeyDown(KeyCode.Escape) && layersList.Count > 0)
             {
-                var reaction = layersList[layersList.Count - 1].GetPanel(0) as IEscapeKeyReaction;
-                if (reaction != null)
+                var panel = layersList[layersList.Count - 1].GetPanel(0);
+                var reaction = panel as IEscapeKeyReaction;
+                if (reaction != null && !panel.IsLocked)
                 {
                     reaction.React();
                 }
