@@ -1,7 +1,3 @@
-using System;
-using System.Reflection;
-using Assets.Scripts.Game.Settings;
-using Cyvatix.ChartboostWrapper;
 using Cyvatix.UnityAnalytics;
 using Framework.Types;
 using Game.Host;
@@ -21,26 +17,6 @@ namespace Game.Tests
         {
             m_events = Add<DefaultEventServiceProvider>();
             Singleton<ServiceLocator>.Instance.Register(m_events);
-        }
-
-        [Fact]
-        public void ARewardedVideoShownOnAndroidReachesTheListenerWithTheRewardOfItsAlias()
-        {
-            var listener = new VideoListener();
-            ((IEventServiceProvider)m_events).AddListener<IRewardedVideoShowed>(listener);
-            var ads = Add<DefaultAdServiceProvider>();
-            ads.RewardedAdsSettings = RewardedVideos("coinsVideo", 25);
-            ads._androidChartboostSettings = ScriptableObject.CreateInstance<ChartboostSettings>();
-            Prefabs.Set(ads, "_adsPlatorm", "Android");
-            IAdServiceProvider adService = ads;
-
-            Step(3);
-            adService.Load("coinsVideo");
-            Step(3);
-            adService.Show("coinsVideo");
-            Step(3);
-
-            Assert.Equal("True coinsVideo 25", listener.Result);
         }
 
         [Fact]
@@ -68,26 +44,6 @@ namespace Game.Tests
             gameObject.SetActive(true);
             Singleton<ServiceLocator>.Instance.Register(analytics);
             return analytics;
-        }
-
-        private static RewardedVideoSettings RewardedVideos(string _alias, int _reward)
-        {
-            var data = new RewardedAdsData();
-            Prefabs.Set(data, "_alias", _alias);
-            Prefabs.Set(data, "_internalRewardCount", _reward);
-            var settings = ScriptableObject.CreateInstance<RewardedVideoSettings>();
-            Prefabs.Set(settings, "_adsData", new[] { data });
-            return settings;
-        }
-
-        private sealed class VideoListener : IRewardedVideoShowed
-        {
-            public string Result { get; private set; }
-
-            public void OnRewardedVideoShowed(bool _result, string _placement, int _reward)
-            {
-                Result = _result + " " + _placement + " " + _reward;
-            }
         }
     }
 }

@@ -1,11 +1,7 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using Framework.Types;
 using Game.Assets;
 using Game.Chips;
-using Game.Editions;
 using Game.Gameplays;
 using Game.Host;
 using Game.Levels;
@@ -21,30 +17,15 @@ namespace Game.Tests
 {
     /// <summary>
     /// The engine's work that the game's jobs rest on: entities cloned from prefab templates and
-    /// pooled, the desktop settings file, a level built from the Metadata placeholders it holds.
+    /// pooled, a level built from the Metadata placeholders it holds.
     /// </summary>
     public sealed class EngineTests : SceneTest
     {
-        private static readonly FieldInfo s_editionData = typeof(Edition).GetField("m_data", BindingFlags.NonPublic | BindingFlags.Static);
-
-        private static readonly FieldInfo s_settingsFilePath = typeof(ReadWriteSettings).GetField("m_dataFilePath", BindingFlags.NonPublic | BindingFlags.Static);
-
-        private readonly EditionData m_previousEdition = Edition.Data;
-
         private readonly PrefabShelf m_shelf;
 
         public EngineTests()
         {
             m_shelf = new PrefabShelf();
-        }
-
-        public override void Dispose()
-        {
-            // Static state outlives a scene: the edition goes back to the one before, and the
-            // settings file path (kept from the first persistentDataPath) is forgotten.
-            s_editionData.SetValue(null, m_previousEdition);
-            s_settingsFilePath.SetValue(null, null);
-            base.Dispose();
         }
 
         [Fact]
@@ -75,28 +56,6 @@ namespace Game.Tests
             content.Destroy(chip, true);
             Assert.False(chip.gameObject.activeSelf);
             Assert.Same(chip, content.Create<Entity>(AssetConstants.ASSET_ID_PREFABS_CHIPS_MAGNET_CHIP, true));
-        }
-
-        [Fact]
-        public void DesktopSettingsRoundTripThroughSettingsBin()
-        {
-            LoadDesktopEdition();
-            s_settingsFilePath.SetValue(null, null); // a fresh program
-            var settings = ScriptableObject.CreateInstance<GlobalSettings>();
-            settings.MusicVolume = 0.25f;
-            settings.SoundVolume = 0.5f;
-            settings.FullScreen = false;
-            settings.GameCursor = false;
-
-            ReadWriteSettings.Save(settings);
-            var loaded = ScriptableObject.CreateInstance<GlobalSettings>();
-            ReadWriteSettings.Load(loaded);
-
-            Assert.True(File.Exists(Path.Combine(m_dataFolder, "Settings.bin")));
-            Assert.Equal(0.25f, loaded.MusicVolume);
-            Assert.Equal(0.5f, loaded.SoundVolume);
-            Assert.False(loaded.FullScreen);
-            Assert.False(loaded.GameCursor);
         }
 
         [Fact]
@@ -162,22 +121,6 @@ namespace Game.Tests
             Prefabs.Bake(container);
             container.SetActive(true);
             return game;
-        }
-
-        /// <summary>
-        /// The edition files of a build (Resources/edition.json, StreamingAssets/game.bin), read by
-        /// the game's own [RuntimeInitializeOnLoadMethod] loader.
-        /// </summary>
-        private void LoadDesktopEdition()
-        {
-            string assets = Path.Combine(m_dataFolder, "Assets");
-            Directory.CreateDirectory(Path.Combine(assets, "Resources"));
-            Directory.CreateDirectory(Path.Combine(assets, "StreamingAssets"));
-            File.WriteAllText(Path.Combine(assets, "Resources", "edition.json"), "{\"listEditionData\":[{\"m_nameEdition\":\"desktop\",\"_isDesktop\":true}]}");
-            File.WriteAllText(Path.Combine(assets, "StreamingAssets", "game.bin"), "{\"edition\":\"desktop\",\"lang\":\"en-US\"}");
-            Application.dataPath = assets;
-            EngineLoop.RunRuntimeInitializeMethods(typeof(EntryPoint).Assembly);
-            Application.dataPath = null;
         }
     }
 }

@@ -32,7 +32,7 @@ namespace Game.Tests
             var container = new GameObject("Services");
             var ad = container.AddComponent<FakeAdServiceProvider>();
             var analytics = container.AddComponent<FakeAnalyticsServiceProvider>();
-            var store = container.AddComponent<FakeStoreServiceProvider>();
+            var store = Prefabs.Set(container.AddComponent<FakeStoreServiceProvider>(), "m_purchaseProductResult", false);
             var events = container.AddComponent<DefaultEventServiceProvider>();
             var localization = container.AddComponent<DefaultLocalizationServiceProvider>();
             var profile = container.AddComponent<DefaultProfileServiceProvider>();

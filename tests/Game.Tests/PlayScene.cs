@@ -94,7 +94,7 @@ namespace Game.Tests
             Shelf.Content(Services.AddComponent<DefaultContentServiceProvider>());
             Services.AddComponent<DefaultEventServiceProvider>();
             Services.AddComponent<DefaultLocalizationServiceProvider>();
-            Services.AddComponent<FakeStoreServiceProvider>();
+            Set(Services.AddComponent<FakeStoreServiceProvider>(), "m_purchaseProductResult", false);
             Set(Services.AddComponent<FakeAdServiceProvider>(), "_settings", ScriptableObject.CreateInstance<AdsSettings>());
             Set(Services.AddComponent<DefaultAnalyticsServiceProvider>(), "_settings", ScriptableObject.CreateInstance<Cyvatix.UnityAnalytics.UnityAnalyticsSettings>());
 

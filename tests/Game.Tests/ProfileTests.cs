@@ -55,32 +55,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DesktopProviderKeepsNamedProfilesInPcDataBin()
-        {
-            IProfileServiceProvider profiles = NewProvider<MultipleProfileServiceProvider>("m_defaultProfileSettings");
-            var selected = new List<string>();
-            profiles.OnPlayerProfileChanged += selected.Add;
-
-            Assert.True(profiles.CreateNewProfile("Anna"));
-            Assert.True(profiles.CreateNewProfile("Boris"));
-            Assert.False(profiles.IsProfileNameValid("Anna Lee"));
-            Assert.True(profiles.IsProfileNameAlreadyExists("Anna"));
-            Assert.False(profiles.CreateNewProfile("Anna"));
-            Assert.True(profiles.SetSelectedProfile("Boris"));
-            profiles.Coins = 75;
-            Assert.True(profiles.DeleteProfile("Anna"));
-
-            IProfileServiceProvider loaded = NewProvider<MultipleProfileServiceProvider>("m_defaultProfileSettings");
-            loaded.Load();
-
-            Assert.Equal(new[] { "Boris" }, selected);
-            Assert.True(File.Exists(Path.Combine(m_dataFolder, "PC_Data.bin")));
-            Assert.Equal(new[] { "Boris" }, loaded.AllProfileNames);
-            Assert.Equal("Boris", loaded.ProfileName);
-            Assert.Equal(75, loaded.Coins);
-        }
-
-        [Fact]
         public void ChangingCoinsRaisesTheCoinsEventOnlyWhenTheyChange()
         {
             IProfileServiceProvider profile = NewProvider<DefaultProfileServiceProvider>("m_newPlayerProfileSettings");

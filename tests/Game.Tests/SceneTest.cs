@@ -23,9 +23,10 @@ namespace Game.Tests
             Debug.Logged += m_log.Add;
         }
 
-        public virtual void Dispose()
+        public void Dispose()
         {
             Debug.Logged -= m_log.Add;
+            // Also puts back what a test set on Application, dataPath among it.
             EngineLoop.Clear();
             Directory.Delete(m_dataFolder, true);
         }

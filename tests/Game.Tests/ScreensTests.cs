@@ -824,7 +824,7 @@ namespace Game.Tests
             ServiceLocator locator = Singleton<ServiceLocator>.Instance;
             locator.Register(Set(container.AddComponent<FakeAdServiceProvider>(), "_settings", ScriptableObject.CreateInstance<AdsSettings>()));
             locator.Register(container.AddComponent<FakeAnalyticsServiceProvider>());
-            locator.Register(container.AddComponent<FakeStoreServiceProvider>());
+            locator.Register(Set(container.AddComponent<FakeStoreServiceProvider>(), "m_purchaseProductResult", false));
             DefaultAudioServiceProvider audio = Set(container.AddComponent<DefaultAudioServiceProvider>(), "m_audioMixer", new AudioMixer());
             Set(audio, "m_audioPlayer", m_audioPlayer);
             locator.Register(Set(audio, "m_globalSettings", m_globalSettings));

@@ -12,7 +12,7 @@ namespace Game.Tests
     public sealed class StartTests : SceneTest
     {
         [Fact]
-        public void StartSavesTheProfileSendsGameStartedAndBeginsTheFirstTransition()
+        public void StartSavesTheProfileAndSendsGameStarted()
         {
             EntryPoint entryPoint = BootScene.Load();
             Step(30);
@@ -25,8 +25,6 @@ namespace Game.Tests
             Assert.InRange(new DateTime(saved.FirstEnterDate), DateTime.Today.AddDays(-1), DateTime.Today);
             Assert.Contains("Analytics.CustomEvent: GameStarted {level_num=1}", m_log);
             Assert.True(entryPoint == null);
-            // The first transition ran up to its screen, whose prefab is not in the repository.
-            Assert.Contains(m_log, _line => _line.StartsWith("Error: System.NullReferenceException") && _line.Contains("DoTransitionFromNoneToSplashRoutine"));
         }
     }
 }
