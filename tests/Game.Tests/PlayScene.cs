@@ -27,8 +27,9 @@ namespace Game.Tests
     /// <summary>
     /// The smallest scene that runs a level: the service providers with their settings assets, and
     /// the prefabs the level's code asks the content service for (level, field, slot, chips,
-    /// gameplay, effects, panels), built in code the way the prefabs hold them. Level 1 is built
-    /// from rows of chip letters, top row first; level 2 only has to be listed after it.
+    /// gameplay, effects, panels, the map), built in code the way the prefabs hold them. Level 1
+    /// is built from rows of chip letters, top row first, and level 2 is the same; the map's other
+    /// levels are only listed.
     /// </summary>
     internal sealed class PlayScene
     {
@@ -71,8 +72,14 @@ namespace Game.Tests
             camera.AddComponent<Camera>().orthographic = true;
 
             BuildPrefabs();
-            Level1 = LevelInfo(LEVEL1, LEVEL2, LevelAsset(_rows, _moves, _seconds, _customer, _booster, _refill));
-            var pack = Pack("Pack002", Level1, LevelInfo(LEVEL2));
+            var levels = new LevelInfo[LEVELS];
+            for (int i = 0; i < LEVELS; i++)
+            {
+                levels[i] = LevelInfo(LevelId(i + 1), i + 1 < LEVELS ? LevelId(i + 2) : null);
+            }
+            Level1 = Set(levels[0], "m_levelAsset", LevelAsset(_rows, _moves, _seconds, _customer, _booster, _refill));
+            Set(levels[1], "m_levelAsset", Level1.LevelAsset);
+            var pack = Pack("Pack002", levels);
             Set(pack, "m_levelGameplayBackgroundAssetId", "Sprites/Background");
             Set(pack, "m_levelFieldBackgroundAssetId", "Sprites/Background");
             Set(Level1, "m_isAlwaysUnlocked", true);
@@ -247,8 +254,6 @@ namespace Game.Tests
             Shelf.Panel<FadePanel>();
             Shelf.Panel<LoadingPanel>();
             Shelf.Panel<GoalPanel>();
-            var levelPanel = Shelf.Panel<LevelPanel>();
-            Set(levelPanel, "m_outClickObj", UI("OutClick", levelPanel.transform).AddComponent<OutClickReaction>());
 
             var gameplay = Shelf.Panel<CustomersGameplayPanel>();
             Set(gameplay, "m_levelSettings", LevelSettings);
@@ -281,11 +286,7 @@ namespace Game.Tests
             Set(booster, "m_addButtonGameObject", Node("Add", booster.transform));
             Set(booster, "m_buttonCount", Node("Count", booster.transform));
             Set(gameplay, "m_firstBoosterButton", booster.GetComponent<Button>());
-            Set(Shelf.Panel<MapPanel>(), "m_globalSettings", GlobalSettings);
-            var mapUI = Shelf.Panel<MapUIPanel>();
-            mapUI.gameObject.AddComponent<CanvasScaler>();
-            Set(mapUI, "worksLayer", Node("Works", mapUI.transform));
-            Set(mapUI, "uiLayer", Node("UI", mapUI.transform));
+            Shelf.Map(GlobalSettings);
             var tutorial = Shelf.Panel<TutorialPanel>();
             Set(tutorial, "_emotions", ScriptableObject.CreateInstance<Game.Tutorials.CharacterEmotionSettings>());
             Set(tutorial, "_dialog", UI("Dialog", tutorial.transform));
@@ -358,6 +359,12 @@ namespace Game.Tests
         #endregion
 
         #region Helpers
+
+        /// <summary>Level n's asset id: Levels/Level001 for the first.</summary>
+        public static string LevelId(int _number)
+        {
+            return string.Format("Levels/Level{0:D3}", _number);
+        }
 
         /// <summary>The screen point of a cell of the level's field (centred, one unit a cell).</summary>
         public static Vector3 CellOnScreen(SquareField _field, int _column, int _row)

@@ -200,6 +200,11 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// A win saves the level's result; the win panel's next button goes back to the map, where
+        /// the car drives on from the last completed level and opens the next one. Level 2 is won
+        /// that way too.
+        /// </summary>
         [Fact]
         public void WinSavesTheStarsOfStarsSettingsTheHighScoreAndUnlocksTheNextLevel()
         {
@@ -217,6 +222,20 @@ namespace Game.Tests
             Assert.Equal(2, saved.GetStarsCount(PlayScene.LEVEL1));
             Assert.Equal(score, saved.GetHighScore(PlayScene.LEVEL1));
             Assert.True(saved.IsLevelUnlocked(PlayScene.LEVEL2));
+
+            NextToTheMap();
+            StepUntil(() => Object.FindObjectOfType<LevelPanel>() != null, 10f);
+            Object.FindObjectOfType<LevelPanel>().OnPlayButtonClick();
+            Slide((SquareField)LevelAfterItsGoal().Field, 3, 2, 2, 2);
+            StepUntil(() => Object.FindObjectOfType<WinPanel>() != null, 120f);
+            NextToTheMap();
+            var car = Object.FindObjectOfType<CarDriver>().transform;
+
+            Assert.Equal(PlayScene.LEVEL2, m_scene.Profile.LastCompletedLevelAssetId);
+            Assert.Equal(new Vector3(2f, 0f, 0f), car.localPosition);
+            StepUntil(() => Object.FindObjectOfType<LevelPanel>() != null, 10f);
+            Assert.Equal(new Vector3(3f, 0f, 0f), car.localPosition);
+            Assert.Equal(PlayScene.LevelId(3), Object.FindObjectOfType<LevelPanel>().LevelAssetId);
         }
 
         [Fact]
@@ -435,6 +454,18 @@ namespace Game.Tests
             _panel.GetComponentsInChildren<Button>().Single(button => button.name == _name).onClick.Invoke();
         }
 
+        /// <summary>
+        /// The win panel's next button, once the score has counted up, and the way back to the map,
+        /// until the map has placed its car.
+        /// </summary>
+        private static void NextToTheMap()
+        {
+            var winPanel = Object.FindObjectOfType<WinPanel>();
+            StepUntil(() => winPanel.GetComponentInChildren<Button>().enabled, 10f);
+            PressButton(winPanel, "Next");
+            StepUntil(() => Object.FindObjectOfType<CarDriver>() != null, 10f);
+        }
+
         /// <summary>Goes from the map into level 1 and waits until its goal panel has gone.</summary>
         private Level StartLevel(string[] _rows, int _moves, string _customer, string _booster = "firstBooster;1", float _seconds = 0f, bool _refill = true)
         {
@@ -446,6 +477,12 @@ namespace Game.Tests
         {
             Step(2);
             m_scene.Game.DoTransitionFromMapToGame(PlayScene.LEVEL1);
+            return LevelAfterItsGoal();
+        }
+
+        /// <summary>Waits until the level's goal panel has come and gone.</summary>
+        private static Level LevelAfterItsGoal()
+        {
             StepUntil(() => Object.FindObjectOfType<GoalPanel>() != null, 10f);
             StepUntil(() => Object.FindObjectOfType<GoalPanel>() == null, 10f);
             Step(20, 0.05f);

@@ -1,9 +1,12 @@
 using System.Collections.Generic;
+using System.Linq;
 using Game.Assets;
 using Game.Levels;
 using Game.Panels;
 using Game.Services;
+using Game.Settings;
 using UnityEngine;
+using UnityEngine.UI;
 using static Game.Host.Prefabs;
 
 namespace Game.Tests
@@ -15,6 +18,11 @@ namespace Game.Tests
     /// </summary>
     internal sealed class PrefabShelf
     {
+        /// <summary>
+        /// The map's length: MapPanel places the car by the index of the last of its 90 buttons.
+        /// </summary>
+        public const int LEVELS = 90;
+
         private readonly List<AssetInfo> m_assets = new List<AssetInfo>();
 
         public readonly Transform Holder;
@@ -47,6 +55,51 @@ namespace Game.Tests
             panel.gameObject.AddComponent<RectTransform>();
             Child<RectTransform>(panel, "Content");
             return panel;
+        }
+
+        /// <summary>
+        /// The map with its 90 buttons, Level1 first, as its prefab holds them, its road (each
+        /// level's parking at x = its number) and car; the map's UI, and the level panel.
+        /// </summary>
+        public MapPanel Map(GlobalSettings _globalSettings)
+        {
+            GameObject car = new GameObject("Car");
+            car.transform.SetParent(Holder, false);
+            car.AddComponent<Animator>();
+            Set(car.AddComponent<CarDriver>(), "m_speedTeleportation", 2f).m_carImage = car.AddComponent<Image>();
+            RoadsOfLevels roads = ScriptableObject.CreateInstance<RoadsOfLevels>();
+            roads.m_roads = Enumerable.Range(1, LEVELS).Select(_number => new PointsOfLevel { m_parking = new Vector3(_number, 0f, 0f) }).ToList();
+            MapPanel map = Set(Set(Panel<MapPanel>(), "m_globalSettings", _globalSettings), "m_timerPlaceholderKey", "map_txt_lives_full");
+            RoadList.RoadPointer road = Child<RoadList.RoadPointer>(map);
+            Set(road, "m_roads", roads);
+            Set(road, "m_parent", road.transform);
+            Set(road, "m_globalSettings", _globalSettings);
+            Set(road, "m_carAvatarPrefab", car);
+            Set(road, "horizontalScrool", Child<ScrollRect>(map));
+            Set(map, "m_roadPointer", road);
+            for (int number = 1; number <= LEVELS; number++)
+            {
+                LevelButton button = Set(Set(Child<LevelButton>(map), "m_globalSettnings", _globalSettings), "m_levelNumberValue", number);
+                button.GetComponent<Button>().interactable = false;
+                Set(button, "m_boxImage", Child<Image>(button));
+                Set(button, "m_dishImage", Child<Image>(button));
+                Set(button, "m_stars", new[] { Child<Image>(button).gameObject, Child<Image>(button).gameObject, Child<Image>(button).gameObject });
+            }
+
+            MapUIPanel mapUI = Panel<MapUIPanel>();
+            mapUI.gameObject.AddComponent<CanvasScaler>();
+            mapUI.uiLayer = Child<RectTransform>(mapUI).gameObject;
+            mapUI.CurentLivesField = Child<Text>(mapUI);
+            mapUI.CurentCoinsField = Child<Text>(mapUI);
+            mapUI.TimeTillNewLife = Child<Text>(mapUI);
+            mapUI.AddLifesButton = Child<Button>(mapUI);
+            Set(mapUI, "worksLayer", Child<RectTransform>(mapUI).gameObject);
+
+            LevelPanel level = Panel<LevelPanel>();
+            Set(level, "m_levelDescriptionText", Child<Text>(level));
+            Set(level, "m_levelNameText", Child<Text>(level));
+            Set(level, "m_outClickObj", Child<OutClickReaction>(level));
+            return map;
         }
 
         /// <summary>Adds an asset the content provider finds by its id.</summary>

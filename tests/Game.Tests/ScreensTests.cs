@@ -35,11 +35,6 @@ namespace Game.Tests
         #region Fields
 
         /// <summary>
-        /// The map's length: MapPanel places the car by the index of the last of its 90 buttons.
-        /// </summary>
-        private const int LEVELS = 90;
-
-        /// <summary>
         /// The desktop edition's build: the shipped edition's data with the desktop flags.
         /// </summary>
         private static readonly object[] DESKTOP = { "m_nameEdition", "desktop", "_isDesktop", true, "_isUseLivesAndCoins", false, "_isExitBtnEnable", true };
@@ -586,8 +581,7 @@ namespace Game.Tests
         #region Screens
 
         /// <summary>
-        /// The title, the map with its 90 buttons (listed from the last level down, as the map keeps
-        /// them) and car, the map's UI, and the level panel.
+        /// The title, then the map, its UI and the level panel.
         /// </summary>
         private void TitleAndMapPrefabs()
         {
@@ -601,40 +595,7 @@ namespace Game.Tests
             Set(title, "m_profileNameKeyWithProfileName", "title_txt_hello");
             Set(title, "m_copyrightText", Child<Text>(title));
 
-            GameObject car = new GameObject("Car");
-            car.transform.SetParent(m_shelf.Holder, false);
-            car.AddComponent<Animator>();
-            RoadsOfLevels roads = ScriptableObject.CreateInstance<RoadsOfLevels>();
-            roads.m_roads = Enumerable.Range(1, LEVELS).Select(_number => new PointsOfLevel { m_parking = new Vector3(_number, 0f, 0f) }).ToList();
-            MapPanel map = Set(Set(m_shelf.Panel<MapPanel>(), "m_globalSettings", m_globalSettings), "m_timerPlaceholderKey", "map_txt_lives_full");
-            RoadList.RoadPointer road = Child<RoadList.RoadPointer>(map);
-            Set(road, "m_roads", roads);
-            Set(road, "m_parent", road.transform);
-            Set(road, "m_globalSettings", m_globalSettings);
-            Set(road, "m_carAvatarPrefab", car);
-            Set(map, "m_roadPointer", road);
-            for (int number = 1; number <= LEVELS; number++)
-            {
-                LevelButton button = Set(Set(Child<LevelButton>(map), "m_globalSettnings", m_globalSettings), "m_levelNumberValue", number);
-                button.GetComponent<Button>().interactable = false;
-                Set(button, "m_boxImage", Child<Image>(button));
-                Set(button, "m_dishImage", Child<Image>(button));
-                Set(button, "m_stars", new[] { Child<Image>(button).gameObject, Child<Image>(button).gameObject, Child<Image>(button).gameObject });
-            }
-
-            MapUIPanel mapUI = m_shelf.Panel<MapUIPanel>();
-            mapUI.gameObject.AddComponent<CanvasScaler>();
-            mapUI.uiLayer = Child<RectTransform>(mapUI).gameObject;
-            mapUI.CurentLivesField = Child<Text>(mapUI);
-            mapUI.CurentCoinsField = Child<Text>(mapUI);
-            mapUI.TimeTillNewLife = Child<Text>(mapUI);
-            mapUI.AddLifesButton = Child<Button>(mapUI);
-            Set(mapUI, "worksLayer", Child<RectTransform>(mapUI).gameObject);
-
-            LevelPanel level = m_shelf.Panel<LevelPanel>();
-            Set(level, "m_levelDescriptionText", Child<Text>(level));
-            Set(level, "m_levelNameText", Child<Text>(level));
-            Set(level, "m_outClickObj", Child<OutClickReaction>(level));
+            m_shelf.Map(m_globalSettings);
         }
 
         /// <summary>
