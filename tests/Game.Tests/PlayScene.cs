@@ -35,6 +35,7 @@ namespace Game.Tests
     {
         public const string LEVEL1 = "Levels/Level001";
         public const string LEVEL2 = "Levels/Level002";
+        private const string LEVEL_ID_FORMAT = "Levels/Level{0:D3}";
 
         private static readonly Dictionary<char, string> s_chips = new Dictionary<char, string>
         {
@@ -72,11 +73,7 @@ namespace Game.Tests
             camera.AddComponent<Camera>().orthographic = true;
 
             BuildPrefabs();
-            var levels = new LevelInfo[LEVELS];
-            for (int i = 0; i < LEVELS; i++)
-            {
-                levels[i] = LevelInfo(LevelId(i + 1), i + 1 < LEVELS ? LevelId(i + 2) : null);
-            }
+            var levels = LevelChain(LEVEL_ID_FORMAT);
             Level1 = Set(levels[0], "m_levelAsset", LevelAsset(_rows, _moves, _seconds, _customer, _booster, _refill));
             Set(levels[1], "m_levelAsset", Level1.LevelAsset);
             var pack = Pack("Pack002", levels);
@@ -363,7 +360,7 @@ namespace Game.Tests
         /// <summary>Level n's asset id: Levels/Level001 for the first.</summary>
         public static string LevelId(int _number)
         {
-            return string.Format("Levels/Level{0:D3}", _number);
+            return string.Format(LEVEL_ID_FORMAT, _number);
         }
 
         /// <summary>The screen point of a cell of the level's field (centred, one unit a cell).</summary>

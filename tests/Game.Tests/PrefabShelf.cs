@@ -138,6 +138,17 @@ namespace Game.Tests
             return Set(Set(Set(new LevelInfo(), "m_levelId", _id), "m_nextLevelId", _nextId), "m_levelAsset", _asset);
         }
 
+        /// <summary>The map's levels in turn, each naming the next; the ids come from their numbers.</summary>
+        public static LevelInfo[] LevelChain(string _idFormat)
+        {
+            var levels = new LevelInfo[LEVELS];
+            for (int i = 0; i < LEVELS; i++)
+            {
+                levels[i] = LevelInfo(string.Format(_idFormat, i + 1), i + 1 < LEVELS ? string.Format(_idFormat, i + 2) : null);
+            }
+            return levels;
+        }
+
         public static PackInfo Pack(string _packId, params LevelInfo[] _levels)
         {
             return Set(Set(new PackInfo(), "m_packId", _packId), "m_levelInfoList", Set(new LevelInfoList(), "m_itemsArray", _levels));

@@ -57,10 +57,9 @@ namespace Game.Tests
             m_globalSettings = Set(Set(ScriptableObject.CreateInstance<GlobalSettings>(), "m_applicationVersion", "1.2"), "m_applicationBuild", "34");
             m_mapPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
             m_gameplayPlaylist = ScriptableObject.CreateInstance<AudioPlaylist>();
-            LevelInfo[] levels = new LevelInfo[LEVELS];
+            LevelInfo[] levels = LevelChain("Level{0}");
             for (int i = 0; i < levels.Length; i++)
             {
-                levels[i] = LevelInfo("Level" + (i + 1), i + 1 < levels.Length ? "Level" + (i + 2) : null);
                 Set(levels[i], "m_descriptionKey", "level_task_" + (i + 1));
                 Set(levels[i], "m_isAlwaysUnlocked", i == 0);
             }
