@@ -303,21 +303,23 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Play and Stop set isPlaying; no sound is made and time stays 0.</summary>
+    /// <summary>Play and Stop set isPlaying; no sound is made; time counts from Play while playing.</summary>
     public partial class AudioSource : Behaviour
     {
         private AudioClip m_clip;
         private float m_volume = 1f;
         [NonSerialized] private bool m_isPlaying;
+        [NonSerialized] private double m_playStartTime;
 
         public AudioClip clip { get { return m_clip; } set { m_clip = value; } }
         public float volume { get { return m_volume; } set { m_volume = Mathf.Clamp01(value); } }
         public bool isPlaying { get { return m_isPlaying; } }
-        public float time { get { return 0f; } }
+        public float time { get { return m_isPlaying ? (float)(Time.s_time - m_playStartTime) : 0f; } }
 
         public void Play()
         {
             m_isPlaying = m_clip != null;
+            m_playStartTime = Time.s_time;
         }
 
         public void Stop()
