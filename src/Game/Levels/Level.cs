@@ -10,8 +10,6 @@ using Game.Fields;
 using Game.Gameplays;
 using Game.NEW.Data;
 using Game.Panels;
-
-using AudioClipInfo = Game.NEW.Data.AudioClipInfo;
 using Game.Services;
 using Game.Settings;
 using Game.Slots;
@@ -22,6 +20,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+
+using AudioClipInfo = Game.NEW.Data.AudioClipInfo;
 
 namespace Game.Levels
 {
