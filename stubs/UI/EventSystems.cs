@@ -2,7 +2,7 @@
 namespace UnityEngine.EventSystems
 {
     /// <summary>
-    /// Data of a pointer event; the host or a test fills it.
+    /// Data of a pointer event.
     /// </summary>
     public partial class PointerEventData
     {
@@ -10,7 +10,7 @@ namespace UnityEngine.EventSystems
         /// <summary>
         /// Screen position of the pointer.
         /// </summary>
-        public Vector2 position { get; set; }
+        public Vector2 position { get; }
         #endregion
     }
 

@@ -27,7 +27,6 @@ namespace UnityEngine.UI
         public Graphic targetGraphic
         {
             get { return m_targetGraphic; }
-            set { m_targetGraphic = value; }
         }
 
         public ColorBlock colors
@@ -87,7 +86,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick
         {
             get { return m_onClick; }
-            set { m_onClick = value; }
         }
         #endregion
     }
@@ -329,7 +327,6 @@ namespace UnityEngine.UI
         public float spacing
         {
             get { return m_spacing; }
-            set { m_spacing = value; }
         }
         #endregion
     }
@@ -347,7 +344,6 @@ namespace UnityEngine.UI
         public float preferredHeight
         {
             get { return m_preferredHeight; }
-            set { m_preferredHeight = value; }
         }
         #endregion
     }
@@ -365,7 +361,6 @@ namespace UnityEngine.UI
         public RectTransform content
         {
             get { return m_content; }
-            set { m_content = value; }
         }
 
         public bool horizontal

@@ -96,12 +96,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends OnApplicationPause(_paused) to the behaviours active in the hierarchy (stand-in only).</summary>
-        public static void SendApplicationPause(bool _paused)
-        {
-            MonoBehaviour.SendToAll("OnApplicationPause", _paused);
-        }
-
         /// <summary>Sends OnApplicationFocus(_focused) to the behaviours active in the hierarchy (stand-in only).</summary>
         public static void SendApplicationFocus(bool _focused)
         {

@@ -94,12 +94,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The touches of the current frame (none by default).</summary>
-        public static void SetTouches(params Touch[] _touches)
-        {
-            s_touches = _touches ?? new Touch[0];
-        }
-
         #endregion
 
         /// <summary>The frame an event set now belongs to: inside a Step the current one, between Steps the next.</summary>
@@ -133,10 +127,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>A touch; its fields are settable (stand-in only).</summary>
+    /// <summary>A touch; none is ever made (Input.touchCount stays 0).</summary>
     public partial struct Touch
     {
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
+        public Vector2 position { get; }
+        public TouchPhase phase { get; }
     }
 }

@@ -311,10 +311,10 @@ namespace UnityEngine
 
         public Rect(float _x, float _y, float _width, float _height) { m_XMin = _x; m_YMin = _y; m_Width = _width; m_Height = _height; }
 
-        public float x { get { return m_XMin; } set { m_XMin = value; } }
-        public float y { get { return m_YMin; } set { m_YMin = value; } }
-        public float width { get { return m_Width; } set { m_Width = value; } }
-        public float height { get { return m_Height; } set { m_Height = value; } }
+        public float x { get { return m_XMin; } }
+        public float y { get { return m_YMin; } }
+        public float width { get { return m_Width; } }
+        public float height { get { return m_Height; } }
 
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
     }

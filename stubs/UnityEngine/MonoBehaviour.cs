@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's MonoBehaviour: the messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationPause/Focus) sent by reflection, and coroutines.
+// Stand-in for UnityEngine's MonoBehaviour: the messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationFocus) sent by reflection, and coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -98,7 +98,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Sends an application message (OnApplicationPause, OnApplicationFocus) to behaviours active in the hierarchy.</summary>
+        /// <summary>Sends an application message (OnApplicationFocus) to behaviours active in the hierarchy.</summary>
         internal static void SendToAll(string _message, object _argument)
         {
             foreach (MonoBehaviour behaviour in s_behaviours.ToArray())

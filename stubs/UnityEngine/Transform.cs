@@ -23,7 +23,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return m_parent; }
-            set { SetParent(value, true); }
         }
 
         public int childCount { get { return m_children.Count; } }
@@ -197,7 +196,6 @@ namespace UnityEngine
         public Vector2 pivot
         {
             get { return m_pivot; }
-            set { m_pivot = value; }
         }
 
         public Vector2 sizeDelta
@@ -220,12 +218,6 @@ namespace UnityEngine
         public Vector2 offsetMax
         {
             get { return anchoredPosition + Vector2.Scale(m_sizeDelta, Vector2.one - m_pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMax;
-                m_sizeDelta += offset;
-                anchoredPosition += Vector2.Scale(offset, m_pivot);
-            }
         }
 
         /// <summary>The rectangle in local space: its size is sizeDelta plus the anchors' share of the parent's size.</summary>
