@@ -49,7 +49,7 @@ namespace DG.Tweening
             {
                 Vector3 start = _target.rotation.eulerAngles;
                 Vector3 change = new Vector3(ShortestAngle(_endValue.x - start.x), ShortestAngle(_endValue.y - start.y), ShortestAngle(_endValue.z - start.z));
-                return _ratio => _target.rotation = Quaternion.Euler(start + change * _ratio);
+                return _ratio => _target.rotation = Quaternion.Euler(start.x + change.x * _ratio, start.y + change.y * _ratio, start.z + change.z * _ratio);
             });
         }
 

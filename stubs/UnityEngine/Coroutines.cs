@@ -12,7 +12,7 @@ namespace UnityEngine
     /// <summary>
     /// A running coroutine. A yielded IEnumerator (CustomYieldInstruction included) runs nested at once;
     /// a yielded Coroutine is waited for; WaitForSeconds waits by Time.time; WaitForEndOfFrame until the
-    /// frame's end; AsyncOperation until isDone; anything else (null included) until the next frame.
+    /// frame's end; anything else (null and AsyncOperation, done at once, included) until the next frame.
     /// </summary>
     public sealed partial class Coroutine : YieldInstruction
     {
@@ -27,7 +27,6 @@ namespace UnityEngine
         private double m_wakeTime;
         private bool m_waitsEndOfFrame;
         private Coroutine m_waitedCoroutine;
-        private AsyncOperation m_waitedOperation;
 
         private static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 
@@ -55,7 +54,6 @@ namespace UnityEngine
         {
             m_isRunning = true;
             m_waitedCoroutine = null;
-            m_waitedOperation = null;
             m_waitsEndOfFrame = false;
             m_wakeTime = 0.0;
             m_yieldFrame = Time.frameCount;
@@ -121,7 +119,6 @@ namespace UnityEngine
                 m_waitsEndOfFrame = true;
                 return true;
             }
-            m_waitedOperation = _yielded as AsyncOperation;
             return true;
         }
 
@@ -130,10 +127,6 @@ namespace UnityEngine
             get
             {
                 if (m_isDone || m_isRunning || m_waitsEndOfFrame || m_waitedCoroutine != null || Time.frameCount <= m_yieldFrame)
-                {
-                    return false;
-                }
-                if (m_waitedOperation != null && !m_waitedOperation.isDone)
                 {
                     return false;
                 }
@@ -269,9 +262,8 @@ namespace UnityEngine
         public override bool keepWaiting { get { return m_predicate(); } }
     }
 
-    /// <summary>An operation the stand-in carries out at once: isDone is true when it is returned.</summary>
+    /// <summary>An operation the stand-in carries out at once, before it is returned.</summary>
     public partial class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get { return true; } }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input and Touch: state that the host or a test sets (stand-in-only setters); Down/Up are true only in the frame they are set for.
+// Stand-in for UnityEngine's Input and Touch: the mouse and keys that the host or a test sets (stand-in-only setters), no touches; Down/Up are true only in the frame they are set for.
 using System.Collections.Generic;
 
 namespace UnityEngine

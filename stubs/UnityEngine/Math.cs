@@ -114,7 +114,7 @@ namespace UnityEngine
         public void Normalize()
         {
             float mag = magnitude;
-            this = mag > 1E-05f ? this / mag : zero;
+            this = mag > 1E-05f ? this * (1f / mag) : zero;
         }
 
         public static float Magnitude(Vector3 _v) { return _v.magnitude; }
@@ -130,7 +130,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 _a) { return new Vector3(-_a.x, -_a.y, -_a.z); }
         public static Vector3 operator *(Vector3 _a, float _d) { return new Vector3(_a.x * _d, _a.y * _d, _a.z * _d); }
         public static Vector3 operator *(float _d, Vector3 _a) { return new Vector3(_a.x * _d, _a.y * _d, _a.z * _d); }
-        public static Vector3 operator /(Vector3 _a, float _d) { return new Vector3(_a.x / _d, _a.y / _d, _a.z / _d); }
         public static bool operator ==(Vector3 _a, Vector3 _b) { return (_a - _b).sqrMagnitude < 9.99999944E-11f; }
         public static bool operator !=(Vector3 _a, Vector3 _b) { return !(_a == _b); }
 
@@ -182,8 +181,6 @@ namespace UnityEngine
         {
             return AngleAxis(_y, Vector3.up) * AngleAxis(_x, Vector3.right) * AngleAxis(_z, Vector3.forward);
         }
-
-        public static Quaternion Euler(Vector3 _euler) { return Euler(_euler.x, _euler.y, _euler.z); }
 
         public static Quaternion AngleAxis(float _angle, Vector3 _axis)
         {
@@ -274,11 +271,9 @@ namespace UnityEngine
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
-        public static bool operator ==(Color _a, Color _b) { return _a.r == _b.r && _a.g == _b.g && _a.b == _b.b && _a.a == _b.a; }
-        public static bool operator !=(Color _a, Color _b) { return !(_a == _b); }
         public static implicit operator Color(Color32 _c) { return new Color(_c.r / 255f, _c.g / 255f, _c.b / 255f, _c.a / 255f); }
 
-        public bool Equals(Color _other) { return this == _other; }
+        public bool Equals(Color _other) { return r.Equals(_other.r) && g.Equals(_other.g) && b.Equals(_other.b) && a.Equals(_other.a); }
         public override bool Equals(object _other) { return _other is Color && Equals((Color)_other); }
         public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
         public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
