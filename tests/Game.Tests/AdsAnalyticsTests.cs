@@ -2,7 +2,6 @@ using Cyvatix.UnityAnalytics;
 using Framework.Types;
 using Game.Host;
 using Game.Data;
-using Game.Events;
 using Game.Services;
 using UnityEngine;
 using Xunit;

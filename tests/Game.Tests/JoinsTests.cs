@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using Framework.Types;
-using Game.Assets;
 using Game.Boosters;
 using Game.Effects;
 using Game.Gameplays;

@@ -1,8 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Framework.Types;
-using Game.Assets;
 using Game.Audio;
 using Game.Boosters;
 using Game.Chips;

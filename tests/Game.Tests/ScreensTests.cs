@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Framework.Types;
-using Game.Assets;
 using Game.Audio;
 using Game.Data;
 using Game.Editions;
