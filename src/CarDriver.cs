@@ -123,7 +123,7 @@ public class CarDriver : MonoBehaviour
             if (fracJourney > 0.99f)
             {
                 isDriving = false;
-                onFinish.Invoke();
+                FinishRoad.Invoke();
             }
         }
         if (isBackToRoad)
@@ -169,8 +169,8 @@ public class CarDriver : MonoBehaviour
     public void GoBezieMoving(Vector3 _order, Vector3 _correction, Action onComplite)
     {
         onFinish = onComplite;
-        // The completion callback is wired through FinishRoad, but the curve drive calls onFinish
-        // directly, so the listener added here stays until a later Finish call removes it.
+        // The completion callback is wired through FinishRoad, and Finish removes the listener
+        // added here when the curve drive completes.
         FinishRoad.AddListener(Finish);
         m_startPoint = transform.localPosition;
         m_correctionPoint = _correction;
