@@ -62,11 +62,9 @@ namespace Framework.Types
 			if(value1 > value0)
 			{
 				float velocity = Velocity;
-				// Falling is bounded at zero rather than at the target, so one big step can
-				// overshoot below it; for example value 0.5, target 0.4, speed 1 and delta 0.3
-				// give 0.2.
+				// Falling is bounded at the target, so one big step stops on it.
 				value1 -= velocity * _deltaTime;
-				if (value1 < 0) value1 = 0f;
+				if (value1 < value0) value1 = value0;
 
 				Value1 = value1;
 			}
