@@ -191,6 +191,8 @@ namespace Game.Tests
 
             Assert.Null(Boosters.BoosterButton.Current);
             Assert.True(clicked != null);
+            // With no uses left the booster shows its add button.
+            Assert.Contains(Object.FindObjectOfType<Boosters.BoosterButton>().GetComponentsInChildren<Transform>(), _child => _child.name == "Add");
             var shop = Object.FindObjectOfType<BoostersShopPanel>();
             Assert.Equal(Editions.Edition.Data.IsUseLivesAndCoins, shop != null);
             if (shop != null)

@@ -512,7 +512,7 @@ namespace Game.Boosters
 				return;
 			}
 
-			m_addButtonGameObject.SetActive(!_isVisible);
+			m_addButtonGameObject.SetActive(_isVisible);
 		}
 
 		private void ShowBoosterFailMessage() {
