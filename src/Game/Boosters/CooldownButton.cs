@@ -73,6 +73,7 @@ namespace Game.Boosters
 			if (pauseStatus) {
 				if (_timerRoutine != null) {
 					StopCoroutine(_timerRoutine);
+					_timerRoutine = null;
 				}
 			} else {
 				CalculateTimer();
@@ -140,6 +141,7 @@ namespace Game.Boosters
 
 		private void SetAvailable() {
 			if (!CheckAdReady()) {
+				ChangeEnable(false);
 				SetLocalization(_keyLoading);
 				return;
 			}
