@@ -39,7 +39,7 @@ namespace Game.Tests
             { 'R', "Prefabs/Chips/RedSimpleChip" }, { 'G', "Prefabs/Chips/GreenSimpleChip" },
             { 'B', "Prefabs/Chips/BlueSimpleChip" }, { 'Y', "Prefabs/Chips/YellowSimpleChip" },
             { 'P', "Prefabs/Chips/PurpleSimpleChip" }, { 'O', "Prefabs/Chips/OrangeSimpleChip" },
-            { 'h', "Prefabs/Chips/RedHorizontalLineBombChip" },
+            { 'h', "Prefabs/Chips/RedHorizontalLineBombChip" }, { 'c', "Prefabs/Chips/RedCollectorChip" },
         };
 
         public readonly PrefabShelf Shelf = new PrefabShelf();
@@ -230,6 +230,12 @@ namespace Game.Tests
                 Chip<DiagonalCrossBombChip>(color);
                 Chip<SquareBombChip>(color);
             }
+            // The collector turns yellow chips into yellow line bombs.
+            var collector = Chip<CollectorChip>(EColor.Red);
+            var collectorSettings = Set(ScriptableObject.CreateInstance<CollectorChipSettings>(), "m_globalSettings", GlobalSettings);
+            Set(collector, "m_collectorChipSettings", Set(collectorSettings, "m_suitableChipAssetIdList", new List<string> { s_chips['Y'] }));
+            Set(collector, "m_generatedChipAssetId", "Prefabs/Chips/YellowHorizontalLineBombChip");
+            Set(collector, "m_spriteArray", new Sprite[0]);
             Renderers(Shelf.Prefab<WaveEffect>("Prefabs/Effects/WaveEffect"));
             Renderers(Shelf.Prefab<ScaleEffect>("Prefabs/Effects/ScaleEffect"));
             Renderers(Shelf.Prefab<FadeOutEffect>("Prefabs/Effects/FadeOutEffect"));

@@ -141,6 +141,32 @@ namespace Game.Tests
             Assert.All(below, chip => Assert.True(chip != null));
         }
 
+        /// <summary>
+        /// A full collector spends its charge on the next clear beside it and turns up to three
+        /// chips it takes into its generated chip; with two on the field it takes those two.
+        /// </summary>
+        [Fact]
+        public void CollectorWithFewerThanThreeChipsToTakeReplacesThoseItFinds()
+        {
+            var level = StartLevel(new[] { "GBGBG", "BGBGB", "RRGRB", "GcGBG", "YGBGY" }, 20, NOBODY);
+            var field = (SquareField)level.Field;
+            var yellows = new[] { field.GetChip(0, 0), field.GetChip(4, 0) };
+            // Three blasts fill the collector at (1,1); the red clear above it spends the charge.
+            for (int i = 0; i < 3; i++)
+            {
+                ((IBlastReaction)field.GetChip(1, 1)).DoReact();
+                Step();
+            }
+
+            Slide(field, 3, 2, 2, 2);
+            Step(100, 0.05f);
+
+            Assert.All(yellows, chip => Assert.True(chip == null));
+            Assert.Equal("Prefabs/Chips/YellowHorizontalLineBombChip", field.GetChip(0, 0).AssetId);
+            Assert.Equal("Prefabs/Chips/YellowHorizontalLineBombChip", field.GetChip(4, 0).AssetId);
+            Assert.DoesNotContain(m_log, line => line.Contains("Exception"));
+        }
+
         [Fact]
         public void RedsACustomerAsksForFillItsOrderAndTheLastServedCompletesTheGoal()
         {

@@ -282,9 +282,9 @@ namespace Game.Chips
 						// sprite.
 						UpdateSprite();
 
-						// Always three picks; each picked chip is removed so it is not chosen
+						// Up to three picks; each picked chip is removed so it is not chosen
 						// twice.
-						for (var i = 0; i < SPACE_MAX; i++)
+						for (var i = 0; i < SPACE_MAX && chipList.Count > 0; i++)
 						{
 							var chip = chipList.GetRandomElement();
 							var instruction = DoChipReplace(chip);
