@@ -531,7 +531,7 @@ namespace Game
 					// The cross product with the movement direction gives an offset perpendicular
 					// to the movement in the XY plane. This bends the path through a single
 					// midpoint control point.
-					Vector3 l_offset1 = Vector3.Cross(l_movementNormalized, l_movement * _ratio1 + l_side);
+					Vector3 l_offset1 = Vector3.Cross(l_movement * _ratio1, l_side);
 
 					Vector3[] l_path = new Vector3[] { _position0 + l_offset0 + l_offset1, _position1 };
 
