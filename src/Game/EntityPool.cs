@@ -147,8 +147,8 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Only entities still in the stack reduce CreatedObjectsCount; handed-out ones are
-		/// destroyed through PoolObjects but stay counted.
+		/// Empties the stack, destroys every tracked entity through PoolObjects, including
+		/// handed-out ones, and resets CreatedObjectsCount.
 		/// </summary>
 		private void ClearPool()
 		{
@@ -166,6 +166,7 @@ namespace Game
 				}
 			}
 			PoolObjects.Clear();
+			CreatedObjectsCount = 0;
 		}
 	}
 }
