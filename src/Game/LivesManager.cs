@@ -58,6 +58,7 @@ namespace Game
             if(this.ProfileServiceProvider.IsLivesMax)
             {
                 this.CooldownTimer.Reset();
+                this.isTimerNeedUpdate = true;
 
                 return;
             }
