@@ -150,14 +150,14 @@ namespace Game.Panels
 
             var customersGameplay = CustomersGameplay;
 
-            if (Edition.HasData && customersGameplay.HasMoveLimit)
+            if (Edition.HasData && customersGameplay != null && customersGameplay.HasMoveLimit)
             {
                 // Edition extras add to MaxValue each time the panel is enabled, so re-enabling
                 // stacks them.
                 customersGameplay.MovesCounter.MaxValue += Edition.Data.AdditionalMoves;
 
             }
-            if (Edition.HasData && customersGameplay.HasTimeLimit)
+            if (Edition.HasData && customersGameplay != null && customersGameplay.HasTimeLimit)
             {
                 customersGameplay.TimeCounter.MaxValue += Edition.Data.AdditionalTime;
             }                    
