@@ -115,7 +115,7 @@ namespace Game.Panels
         private void ForceHidePanel()
         {
             // Before Start there is no auto-hide routine, so Escape does nothing.
-            if (m_autohideCoroutine == null)
+            if (m_autohideCoroutine == null || m_isHiding)
             {
                 return;
             }
