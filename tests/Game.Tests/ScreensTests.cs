@@ -403,8 +403,8 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// From the options: help turns its pages with continue and back and closes; credits close
-        /// on a click outside them, leaving the options open.
+        /// From the options: help turns its pages with continue and back and closes, also on
+        /// Escape; credits close on a click outside them, leaving the options open.
         /// </summary>
         [Fact]
         public void HelpTurnsItsPagesAndCreditsCloseOnAClickOutside()
@@ -430,6 +430,7 @@ namespace Game.Tests
             m_ui.DoShowPanel<FadePanel>(EShowAnimation.FadeIn, true);
             OptionsPanel options = Show<OptionsPanel>(false);
 
+            int layer = m_globalSettings.CurentRectLayer;
             options.OnHelpButtonClick();
             Step(40);
             HelpPanel shown = Find<HelpPanel>();
@@ -443,6 +444,15 @@ namespace Game.Tests
             shown.OnCloseButtonClick();
             Step(40);
             Assert.Null(Find<HelpPanel>());
+            // Escape closes help as its close button does, giving back its rect layer.
+            options.OnHelpButtonClick();
+            Step(40);
+            Input.SetKey(KeyCode.Escape, true);
+            Step();
+            Input.SetKey(KeyCode.Escape, false);
+            Step(40);
+            Assert.Null(Find<HelpPanel>());
+            Assert.Equal(layer, m_globalSettings.CurentRectLayer);
 
             options.OnCreditButtonClick();
             Step(40);

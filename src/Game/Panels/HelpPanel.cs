@@ -69,7 +69,7 @@ namespace Game.Panels
         {
             base.OnEnable();
 
-            // This is subscribed on every enable and removed only in OnCloseButtonClick.
+            // This is subscribed on every enable and removed in OnDisable and OnCloseButtonClick.
             OutClickObject.OnClickOutRect += OnCloseButtonClick;
 
             // Each showing starts again from the first page.
@@ -88,6 +88,7 @@ namespace Game.Panels
             
             m_continueButton.onClick.RemoveListener(this.OnContinueButtonClick);
             m_backButton.onClick.RemoveListener(this.OnBackButtonClick);
+            OutClickObject.OnClickOutRect -= OnCloseButtonClick;
         }
 
         #endregion // Methods: Life-Cycle
@@ -96,7 +97,7 @@ namespace Game.Panels
 
         void IEscapeKeyReaction.React()
         {
-            HidePanel();
+            OnCloseButtonClick();
         }
 
         #endregion // Methods: IEscapeKeyReaction
