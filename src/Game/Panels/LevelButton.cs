@@ -252,8 +252,8 @@ namespace Game.Panels
 				ChangeLevelData(levelNumber, levelInfo);
 			}
 
-			// Stars are filled here only from the Awake lookup. A later ChangeLevelData call does
-			// not refresh them.
+			// Stars are filled here from the Awake lookup. A later ChangeLevelData call refreshes
+			// them for the assigned level.
 			if (levelInfo != null)
 			{
 				var profileServiceProvider = ProfileServiceProvider;
@@ -278,6 +278,7 @@ namespace Game.Panels
 			bool isUnlocked = IsAlwaysUnlocked || profileServiceProvider.IsLevelUnlocked(LevelAssetId);
 			SetButtonUnlockedStatus(isUnlocked, _levelInfo);
 			SetAvatar();
+			StarCount = profileServiceProvider.GetStarsCount(LevelAssetId);
 		}
 
 		void SetButtonUnlockedStatus(bool _isUnlocked, LevelInfo _levelInfo)
