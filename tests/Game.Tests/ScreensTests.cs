@@ -482,6 +482,9 @@ namespace Game.Tests
             Set(pause, "m_outClickMob", Child<OutClickReaction>(pause));
             Set(pause, "m_outClickDesk", Child<OutClickReaction>(pause));
             LevelExitPanel exit = scene.Shelf.Panel<LevelExitPanel>();
+            Set(exit, "m_headerTextUseLives", Child<Text>(exit));
+            Set(exit, "m_headerTextDefault", Child<Text>(exit));
+            Set(exit, "m_exitHeaderKey", "exit_header");
             Set(exit, "m_descriptUseLive", Child<Text>(exit));
             Set(exit, "m_descriptDefault", Child<Text>(exit));
             Set(exit, "m_confirmButtonText", Child<Text>(exit));
@@ -511,6 +514,7 @@ namespace Game.Tests
             Step(40);
             Assert.Null(Find<PausePanel>());
             Assert.NotNull(Find<Level>());
+            Assert.Contains(Find<LevelExitPanel>().GetComponentsInChildren<Text>(), _text => _text.text == "exit_header");
             Find<LevelExitPanel>().OnConfirmButtonClick();
             StepUntil(() => Find<MapPanel>() != null);
 

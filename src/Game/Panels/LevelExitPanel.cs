@@ -100,17 +100,16 @@ namespace Game.Panels
 
 		#region LocalizationHUD - Properties
 		/// <summary>
-		/// This returns the description texts, not the header fields, so the header and description
-		/// write to the same Text.
+		/// This returns the header text that matches the edition's lives mode.
 		/// </summary>
 		Text HeaderText	{
 
 			get { 
 
 				if (Edition.HasData && !Edition.Data.IsUseLivesAndCoins)
-					return m_descriptDefault;
+					return m_headerTextDefault;
 				else
-					return m_descriptUseLive;
+					return m_headerTextUseLives;
 			}
 		}
 		string RestartHeaderKey
@@ -201,6 +200,8 @@ namespace Game.Panels
 			var eventServiceProvider = EventServiceProvider;
 			eventServiceProvider.OnPause(false);
 			eventServiceProvider.RemoveListener<ILivesChangeHandler>(this);
+
+			OutClickObject.OnClickOutRect -= OnCancelButtonClick;
 		}
 
 		protected override void OnEnable()
@@ -303,6 +304,7 @@ namespace Game.Panels
 		public void OnConfirmButtonClick()
 		{
 			GlobalSettings.CurentRectLayer--;
+			OutClickObject.OnClickOutRect -= OnCancelButtonClick;
 			IsLocked = true;
 			StartCoroutine(DoConfirmRoutine());
 		}
