@@ -115,6 +115,7 @@ namespace Game.Panels
 
 			OutClickReaction outClickObject = OutClickObject;
 
+			outClickObject.OnClickOutRect -= OnCloseButtonClick;
 			outClickObject.OnClickOutRect += OnCloseButtonClick;
 		}
 
