@@ -271,6 +271,12 @@ namespace Game.Tests
         {
             var level = LoseOnTime();
             var gameplay = level.Gameplay;
+            // Continue can be pressed only while the coins cover its price.
+            Button continueButton = Object.FindObjectOfType<LosePanel>().GetComponentsInChildren<Button>().Single(_button => _button.name == "m_continueButton");
+            m_scene.Profile.Coins = m_scene.ContinuePrice.Value - 1;
+            Assert.False(continueButton.interactable);
+            m_scene.Profile.Coins = 100;
+            Assert.True(continueButton.interactable);
 
             PressButton(Object.FindObjectOfType<LosePanel>(), "m_continueButton");
             Step(60, 0.05f);

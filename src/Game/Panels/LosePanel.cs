@@ -258,9 +258,8 @@ namespace Game.Panels
 			localizationService.SetString("{shop_time_count}", () => { return ContinueTimeCountValue.ToString(); });
 
 			var addCoinsButton = AddCoinsButton;addCoinsButton.onClick.AddListener(OnAddCoinsButtonClick);	var closeButton = CloseButton;closeButton.onClick.AddListener(OnCloseButtonClick);	var continueButton = ContinueButton;continueButton.onClick.AddListener(OnContinueButtonClick);	var restartButton = RestartButton;restartButton.onClick.AddListener(OnRestartButtonClick);
-			// Continue is enabled whenever the player has any coins, not only when they cover the
-			// price.
-			ContinueButtonInteractable = coins > 0;
+			// Continue is enabled only when the player's coins cover the continue price.
+			ContinueButtonInteractable = CanAffordContinue(coins);
 		}
 
 		/// <summary>
@@ -296,6 +295,7 @@ namespace Game.Panels
 			CoinsTextValue = coinsValue;
 			RemainingLives = livesValue;
 			RestartButtonInteractable = livesValue > 0;
+			ContinueButtonInteractable = CanAffordContinue(coinsValue);
 		}
 		#endregion
 
@@ -303,7 +303,7 @@ namespace Game.Panels
 		void ICoinsChangeHandler.OnCoinsChange(int _value)
 		{
 			CoinsTextValue = _value;
-			ContinueButtonInteractable = _value > 0;
+			ContinueButtonInteractable = CanAffordContinue(_value);
 		}
 		#endregion
 
@@ -429,6 +429,15 @@ namespace Game.Panels
 		}
 		#endregion
 		#region Methods
+		private bool CanAffordContinue(int _coins)
+		{
+			var gameplay = Gameplay;
+			var price = 0;
+			if (gameplay != null && gameplay.HasMoveLimit) price = ContinueMovesPriceValue;
+			else if (gameplay != null && gameplay.HasTimeLimit) price = ContinueTimePriceValue;
+			return _coins > 0 && _coins >= price;
+		}
+
 		/// <summary>
 		/// A life is spent only in editions that use lives and coins, and is saved at once.
 		/// </summary>
