@@ -51,6 +51,7 @@ namespace Game.Panels
             // CurentRectLayer to keep the counter matched.
             GlobalSettings.CurentRectLayer += 1;
             m_layer = GlobalSettings.CurentRectLayer;
+            isHiding = false;
             EventServiceProvider.AddListener<IEndPanelShow>(this);
         }
 
