@@ -145,8 +145,11 @@ namespace Game.Panels
 			else
 			{
 				Level level = FindObjectOfType<Level>();
-				// Assumes a Level exists on this path; FindObjectOfType returns null otherwise.
-				level.UpdateStop();
+				// FindObjectOfType returns null when no Level is in the scene.
+				if (level != null)
+				{
+					level.UpdateStop();
+				}
 
 				//analytics
 				SendAnalyticsData("LevelCanceled", ETypeAnalyticsData.CurentLevelNum);
