@@ -193,7 +193,7 @@ namespace Game.Tests
             m_ui.DoShowPanel<FadePanel>(EShowAnimation.FadeIn, true);
             ProfilesPanel profilesPanel = Show<ProfilesPanel>(false);
 
-            foreach (string name in new[] { "Anna", "Boris" })
+            foreach (string name in new[] { "Anna", "Boris", "Clara" })
             {
                 profilesPanel.OnCreateNewPlayerButtonClick();
                 Step(2);
@@ -204,8 +204,8 @@ namespace Game.Tests
                 newProfilePanel.OnCreateNewProfileButtonClick();
                 Step(40);
             }
-            Assert.Equal(new[] { "Anna", "Boris" }, Profiles.AllProfileNames);
-            Assert.Equal("Boris", Profiles.ProfileName);
+            Assert.Equal(new[] { "Anna", "Boris", "Clara" }, Profiles.AllProfileNames);
+            Assert.Equal("Clara", Profiles.ProfileName);
 
             profilesPanel.OnCreateNewPlayerButtonClick();
             Step(2);
@@ -219,23 +219,29 @@ namespace Game.Tests
             Step(40);
 
             ProfileView[] rows = profilesPanel.GetComponentsInChildren<ProfileView>();
-            Assert.Equal(new[] { "Anna", "Boris" }, rows.Select(_row => _row.ProfileName));
+            Assert.Equal(new[] { "Anna", "Boris", "Clara" }, rows.Select(_row => _row.ProfileName));
             rows[0].OnProfileSelected(true);
             profilesPanel.OnSelectProfile();
             Assert.Equal("Anna", Profiles.ProfileName);
 
-            rows[0].OnDeleteButtonClick();
-            Step(2);
-            MessagePanel confirm = Find<MessagePanel>();
-            Assert.Equal("Delete profile", confirm.GetComponentsInChildren<Text>()[0].text);
-            confirm.GetComponentsInChildren<Button>()[0].onClick.Invoke();
-            Step(40);
+            // Deleting another profile keeps the selected one; deleting the selected one selects
+            // its neighbour.
+            foreach (string[] deleted in new[] { new[] { "Boris", "Anna" }, new[] { "Anna", "Clara" } })
+            {
+                profilesPanel.GetComponentsInChildren<ProfileView>().Single(_row => _row.ProfileName == deleted[0]).OnDeleteButtonClick();
+                Step(2);
+                MessagePanel confirm = Find<MessagePanel>();
+                Assert.Equal("Delete profile", confirm.GetComponentsInChildren<Text>()[0].text);
+                confirm.GetComponentsInChildren<Button>()[0].onClick.Invoke();
+                Step(40);
+                Assert.Equal(deleted[1], Profiles.ProfileName);
+            }
 
-            Assert.Equal(new[] { "Boris" }, profilesPanel.GetComponentsInChildren<ProfileView>().Select(_row => _row.ProfileName));
+            Assert.Equal(new[] { "Clara" }, profilesPanel.GetComponentsInChildren<ProfileView>().Select(_row => _row.ProfileName));
             MultipleProfileServiceProvider saved = Set(Add<MultipleProfileServiceProvider>(), "m_defaultProfileSettings", ScriptableObject.CreateInstance<DefaultProfileSettings>());
             saved.Load();
-            Assert.Equal(new[] { "Boris" }, saved.AllProfileNames);
-            Assert.Equal("Boris", saved.ProfileName);
+            Assert.Equal(new[] { "Clara" }, saved.AllProfileNames);
+            Assert.Equal("Clara", saved.ProfileName);
         }
 
         /// <summary>

@@ -236,10 +236,13 @@ namespace Game.Panels
 		{
 			IProfileServiceProvider profileService = ProfileServiceProvider;
 			// The neighbour must be found before deletion, while the name is still in the list.
-			string nextProfName = GetNextProfileName(_profileName);
+			string nextProfName = profileService.ProfileName == _profileName
+				? GetNextProfileName(_profileName)
+				: profileService.ProfileName;
 			profileService.DeleteProfile(_profileName);
-			// The next profile is selected, or the previous one when the deleted profile was last;
-			// null when it was the only one.
+			// When the active profile is deleted, the next profile is selected, or the previous one
+			// when the deleted profile was last; null when it was the only one. Otherwise the
+			// active profile stays selected.
 			profileService.SetSelectedProfile(nextProfName);
 			OnProfileCreated();
 		}
