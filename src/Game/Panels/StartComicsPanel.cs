@@ -47,9 +47,9 @@ namespace Game.Panels
         {
             get
             {
-                // Without edition data the desktop animator is used, but OnEnable treats missing
-                // data as mobile, so the two checks disagree on that case.
-                if (Edition.HasData && !Edition.Data.IsDesktop)
+                // Without edition data the mobile animator is used, matching OnEnable, which
+                // treats missing data as mobile.
+                if (!Edition.HasData || !Edition.Data.IsDesktop)
                     return m_mobileComicsController;
                 else
                     return m_desktopComicsController;
