@@ -109,7 +109,8 @@ namespace Game.Tests
             Assert.Equal(4, top.Canvas.sortingOrder);
             Assert.True(bottom.IsLocked);
             Assert.False(top.IsLocked);
-            Assert.Same(top, layer.GetPanel(0));
+            Assert.Same(bottom, layer.GetPanel(0));
+            Assert.Same(top, layer.GetPanel(1));
 
             layer.RemoveAt(layer.GetIndexOf(top));
             layer.RemoveAt(5);

@@ -66,13 +66,12 @@ namespace Game.Panels
         {
             var panelsList = PanelsList;
             var panelsCount = panelsList.Count;
-            if (panelsCount < 1)
+            if (panelsCount < 1 || _index < 0 || _index >= panelsCount)
             {
                 return null;
             }
 
-            // Always returns the top panel; the index argument is ignored.
-            return panelsList[panelsCount - 1];
+            return panelsList[_index];
         }
 
         /// <summary>

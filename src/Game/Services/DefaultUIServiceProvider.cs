@@ -222,7 +222,8 @@ namespace Game.Services
             var layersList = LayersList;
             if (Input.GetKeyDown(KeyCode.Escape) && layersList.Count > 0)
             {
-                var panel = layersList[layersList.Count - 1].GetPanel(0);
+                var layer = layersList[layersList.Count - 1];
+                var panel = layer.GetPanel(layer.Count - 1);
                 var reaction = panel as IEscapeKeyReaction;
                 if (reaction != null && !panel.IsLocked)
                 {
