@@ -233,8 +233,12 @@ namespace Game.Profiles
 			}
 			set
 			{
-				// Assumes the getter has already created the wrapper; a set on a fresh profile
-				// before any read meets null.
+				// Creates the wrapper if no read has done so yet.
+				if (m_lastTimeRewardWasGiven == null)
+				{
+					m_lastTimeRewardWasGiven = new EncryptedLong();
+				}
+
 				m_lastTimeRewardWasGiven.Value = value;
 			}
 		}
@@ -253,6 +257,11 @@ namespace Game.Profiles
 
 			set
 			{
+				if (m_rewardSequenceNumber == null)
+				{
+					m_rewardSequenceNumber = new EncryptedInt();
+				}
+
 				m_rewardSequenceNumber.Value = value;
 			}
 		}
@@ -270,6 +279,11 @@ namespace Game.Profiles
 			}
 			set
 			{
+				if (m_lives == null)
+				{
+					m_lives = new EncryptedInt();
+				}
+
 				m_lives.Value = value;
 			}
 		}
@@ -286,6 +300,11 @@ namespace Game.Profiles
 			}
 			set
 			{
+				if (m_coins == null)
+				{
+					m_coins = new EncryptedInt();
+				}
+
 				m_coins.Value = value;
 			}
 		}
@@ -385,6 +404,11 @@ namespace Game.Profiles
 			}
 			set
 			{
+				if (m_firstEnterDate == null)
+				{
+					m_firstEnterDate = new EncryptedLong();
+				}
+
 				m_firstEnterDate.Value = value;
 			}
 		}
