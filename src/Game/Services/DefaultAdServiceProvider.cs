@@ -32,6 +32,11 @@ namespace Game.Services
         /// </summary>
         HashSet<string> _loadedAlias;
 
+        /// <summary>
+        /// Number of Load calls still waiting for a load result.
+        /// </summary>
+        int _pendingLoads;
+
         #region AdsPlatform
 
         AdvertisingManager _adsManager;
@@ -65,9 +70,9 @@ namespace Game.Services
             if (_adsState != AdsState.Connected)
                 return;
 
-            // Subscribes once per Load call and unsubscribes on the first result, so overlapping
-            // loads can leave a handler attached.
-            _adsManager.VideoLoadResult += OnVideoLoadResult;
+            // Subscribes once for all pending loads and unsubscribes when the last result arrives.
+            if (_pendingLoads++ == 0)
+                _adsManager.VideoLoadResult += OnVideoLoadResult;
             _adsManager.LoadVideo(alias);
         }
 
@@ -162,7 +167,8 @@ namespace Game.Services
 
         void OnVideoLoadResult(object sender, LoadingResultEventArgs e)
         {
-            _adsManager.VideoLoadResult -= OnVideoLoadResult;
+            if (_pendingLoads > 0 && --_pendingLoads == 0)
+                _adsManager.VideoLoadResult -= OnVideoLoadResult;
 
             if (e.Result == LoadingResult.Success)
             {
