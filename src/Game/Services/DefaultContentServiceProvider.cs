@@ -130,8 +130,8 @@ namespace Game.Services
         }
 
         /// <summary>
-        /// Runs each time the component is enabled; PoolsLookupTable is never cleared, so a second
-        /// enable adds the same pool ids again and Dictionary.Add throws.
+        /// Runs each time the component is enabled; PoolsLookupTable is cleared and rebuilt from
+        /// PoolsList each time.
         /// </summary>
         private void OnEnable()
         {
@@ -441,9 +441,8 @@ namespace Game.Services
         {
             _targetTransform.position = _sourceTransform.position;
             _targetTransform.rotation = _sourceTransform.rotation;
-            _targetTransform.localScale = _sourceTransform.localScale;
-
             _targetTransform.SetParent(_sourceTransform.parent);
+            _targetTransform.localScale = _sourceTransform.localScale;
 
             // Always takes child 0, because reparenting removes it and shifts the next child to
             // index 0.
@@ -456,6 +455,7 @@ namespace Game.Services
 
         private void UpdatePoolLookupTable()
         {
+            PoolsLookupTable.Clear();
             for (int i = 0; i < PoolsList.Count; i++)
             {
                 EntityPool entityPool = PoolsList[i];
@@ -464,8 +464,7 @@ namespace Game.Services
                     continue;
                 }
 
-                // Add throws on a duplicate id, whether two pools share an id or the table was
-                // already filled on an earlier enable.
+                // Add throws on a duplicate id when two pools share an id.
                 PoolsLookupTable.Add(entityPool.Id, entityPool);
             }
         }
