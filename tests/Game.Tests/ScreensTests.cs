@@ -564,9 +564,9 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// A modal show opens a layer and locks the one below; in the new layer only the top panel
-        /// is unlocked once shown; sorting runs on across layers; the lower layer is unlocked when
-        /// the upper one empties.
+        /// A modal show opens a layer and locks the one below; in the new layer each panel is
+        /// unlocked once shown, also one covered while it showed; sorting runs on across layers;
+        /// the lower layer is unlocked when the upper one empties.
         /// </summary>
         [Fact]
         public void ModalLayerLocksTheLayerBelowUntilItEmpties()
@@ -579,13 +579,13 @@ namespace Game.Tests
             WaitPanel dialog = Show<WaitPanel>(false);
             Step(30);
 
-            Assert.Equal(new[] { true, true, false }, new[] { below.IsLocked, fade.IsLocked, dialog.IsLocked });
+            Assert.Equal(new[] { true, false, false }, new[] { below.IsLocked, fade.IsLocked, dialog.IsLocked });
             Assert.Equal(new[] { 0, 1, 2 }, new[] { below.Canvas.sortingOrder, fade.Canvas.sortingOrder, dialog.Canvas.sortingOrder });
 
             m_ui.DoHidePanel(EHideAnimation.None, dialog);
             Step(2);
             Assert.True(below.IsLocked);
-            Assert.True(fade.IsLocked);
+            Assert.False(fade.IsLocked);
 
             m_ui.DoHidePanel(EHideAnimation.FadeOut, fade);
             Step(32);

@@ -286,29 +286,14 @@ namespace Game.Services
             _panel.IsLocked = true;
             yield return _panel.DoAnimationShow(_showAnimation, 0f);
 
-            // A panel covered by a newer one while it animated stays locked.
-            if (IsTopVisiblePanel(_panel))
+            // A panel covered by a newer modal layer while it animated stays locked.
+            int layerIndex;
+            if (GetLayer(_panel, out layerIndex) != null && layerIndex == LayersList.Count - 1)
             {
                 _panel.IsLocked = false;
             }
 
             EventServiceProvider.OnEndPanelShow(_panel);
-        }
-
-        /// <summary>
-        /// True only for the last panel of the last layer; false when there are no layers.
-        /// </summary>
-        private bool IsTopVisiblePanel(Panel _panel)
-        {
-            var layersList = LayersList;
-            if (layersList.Count == 0)
-            {
-                return false;
-            }
-
-            var layer = layersList[layersList.Count - 1];
-            int index = layer.GetIndexOf(_panel);
-            return index > -1 && index == layer.Count - 1;
         }
 
         /// <summary>
