@@ -222,6 +222,7 @@ namespace Game.Tests
             Shelf.Prefab<CustomersGameplay>("Prefabs/Gameplays/CustomersGameplay");
             Shelf.Prefab<Customer>("Prefabs/Gameplays/Customer");
             Shelf.Prefab<SimpleSlot>("Prefabs/Slots/SimpleSlot");
+            Shelf.Prefab<TeleportSlot>("Prefabs/Slots/TeleportSlot");
             foreach (EColor color in new[] { EColor.Red, EColor.Green, EColor.Blue, EColor.Yellow, EColor.Purple, EColor.Orange })
             {
                 Chip<SimpleChip>(color);

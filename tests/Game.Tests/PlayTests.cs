@@ -434,6 +434,38 @@ namespace Game.Tests
             Assert.Contains(cells, pair => pair.Key.Cell != pair.Value);
         }
 
+        /// <summary>
+        /// The top row's last slot is a teleport aimed at the top row's first: the reds' match, with
+        /// no refill, leaves that one empty, and the teleport's chip goes there once; with nothing
+        /// above it, the teleport is left empty.
+        /// </summary>
+        [Fact]
+        public void TeleportSlotHandsItsChipToTheEmptyTargetSlotOnce()
+        {
+            m_scene = new PlayScene(s_rows, 20, NOBODY, "firstBooster;1", 0f, false);
+            var placeholder = m_scene.Level1.LevelAsset.GetComponentsInChildren<Cell>(true).Single(_cell => _cell.Column == 4 && _cell.Row == 4).gameObject.GetComponentInChildren<Metadata>(true);
+            placeholder.Id = "Prefabs/Slots/TeleportSlot";
+            Slots.TeleportSlotUtility.SetTargetColumn(placeholder.Bundle, 0);
+            Slots.TeleportSlotUtility.SetTargetRow(placeholder.Bundle, 4);
+            var field = (SquareField)EnterLevel().Field;
+            var teleport = field.GetSlot(4, 4);
+            var chip = teleport.Chip;
+
+            Slide(field, 3, 2, 2, 2);
+            Step(100, 0.05f);
+
+            var target = field.GetSlot(0, 4);
+            Assert.IsType<Slots.TeleportSlot>(teleport);
+            Assert.Same(chip, target.Chip);
+            Assert.Same(chip, field.GetChip(0, 4));
+            Assert.Same(target, chip.Slot);
+            Assert.Null(teleport.Chip);
+            Assert.Null(field.GetChip(4, 4));
+            // Sent once, the chip is not sent again and the field settles.
+            Assert.True(field.IsFieldStable);
+            Assert.DoesNotContain(m_log, line => line.Contains("Exception"));
+        }
+
         #endregion
 
         #region Helpers

@@ -250,6 +250,11 @@ namespace Game.Slots
 				_chipTransform.SetParent(_targetSlotTransform.transform);
 				
 				yield return _sourceChip.DoAnimationChipMoveByTeleportSlot(_targetSlotTransform.position);
+				
+				// The chip now belongs to the target slot and no longer to this one.
+				this.Chip = null;
+				_sourceChip.Slot = _targetSlot;
+				_targetSlot.Chip = _sourceChip;
 								
 				_targetSlot.CanKeepChip = true;
 			}
