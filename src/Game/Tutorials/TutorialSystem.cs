@@ -434,6 +434,7 @@ namespace Game.Tutorials
 				yield return StartCoroutine(ShowSolution(focus.ChipsFocuses));
 
 				yield return new WaitChipDestroy(eventServiceProvider);
+				yield return StartCoroutine(LockField(focus.ChipsFocuses));
 			}
 		}
 
