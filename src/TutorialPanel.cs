@@ -233,7 +233,7 @@ public class TutorialPanel : Panel, IInputClickHandler
 	}
 
 	/// <summary>
-	/// Places a mask at a world position; the size is divided by this panel's local scale so the
+	/// Places a mask at a world position; the size is divided by this panel's world scale so the
 	/// mask keeps the requested size on screen. Example: a size of 2 at panel scale 0.5 becomes a
 	/// sizeDelta of 4.
 	/// </summary>
@@ -241,7 +241,7 @@ public class TutorialPanel : Panel, IInputClickHandler
 	{
 
 		var transform = Transform;
-		var transformLossy = transform.localScale;
+		var transformLossy = transform.lossyScale;
 
 		float scaleX = transformLossy.x;
 		float scaleY = transformLossy.y;
