@@ -234,28 +234,21 @@ namespace Game.Panels
                 IEventServiceProvider eventService = EventServiceProvider;
                 eventService.AddListener<ICoinsChangeHandler>(this);
                 eventService.AddListener<ILivesChangeHandler>(this);
-                if (m_isStarted)
-                {
-                    StartCoroutine(DoUpdateLivesTimerRoutine());
-                }
+                StartCoroutine(DoUpdateLivesTimerRoutine());
             }
         }
 
         private bool isUsingLivesAndCois;
-
-        private bool m_isStarted;
 
         /// <summary>
         /// Вызывается перед первым обновлением.
         /// </summary>
         private void Start() // Not use Awake() for subscribe at event
         {
-            m_isStarted = true;
             if (isUsingLivesAndCois)
             {
                 Coins = ProfileServiceProvider.Coins;
                 Lives = ProfileServiceProvider.Lives;
-                StartCoroutine(DoUpdateLivesTimerRoutine());
             }
             GlobalSettings.CarDriving = true;
             SetCarAvatar();
