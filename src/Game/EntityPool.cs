@@ -152,11 +152,7 @@ namespace Game
 		/// </summary>
 		private void ClearPool()
 		{
-			while (Pool.Count != 0)
-			{
-				Pool.Pop();
-				CreatedObjectsCount--;
-			}
+			Pool.Clear();
 			for (int i = 0; i < PoolObjects.Count; i++)
 			{
 				Entity entity = PoolObjects[i];
