@@ -82,12 +82,13 @@ public class FinishPanel : Panel, IEscapeKeyReaction
     protected override void OnDisable()
     {
         base.OnDisable();
+        OutClickObject.OnClickOutRect -= OnOkButtonClick;
     }
     protected override void OnEnable()
     {
         base.OnEnable();
-        // This subscribes on every enable. OnOkButtonClick removes the handler again, so closing
-        // by an outside click leaves no extra handler for the next showing.
+        // This subscribes on every enable; OnDisable removes the handler again, so no extra
+        // handler is left for the next showing.
         OutClickObject.OnClickOutRect += OnOkButtonClick;
         var audioServiceProvider = this.AudioServiceProvider;
         audioServiceProvider.PlayMusic(this.FinishAudioPlaylist);
@@ -111,9 +112,8 @@ public class FinishPanel : Panel, IEscapeKeyReaction
     {
         this.m_animatorField.enabled = true;
         // Start runs once per instance, so the OK listener is added only once. The listener
-        // captures the value OnOkButtonClickCallback has right now, so the callback must be set
-        // before the first frame.
-        this.SubcsribeButton(m_okButton, OnOkButtonClickCallback);
+        // reads OnOkButtonClickCallback at each click, as Escape and the outside click do.
+        this.SubcsribeButton(m_okButton, () => OnOkButtonClickCallback?.Invoke());
     }
 
     #endregion // Methods: Unity
@@ -187,8 +187,8 @@ public class FinishPanel : Panel, IEscapeKeyReaction
             return;
         }
 
-        // The lambda captures _callback by value. Changing OnOkButtonClickCallback later does not
-        // change what the button calls.
+        // The lambda captures _callback by value; Start hands in one that reads
+        // OnOkButtonClickCallback at each click.
         _button.onClick.AddListener(() => this.ExecuteCallbackAndClose(_callback));
     }
     

@@ -345,6 +345,7 @@ namespace Game.Tests
         /// <summary>
         /// After the last level (its win sets GlobalSettings.FinishWindow) the map puts the car at
         /// the end and shows FinishPanel with its music; OK closes it and the map's music returns.
+        /// Shown again, a click outside closes it, once, even after it was hidden and shown.
         /// </summary>
         [Fact]
         public void MapAfterTheLastLevelShowsFinishPanel()
@@ -359,7 +360,9 @@ namespace Game.Tests
             Set(finish, "m_animatorField", Child<Animator>(finish));
             Set(finish, "m_particlesMob", Child<RectTransform>(finish).gameObject);
             Set(finish, "m_particlesDesk", Child<RectTransform>(finish).gameObject);
-            Set(finish, "m_outClickObj", Child<OutClickReaction>(finish));
+            OutClickReaction finishRect = Child<OutClickReaction>(finish);
+            finishRect.GetComponent<RectTransform>().sizeDelta = new Vector2(2f, 2f);
+            Set(finish, "m_outClickObj", finishRect);
             Scene(false);
             m_globalSettings.FinishWindow = true;
             ToMap();
@@ -369,11 +372,29 @@ namespace Game.Tests
             Assert.Equal(new Vector3(LEVELS, 0f, 0f), Find<MapPanel>().RoadPointer.GetComponentInChildren<Animator>().transform.localPosition);
             Assert.Same(finishPlaylist, m_audioPlayer.AudioPlaylist);
 
+            // A callback added after the panel's Start is run by OK too.
+            int closes = 0;
+            shown.OnOkButtonClickCallback += () => closes++;
             shown.GetComponentInChildren<Button>().onClick.Invoke();
             Step(40);
+            Assert.Equal(1, closes);
             Assert.Null(Find<FinishPanel>());
             Assert.Same(m_mapPlaylist, m_audioPlayer.AudioPlaylist);
             Assert.False(m_globalSettings.FinishWindow);
+
+            // Shown again, then hidden and shown once more: a click outside closes it once.
+            Find<MapPanel>().FinishGame();
+            Step(40);
+            shown = Find<FinishPanel>();
+            shown.gameObject.SetActive(false);
+            shown.gameObject.SetActive(true);
+            Singleton<ServiceLocator>.Instance.EventServiceProvider.OnEndPanelShow(shown);
+            shown.OnOkButtonClickCallback += () => closes++;
+            Input.mousePosition = Vector3.zero;
+            Click();
+            Step(40);
+            Assert.Equal(2, closes);
+            Assert.Null(Find<FinishPanel>());
         }
 
         /// <summary>
