@@ -25,6 +25,8 @@ namespace Game.Panels
         
         [SerializeField] private string _lifeShopPlacement = "lifeShop";
         [SerializeField] private string _keyLocalization;
+
+        private bool m_isStarted;
         
         #endregion
 
@@ -112,14 +114,21 @@ namespace Game.Panels
             // life.
             localizationService.SetString("{shop_lives_count}", () => { return "1"; });
             localizationService.SetString("{shop_lives_money}", () => { return CoinsPrice.ToString(); });
+
+            // Disabling stops the countdown; a later enable starts it again from the saved time.
+            if (m_isStarted)
+            {
+                StartButtonTimer();
+            }
         }
 
         /// <summary>
-        /// Runs once per instance, after the first OnEnable, so the ad preload and the cooldown
-        /// countdown are not restarted when the panel is re-enabled.
+        /// Runs once per instance, after the first OnEnable, so the ad preload is not repeated when
+        /// the panel is re-enabled; from then on OnEnable restarts the countdown.
         /// </summary>
         private void Start()
         {
+            m_isStarted = true;
             UpdateBuyButtonUsingLives(ProfileServiceProvider.Lives);
             
             AdServiceProvider.Load(LifeShopPlacement);
